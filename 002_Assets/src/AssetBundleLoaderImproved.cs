@@ -1,0 +1,27 @@
+using UnityEngine;
+using System.Security.Cryptography;
+
+public class AssetBundleLoaderImproved : MonoBehaviour
+{
+    private BundleDownloader bundleDownloader;
+    // Use this for initialization
+    void Start()
+    {
+        Caching.ClearCache();
+        bundleDownloader = new BundleDownloader();
+    }
+
+    void OnGUI()
+    {
+        if (GUI.Button(new Rect(100, 100, 100, 100), "download"))
+        {
+            StartCoroutine(bundleDownloader.DownloadAndCache(LoadAndCallback));           
+        }
+    }
+
+
+    public void LoadAndCallback(AssetBundle bundle)
+    {
+        GameObject go = Instantiate(bundle.LoadAssetAsync("model").asset) as GameObject;
+    }
+}
