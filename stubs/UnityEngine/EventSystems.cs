@@ -1,0 +1,231 @@
+// Stand-in for UnityEngine.EventSystems: the pointer interfaces and the dispatch that Unity's
+// EventSystem does for a tap or a drag on an object (the host names the object).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+        public bool IsDestroyed() { return destroyed; }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+        public GameObject selectedObject { get; set; }
+        public bool used { get; private set; }
+        public void Use() { used = true; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public float distance;
+        public int depth;
+        public Vector2 screenPosition;
+        public bool isValid { get { return gameObject != null; } }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 scrollDelta { get; set; }
+        public int clickCount { get; set; }
+        public float clickTime { get; set; }
+        public int pointerId { get; set; }
+        public bool dragging { get; set; }
+        public bool eligibleForClick { get; set; }
+        public bool useDragThreshold { get; set; } = true;
+        public InputButton button { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public GameObject pointerEnter { get; set; }
+        public GameObject lastPress { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+        public List<GameObject> hovered = new List<GameObject>();
+        public Camera pressEventCamera { get { return null; } }
+        public Camera enterEventCamera { get { return null; } }
+        public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        static EventSystem currentSystem;
+        public static EventSystem current
+        {
+            get
+            {
+                if (currentSystem == null) currentSystem = FindObjectOfType<EventSystem>();
+                return currentSystem;
+            }
+            set { currentSystem = value; }
+        }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public GameObject firstSelectedGameObject { get; set; }
+        public bool sendNavigationEvents { get; set; } = true;
+        public int pixelDragThreshold { get; set; } = 10;
+        public bool alreadySelecting { get { return false; } }
+        void OnEnable() { if (currentSystem == null) currentSystem = this; }
+        void OnDisable() { if (currentSystem == this) currentSystem = null; }
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        public void SetSelectedGameObject(GameObject selected, BaseEventData data) { currentSelectedGameObject = selected; }
+        // The pointer is over a UI object while the host's tap is being handled.
+        public bool IsPointerOverGameObject() { return ExecuteEvents.pointerOverUI; }
+        public bool IsPointerOverGameObject(int pointerId) { return ExecuteEvents.pointerOverUI; }
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            if (ExecuteEvents.lastTarget != null) raycastResults.Add(new RaycastResult { gameObject = ExecuteEvents.lastTarget });
+        }
+    }
+
+    public class BaseRaycaster : UIBehaviour { }
+    public class PhysicsRaycaster : BaseRaycaster { }
+    public class StandaloneInputModule : BaseInputModule { }
+    public class BaseInputModule : UIBehaviour { }
+    public class TouchInputModule : BaseInputModule { }
+
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerEnterHandler, IPointerExitHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEngine.Events.UnityEvent<BaseEventData> { }
+        public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+        void Fire(EventTriggerType t, BaseEventData d) { foreach (Entry e in triggers.ToList()) if (e.eventID == t) e.callback.Invoke(d); }
+        public virtual void OnPointerClick(PointerEventData e) { Fire(EventTriggerType.PointerClick, e); }
+        public virtual void OnPointerDown(PointerEventData e) { Fire(EventTriggerType.PointerDown, e); }
+        public virtual void OnPointerUp(PointerEventData e) { Fire(EventTriggerType.PointerUp, e); }
+        public virtual void OnPointerEnter(PointerEventData e) { Fire(EventTriggerType.PointerEnter, e); }
+        public virtual void OnPointerExit(PointerEventData e) { Fire(EventTriggerType.PointerExit, e); }
+        public virtual void OnBeginDrag(PointerEventData e) { Fire(EventTriggerType.BeginDrag, e); }
+        public virtual void OnDrag(PointerEventData e) { Fire(EventTriggerType.Drag, e); }
+        public virtual void OnEndDrag(PointerEventData e) { Fire(EventTriggerType.EndDrag, e); }
+    }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+
+    public static class ExecuteEvents
+    {
+        internal static bool pointerOverUI;
+        internal static GameObject lastTarget;
+        static GameObject lastClicked;
+        static float lastClickTime = -10;
+        static int clickCount;
+
+        static IEnumerable<T> Handlers<T>(GameObject go) where T : class
+        {
+            return go.components.OfType<T>().Where(h => !(h is Behaviour) || ((Behaviour)(object)h).isActiveAndEnabled).ToList();
+        }
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+                if (t.gameObject.components.OfType<T>().Any(h => !(h is Behaviour) || ((Behaviour)(object)h).isActiveAndEnabled)) return t.gameObject;
+            return null;
+        }
+        public static bool Execute<T>(GameObject target, BaseEventData data, Action<T, BaseEventData> functor) where T : class, IEventSystemHandler
+        {
+            bool any = false;
+            foreach (T h in Handlers<T>(target))
+            {
+                any = true;
+                try { functor(h, data); } catch (Exception e) { Runtime.Report(e); }
+            }
+            return any;
+        }
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData data, Action<T, BaseEventData> functor) where T : class, IEventSystemHandler
+        {
+            GameObject target = GetEventHandler<T>(root);
+            if (target != null) Execute(target, data, functor);
+            return target;
+        }
+        public static readonly Action<IPointerClickHandler, BaseEventData> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static readonly Action<IPointerDownHandler, BaseEventData> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
+        public static readonly Action<IPointerUpHandler, BaseEventData> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
+        public static readonly Action<IBeginDragHandler, BaseEventData> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
+        public static readonly Action<IDragHandler, BaseEventData> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
+        public static readonly Action<IEndDragHandler, BaseEventData> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
+        public static readonly Action<IInitializePotentialDragHandler, BaseEventData> initializePotentialDrag = (h, d) => h.OnInitializePotentialDrag((PointerEventData)d);
+        public static readonly Action<IScrollHandler, BaseEventData> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
+
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            Vector3 p = go.transform.position;
+            return new Vector2(p.x, p.y);
+        }
+
+        // A tap as Unity's EventSystem handles it: down, up, then click on the object that takes it.
+        internal static bool Tap(GameObject target)
+        {
+            lastTarget = target;
+            pointerOverUI = true;
+            try
+            {
+                float now = Time.unscaledTime;
+                clickCount = lastClicked == target && now - lastClickTime < 0.3f ? clickCount + 1 : 1;
+                var ev = new PointerEventData(EventSystem.current) { position = ScreenPoint(target), pressPosition = ScreenPoint(target), clickCount = clickCount, clickTime = now, eligibleForClick = true };
+                ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+                ev.pointerPressRaycast = ev.pointerCurrentRaycast;
+                ev.rawPointerPress = target;
+                GameObject down = ExecuteHierarchy(target, ev, pointerDownHandler);
+                GameObject clickHandler = GetEventHandler<IPointerClickHandler>(target);
+                ev.pointerPress = down ?? clickHandler;
+                ExecuteHierarchy(target, ev, pointerUpHandler);
+                if (clickHandler != null) Execute(clickHandler, ev, pointerClickHandler);
+                lastClicked = target; lastClickTime = now;
+                return down != null || clickHandler != null;
+            }
+            finally { pointerOverUI = false; }
+        }
+
+        internal static bool Drag(GameObject target, Vector2 delta, int steps)
+        {
+            lastTarget = target;
+            pointerOverUI = true;
+            try
+            {
+                Vector2 start = ScreenPoint(target);
+                var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, dragging = true };
+                ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+                ExecuteHierarchy(target, ev, pointerDownHandler);
+                GameObject handler = GetEventHandler<IDragHandler>(target);
+                if (handler == null) return false;
+                ev.pointerDrag = handler;
+                Execute(handler, ev, initializePotentialDrag);
+                Execute(handler, ev, beginDragHandler);
+                for (int i = 0; i < steps; i++)
+                {
+                    ev.delta = delta / steps;
+                    ev.position += ev.delta;
+                    Execute(handler, ev, dragHandler);
+                }
+                Execute(handler, ev, endDragHandler);
+                ExecuteHierarchy(target, ev, pointerUpHandler);
+                return true;
+            }
+            finally { pointerOverUI = false; }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+// Test helper: the server stand-in on a free loopback port with a temporary reply folder, and a
+// fresh host (data folder, scene table, log) for each test.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Script;
+using StubServer;
+using UnityStub;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Harness : IDisposable
+{
+    protected readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    protected readonly ReplyServer Server;
+    protected readonly List<string> Requests = new List<string>();
+
+    protected Harness()
+    {
+        Directory.CreateDirectory(Path.Combine(Root, "www"));
+        Server = new ReplyServer(Path.Combine(Root, "www")) { Log = TextWriter.Null };
+        Server.Logged += line => { lock (Requests) Requests.Add(line); };
+        Server.Start();
+        Host.Reset();
+        Host.Output = null;
+        Host.DataPath = Path.Combine(Root, "data");
+        Host.Platform = UnityEngine.RuntimePlatform.Android;
+        GlobalData.SeverAddress = Server.Url;
+        GlobalData.StorageAddress = Server.Url;
+    }
+
+    // A reply file of the server stand-in; "path@field=value" answers only that form value.
+    protected void Reply(string path, string body)
+    {
+        string file = Path.Combine(Root, "www", path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, body);
+    }
+
+    protected void Scene(string name, params string[] lines) { Host.DefineScene(name, lines); }
+
+    protected bool Logged(string text) { lock (Host.Log) return Host.Log.Any(l => l.Contains(text)); }
+
+    protected bool WaitFor(Func<bool> condition, double seconds = 10) { return Host.WaitUntil(condition, seconds); }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        Server.Dispose();
+        try { Directory.Delete(Root, true); } catch (IOException) { }
+    }
+}
