@@ -55,7 +55,11 @@ public class PromptModuleController : WTMonoSingleton<PromptModuleController> {
         PromptPanel.SetActive(false);
     }
 
-    public void ShowPromptMethod (Vector3 point, int time = 2) {
+    public enum PromptType {
+        NoneCircular
+    }
+
+    public void ShowPromptMethod (Vector3 point = default(Vector3), int time = 2) {
         PromptPanel.GetComponent<Image>().raycastTarget = false;
         if ( point.y > 0 ) {
             Prompt.GetComponent<RectTransform>().anchoredPosition3D = new Vector3( Startpoint.x, point.y, Startpoint.z );
@@ -65,6 +69,10 @@ public class PromptModuleController : WTMonoSingleton<PromptModuleController> {
         }
 
         StartCoroutine( ShowPrompt( time ) );
+    }
+
+    public void ShowPromptMethod (Vector3 point, PromptType type) {
+        ShowPromptMethod( point );
     }
 
     public void ShowPromptMethodNoTime (Vector3 point, bool isRaycastTarget = true) {

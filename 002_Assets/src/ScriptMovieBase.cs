@@ -95,7 +95,7 @@ public class ScriptMovieBase : MonoBehaviour
                 WTMonoSingleton<PromptModuleController>.Instance.ShowPromptMethodNoTime(Vector3.zero, false);
                 BtnCache.SetActive(false);
             }
-            videoPlayer.url = GlobalData.StorageAddress + NetWorkManagerModule.Protocol.RPC_C2G_ARScan + gameObject.name;
+            videoPlayer.url = GlobalData.StorageAddress + Assets.Script.NetWorkManagerModule.Protocol.RPC_C2G_ARScan + gameObject.name;
             Debug.Log("videoPlayer.url: " + videoPlayer.url);
 
             gameObject.transform.localScale = fixedScale;

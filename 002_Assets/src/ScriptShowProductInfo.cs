@@ -248,11 +248,11 @@ public class ScriptShowProductInfo : MonoBehaviour
         string url = System.String.Empty;
         if (GlobalData.Platform == "pc")
         {
-            url = GlobalData.StorageAddress + NetWorkManagerModule.Protocol.RPC_C2G_ARScan + FileName;
+            url = GlobalData.StorageAddress + Assets.Script.NetWorkManagerModule.Protocol.RPC_C2G_ARScan + FileName;
         }
         else
         {
-            url = GlobalData.StorageAddress + NetWorkManagerModule.Protocol.RPC_C2G_ARScan + FileName;
+            url = GlobalData.StorageAddress + Assets.Script.NetWorkManagerModule.Protocol.RPC_C2G_ARScan + FileName;
         }
 
 

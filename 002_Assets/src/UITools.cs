@@ -318,3 +318,24 @@ public class UITools
         return t;
     }
 }
+
+/// <summary>
+/// The UITools helpers written as GameObject extensions, as the module files call them.
+/// </summary>
+public static class UIToolsExtension
+{
+    public static void FullParent(this GameObject go)
+    {
+        UITools.FullParent(go);
+    }
+
+    public static void StretchBottom(this GameObject go)
+    {
+        UITools.StretchBottom(go);
+    }
+
+    public static void StretchBottom2(this GameObject go)
+    {
+        UITools.StretchBottom2(go);
+    }
+}

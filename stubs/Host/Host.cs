@@ -219,7 +219,7 @@ namespace UnityStub
                     case "click": Click(rest); break;
                     case "type":
                         {
-                            string[] p = rest.Split(new[] { ' ' }, 2);
+                            string[] p = Split(rest, 2);
                             Type(p[0], p.Length > 1 ? p[1] : "");
                             break;
                         }
@@ -227,20 +227,20 @@ namespace UnityStub
                     case "gui": Gui(rest); break;
                     case "drag":
                         {
-                            string[] p = rest.Split(' ');
+                            string[] p = Split(rest, 3);
                             Drag(p[0], new Vector2(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture)));
                             break;
                         }
                     case "send":
                         {
-                            string[] p = rest.Split(new[] { ' ' }, 3);
+                            string[] p = Split(rest, 3);
                             Send(p[0], p[1], p.Length > 2 ? p[2] : null);
                             break;
                         }
                     case "new": New(rest); break;
                     case "add":
                         {
-                            string[] p = rest.Split(' ');
+                            string[] p = Split(rest, int.MaxValue);
                             GameObject go = Need(p[0]);
                             foreach (string c in p.Skip(1)) go.AddComponent(FindType(c, true));
                             break;
@@ -257,6 +257,24 @@ namespace UnityStub
                 Print("[host] " + cmd + ": " + e.Message);
             }
             return !QuitRequested;
+        }
+
+        // Splits at spaces into at most max parts; "a quoted part" may hold spaces.
+        static string[] Split(string text, int max)
+        {
+            var parts = new List<string>();
+            int i = 0;
+            while (i < text.Length && parts.Count < max - 1)
+            {
+                while (i < text.Length && text[i] == ' ') i++;
+                if (i >= text.Length) break;
+                int end;
+                if (text[i] == '"') { end = text.IndexOf('"', i + 1); if (end < 0) end = text.Length; parts.Add(text.Substring(i + 1, end - i - 1)); i = end + 1; }
+                else { end = text.IndexOf(' ', i); if (end < 0) end = text.Length; parts.Add(text.Substring(i, end - i)); i = end; }
+            }
+            while (i < text.Length && text[i] == ' ') i++;
+            if (i < text.Length) parts.Add(text.Substring(i).Trim('"'));
+            return parts.ToArray();
         }
 
         static GameObject Need(string path)
@@ -321,7 +339,7 @@ namespace UnityStub
 
         public static GameObject New(string spec)
         {
-            string[] p = spec.Split(' ');
+            string[] p = Split(spec, int.MaxValue);
             string[] parts = p[0].Trim('/').Split('/');
             Transform parent = null;
             GameObject go = null;
@@ -342,7 +360,7 @@ namespace UnityStub
         // set [PATH] TYPE.MEMBER VALUE: an inspector value, or a static member without PATH.
         public static void Set(string spec)
         {
-            string[] p = spec.Split(new[] { ' ' }, 3);
+            string[] p = Split(spec, 3);
             object target = null;
             string member; string value;
             Type type;
@@ -350,16 +368,16 @@ namespace UnityStub
             if (p.Length >= 2 && dot > 0 && !p[0].Contains("/") && TryType(p[0].Substring(0, dot), out type) && Find(p[0]) == null)
             {
                 member = p[0].Substring(dot + 1);
-                value = spec.Substring(p[0].Length).Trim();
+                value = p.Length > 1 ? string.Join(" ", p.Skip(1)) : "";
             }
             else
             {
                 GameObject go = Need(p[0]);
                 dot = p[1].LastIndexOf('.');
-                type = FindType(p[1].Substring(0, dot), true);
+                type = p[1].Substring(0, dot) == "GameObject" ? typeof(GameObject) : FindType(p[1].Substring(0, dot), true);
                 member = p[1].Substring(dot + 1);
                 value = p.Length > 2 ? p[2] : "";
-                target = go.GetComponent(type);
+                target = type == typeof(GameObject) ? (object)go : go.GetComponent(type);
                 if (target == null) throw new ArgumentException(p[0] + " has no " + type.Name);
             }
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;

@@ -213,6 +213,7 @@ namespace UnityEngine.EventSystems
                 GameObject handler = GetEventHandler<IDragHandler>(target);
                 if (handler == null) return false;
                 ev.pointerDrag = handler;
+                ev.delta = delta / steps;
                 Execute(handler, ev, initializePotentialDrag);
                 Execute(handler, ev, beginDragHandler);
                 for (int i = 0; i < steps; i++)

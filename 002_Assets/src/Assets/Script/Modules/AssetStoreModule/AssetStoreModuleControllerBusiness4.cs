@@ -11,7 +11,7 @@
  */
 using UnityEngine;
 using System.Collections;
-using Assets.Script.Core.Common.DelegateConst;
+using static Assets.Script.Core.Common.DelegateConst;
 using Assets.Script.Modules.UserModule;
 using System.Collections.Generic;
 using LitJson;
@@ -156,7 +156,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 UITools.FullParent(rsc);
             }
             _storePanel = rsc;
-            // Registers the new panel in the shared panelListAnd list kept by ClientStartManager.
+            // Registers the new panel in the shared panelListAnd list kept by ClientStartManager.ClientStartManager.
             ClientStartManager.ClientStartManager.panelListAnd.Add(_storePanel);
             ClientStartManager.ClientStartManager.ShowOcclusion(_storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend2").gameObject);
             AllRoot = _storePanel.transform.Find("ScrollAll/Viewport/Content").gameObject;

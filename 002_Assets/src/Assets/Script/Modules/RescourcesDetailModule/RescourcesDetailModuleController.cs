@@ -362,7 +362,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         /// <param name="isShow">Is show.</param>
         /// <param name="detailData">Detail data.资源详情数据</param>
         /// <param name="tex">Tex.资源图片</param>
-        public void Show(bool isShow, string detailData, Texture tex, bool notification = false)
+        public void Show(bool isShow, string detailData, Texture tex = null, bool notification = false)
         {
             Init();//初始化
             if (GlobalData.isIphoneX)
