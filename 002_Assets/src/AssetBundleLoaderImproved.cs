@@ -8,7 +8,7 @@ public class AssetBundleLoaderImproved : MonoBehaviour
     void Start()
     {
         Caching.ClearCache();
-        bundleDownloader = new BundleDownloader();
+        bundleDownloader = GetComponent<BundleDownloader>();
     }
 
     void OnGUI()

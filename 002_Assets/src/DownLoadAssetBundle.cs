@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 public class DownLoadAssetBundle : MonoBehaviour
 {
-    string url = "203.0.113.10/unity/win/bench_c801d324bbd344039dab38ec47d7dccd.unity3d";
+    public string url;
     private void Start()
     {
         DownLoadAsset(url, Finish);

@@ -116,7 +116,7 @@ public class InnerCoroutineTest : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("user_id", "1");
-        WWW www = new WWW("http://192.168.103.174/admin_panel/client/personal.php", form);
+        WWW www = new WWW(GlobalData.SeverAddress + "admin_panel/client/personal.php", form);
 
         yield return www;
         if (www.error != null)

@@ -89,7 +89,7 @@ public class ResourcesPanelCommand : MonoBehaviour {
         for(int i = 0; i < objsPanel.Count; i++)
         {
             //获得该Panel的所有子对象的Toggle
-            Toggle[] togAssets = objsPanel[i].GetComponentsInChildren<Toggle>();
+            Toggle[] togAssets = objsPanel[i].GetComponentsInChildren<Toggle>(true);
             for(int j = 0; j < togAssets.Length; j++)
             {
                 //将所有Panel所有子对象的Toggle添加到TogAll中

@@ -5,7 +5,7 @@ public class phpUnity1 : MonoBehaviour
 {
 
 
-    string url = "http://192.168.103.188:88/phpTest/test.php";
+    public string url;
 
 
     void OnGUI()

@@ -367,6 +367,14 @@ namespace UnityStub
             PropertyInfo prop = f == null ? type.GetProperty(member, flags) : null;
             if (f == null && prop == null) throw new ArgumentException(type.Name + " has no member " + member);
             Type mt = f != null ? f.FieldType : prop.PropertyType;
+            if (typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(mt))
+            {
+                // a call wired in the inspector: "PATH METHOD" sends METHOD to the object at PATH
+                string[] call = value.Split(' ');
+                GameObject receiver = Need(call[0]);
+                ((UnityEngine.Events.UnityEvent)(f != null ? f.GetValue(target) : prop.GetValue(target))).AddListener(() => receiver.SendMessage(call[1]));
+                return;
+            }
             object v = Convert(value, mt);
             if (f != null) f.SetValue(target, v); else prop.SetValue(target, v);
         }
@@ -433,6 +441,7 @@ namespace UnityStub
                 else if (c is InputField) sb.Append(" input=\"").Append(((InputField)c).text).Append("\"");
                 else if (c is Toggle) sb.Append(((Toggle)c).isOn ? " on" : " off");
                 else if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" texture ").Append(((RawImage)c).texture.width).Append("x").Append(((RawImage)c).texture.height);
+                else if (c is ScrollRect) sb.Append(" scroll ").Append(((ScrollRect)c).normalizedPosition);
                 else if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite ").Append(((Image)c).sprite.texture.width).Append("x").Append(((Image)c).sprite.texture.height);
             }
             sb.AppendLine();

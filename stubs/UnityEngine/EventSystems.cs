@@ -21,6 +21,7 @@ namespace UnityEngine.EventSystems
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -100,7 +101,12 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            if (ExecuteEvents.lastTarget != null) raycastResults.Add(new RaycastResult { gameObject = ExecuteEvents.lastTarget });
+            foreach (UI.GraphicRaycaster r in FindObjectsOfType<UI.GraphicRaycaster>()) r.Raycast(eventData, raycastResults);
+        }
+        // The selected object gets OnUpdateSelected every frame, as the input module sends it.
+        void Update()
+        {
+            if (currentSelectedGameObject != null) ExecuteEvents.Execute(currentSelectedGameObject, new BaseEventData(this), ExecuteEvents.updateSelectedHandler);
         }
     }
 
@@ -130,7 +136,6 @@ namespace UnityEngine.EventSystems
     public static class ExecuteEvents
     {
         internal static bool pointerOverUI;
-        internal static GameObject lastTarget;
         static GameObject lastClicked;
         static float lastClickTime = -10;
         static int clickCount;
@@ -169,6 +174,7 @@ namespace UnityEngine.EventSystems
         public static readonly Action<IEndDragHandler, BaseEventData> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
         public static readonly Action<IInitializePotentialDragHandler, BaseEventData> initializePotentialDrag = (h, d) => h.OnInitializePotentialDrag((PointerEventData)d);
         public static readonly Action<IScrollHandler, BaseEventData> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
+        public static readonly Action<IUpdateSelectedHandler, BaseEventData> updateSelectedHandler = (h, d) => h.OnUpdateSelected(d);
 
         static Vector2 ScreenPoint(GameObject go)
         {
@@ -179,7 +185,6 @@ namespace UnityEngine.EventSystems
         // A tap as Unity's EventSystem handles it: down, up, then click on the object that takes it.
         internal static bool Tap(GameObject target)
         {
-            lastTarget = target;
             pointerOverUI = true;
             try
             {
@@ -189,6 +194,8 @@ namespace UnityEngine.EventSystems
                 ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
                 ev.pointerPressRaycast = ev.pointerCurrentRaycast;
                 ev.rawPointerPress = target;
+                // a press drops the selection; a Selectable pressed selects itself
+                if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(null);
                 GameObject down = ExecuteHierarchy(target, ev, pointerDownHandler);
                 GameObject clickHandler = GetEventHandler<IPointerClickHandler>(target);
                 ev.pointerPress = down ?? clickHandler;
@@ -202,7 +209,6 @@ namespace UnityEngine.EventSystems
 
         internal static bool Drag(GameObject target, Vector2 delta, int steps)
         {
-            lastTarget = target;
             pointerOverUI = true;
             try
             {

@@ -30,7 +30,8 @@ namespace UnityEngine
                 var r = new HttpResult();
                 try
                 {
-                    var uri = new Uri(url);
+                    // Unity reads file: addresses with any number of slashes before the path
+                    var uri = new Uri(System.Text.RegularExpressions.Regex.Replace(url, "^file:/+", "file:///", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
                     if (uri.IsFile)
                     {
                         if (File.Exists(uri.LocalPath)) { r.body = File.ReadAllBytes(uri.LocalPath); r.status = 200; }
@@ -100,7 +101,16 @@ namespace UnityEngine
         public Dictionary<string, string> responseHeaders { get { return isDone ? Result.headers : new Dictionary<string, string>(); } }
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(Result.body); return t; } }
         public Texture2D textureNonReadable { get { return texture; } }
-        public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory(Result.body); } }
+        AssetBundle bundle;
+        // One bundle a download, named after the file it came from.
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (bundle == null && (bundle = AssetBundle.LoadFromMemory(Result.body)) != null) bundle.name = Path.GetFileName(url.Split('?')[0]);
+                return bundle;
+            }
+        }
         public AudioClip GetAudioClip() { return AudioClip.Create(url, 1, 1, 44100, false); }
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }

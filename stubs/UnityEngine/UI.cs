@@ -155,7 +155,7 @@ namespace UnityEngine.UI
             return interactableValue;
         }
         public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
-        public virtual void OnPointerDown(PointerEventData e) { }
+        public virtual void OnPointerDown(PointerEventData e) { if (IsInteractable()) Select(); }
         public virtual void OnPointerUp(PointerEventData e) { }
         public virtual void OnPointerEnter(PointerEventData e) { }
         public virtual void OnPointerExit(PointerEventData e) { }
@@ -440,9 +440,12 @@ namespace UnityEngine.UI
     }
     public class GraphicRaycaster : BaseRaycaster
     {
+        // The canvas's raycast-target graphics whose rectangle holds the position (world units are pixels).
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
-            if (ExecuteEvents.lastTarget != null) resultAppendList.Add(new RaycastResult { gameObject = ExecuteEvents.lastTarget });
+            foreach (Graphic g in GetComponentsInChildren<Graphic>())
+                if (g.raycastTarget && RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position))
+                    resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position });
         }
     }
     public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
