@@ -92,6 +92,7 @@ namespace UnityStub
             scenes.Clear(); SceneNames.Clear(); resources.Clear();
             lock (Log) Log.Clear();
             CameraFrame = null;
+            UnityEngine.XR.iOS.UnityARSessionNativeInterface.Reset();
             PlayerPrefs.Reload();
         }
 
@@ -246,6 +247,28 @@ namespace UnityStub
                             break;
                         }
                     case "set": Set(rest); break;
+                    case "keyboard": TouchScreenKeyboard.Type(rest); RunFrame(); break;
+                    case "scan":
+                        {
+                            string[] p = rest.Split(new[] { ' ' }, 2);
+                            Vuforia.TargetFinder.Scan(p[0], p.Length > 1 ? p[1] : "");
+                            RunFrame();
+                            break;
+                        }
+                    case "track":
+                        {
+                            string[] p = rest.Split(' ');
+                            Vuforia.TrackableBehaviour.Track(p[0], p[1] == "found");
+                            RunFrame();
+                            break;
+                        }
+                    case "plane":
+                        {
+                            float[] n = rest.Split(' ').Skip(1).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                            UnityEngine.XR.iOS.UnityARSessionNativeInterface.Plane(rest.Split(' ')[0], new Vector3(n[0], n[1], n[2]), n.Length > 4 ? new Vector3(n[3], 0, n[4]) : new Vector3(1, 0, 1));
+                            RunFrame();
+                            break;
+                        }
                     case "scene": SceneManager.LoadScene(rest); RunFrames(2); break;
                     case "tree": Output.Write(Tree(rest.Length == 0 ? null : rest)); break;
                     case "quit": Quit(); return false;

@@ -263,7 +263,17 @@ namespace UnityEngine
     public class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; }
     public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
     public class SphereCollider : Collider { public float radius { get; set; } = 0.5f; }
-    public class Rigidbody : Component { public bool isKinematic { get; set; } public bool useGravity { get; set; } = true; }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
+    }
+    public class Collision { }
+    public class TextMesh : Component { public string text { get; set; } = ""; }
 
     public class Light : Behaviour { public float intensity { get; set; } = 1; public Color color { get; set; } = Color.white; }
 
@@ -343,6 +353,11 @@ namespace UnityEngine
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Vector3 point { get; set; }
         public float distance { get; set; }
+    }
+    public struct LayerMask
+    {
+        static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        public static int NameToLayer(string layerName) { return Array.IndexOf(builtIn, layerName); }
     }
     public static class Physics
     {

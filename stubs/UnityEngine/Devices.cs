@@ -79,10 +79,12 @@ namespace UnityEngine
         public readonly string javaInterface;
         public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
     }
+    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
     public static class Handheld
     {
         public static void Vibrate() { UnityStub.Host.Print("[device] vibrate"); }
         public static void PlayFullScreenMovie(string path) { UnityStub.Host.Print("[device] movie " + path); }
+        public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { UnityStub.Host.Print("[device] movie " + path + " " + controlMode); }
     }
 }
 

@@ -37,6 +37,26 @@ namespace UnityEngine
         public float updateInterval { get; set; }
     }
 
+    // The on-screen keyboard: the host's `keyboard TEXT` types TEXT into the open one and presses Done.
+    public class TouchScreenKeyboard
+    {
+        public enum Status { Visible, Done, Canceled, LostFocus }
+        static TouchScreenKeyboard open;
+        public static bool hideInput { get; set; }
+        public string text { get; set; }
+        public bool active { get; set; }
+        public Status status { get; private set; }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure = false, bool alert = false, string textPlaceholder = "")
+        {
+            return open = new TouchScreenKeyboard { text = text, active = true };
+        }
+        internal static void Type(string text)
+        {
+            if (open == null || !open.active) { UnityStub.Host.Print("[host] keyboard: no keyboard is open"); return; }
+            open.text = text; open.status = Status.Done; open.active = false;
+        }
+    }
+
     public static class Input
     {
         internal static readonly HashSet<KeyCode> pendingDown = new HashSet<KeyCode>();

@@ -386,7 +386,29 @@ namespace UnityEngine.UI
         public bool childControlWidth { get; set; }
         public bool childControlHeight { get; set; }
     }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        // The active children side by side (a LayoutElement's preferred width, else the child's
+        // own width), with the spacing and the padding.
+        public float preferredWidth
+        {
+            get
+            {
+                float w = padding.left + padding.right;
+                int n = 0;
+                for (int i = 0; i < transform.childCount; i++)
+                {
+                    Transform c = transform.GetChild(i);
+                    if (!c.gameObject.activeSelf) continue;
+                    LayoutElement le = c.GetComponent<LayoutElement>();
+                    RectTransform rt = c as RectTransform;
+                    w += le != null && le.preferredWidth >= 0 ? le.preferredWidth : rt != null ? rt.sizeDelta.x : 0;
+                    n++;
+                }
+                return w + spacing * Math.Max(n - 1, 0);
+            }
+        }
+    }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class GridLayoutGroup : LayoutGroup
     {
