@@ -60,6 +60,7 @@ public class AlbumCommand : MonoBehaviour
         {
 
             directoryEntries = Directory.GetFileSystemEntries(fullpath);
+            System.Array.Sort(directoryEntries, System.StringComparer.Ordinal);  // 列表顺序由系统决定，按名称排序后照片在非照片项之后
             photosNumInAlbum = directoryEntries.Length;
             // Entries 0 to unImageInAPPPath are skipped; with unImageInAPPPath 1 and five entries,
             // items are made for indices 2, 3 and 4.

@@ -92,6 +92,8 @@ namespace UnityStub
             scenes.Clear(); SceneNames.Clear(); resources.Clear();
             lock (Log) Log.Clear();
             CameraFrame = null;
+            VoidAR.instance = null;
+            Application.streamingAssets = null;
             PlayerPrefs.Reload();
         }
 
@@ -247,6 +249,8 @@ namespace UnityStub
                         }
                     case "set": Set(rest); break;
                     case "scene": SceneManager.LoadScene(rest); RunFrames(2); break;
+                    case "camera": CameraFrame = new Texture2D(2, 2); CameraFrame.LoadImage(File.ReadAllBytes(rest)); RunFrame(); break;
+                    case "marker": VoidAR.SetFound(rest.Split(' ')[0], rest.EndsWith(" found")); RunFrame(); break;
                     case "tree": Output.Write(Tree(rest.Length == 0 ? null : rest)); break;
                     case "quit": Quit(); return false;
                     default: Print("[host] unknown command: " + cmd); break;
@@ -356,10 +360,10 @@ namespace UnityStub
             {
                 GameObject go = Need(p[0]);
                 dot = p[1].LastIndexOf('.');
-                type = FindType(p[1].Substring(0, dot), true);
+                type = p[1].StartsWith("GameObject.") ? typeof(GameObject) : FindType(p[1].Substring(0, dot), true);
                 member = p[1].Substring(dot + 1);
                 value = p.Length > 2 ? p[2] : "";
-                target = go.GetComponent(type);
+                target = type == typeof(GameObject) ? go : go.GetComponent(type);
                 if (target == null) throw new ArgumentException(p[0] + " has no " + type.Name);
             }
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
@@ -367,6 +371,16 @@ namespace UnityStub
             PropertyInfo prop = f == null ? type.GetProperty(member, flags) : null;
             if (f == null && prop == null) throw new ArgumentException(type.Name + " has no member " + member);
             Type mt = f != null ? f.FieldType : prop.PropertyType;
+            if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(mt))
+            {
+                // an inspector call: set PATH Button.onClick TARGET Type.Method [ARG]
+                string[] c = value.Split(new[] { ' ' }, 3);
+                Component comp = Need(c[0]).GetComponent(FindType(c[1].Substring(0, c[1].LastIndexOf('.')), true));
+                MethodInfo m = comp.GetType().GetMethod(c[1].Substring(c[1].LastIndexOf('.') + 1));
+                object[] args = m.GetParameters().Select(x => Convert(c[2], x.ParameterType)).ToArray();
+                ((UnityEngine.Events.UnityEventBase)(f != null ? f.GetValue(target) : prop.GetValue(target))).listeners.Add((UnityEngine.Events.UnityAction)(() => m.Invoke(comp, args)));
+                return;
+            }
             object v = Convert(value, mt);
             if (f != null) f.SetValue(target, v); else prop.SetValue(target, v);
         }
@@ -434,6 +448,7 @@ namespace UnityStub
                 else if (c is Toggle) sb.Append(((Toggle)c).isOn ? " on" : " off");
                 else if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" texture ").Append(((RawImage)c).texture.width).Append("x").Append(((RawImage)c).texture.height);
                 else if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite ").Append(((Image)c).sprite.texture.width).Append("x").Append(((Image)c).sprite.texture.height);
+                if (c is Graphic && ((Graphic)c).color != Color.white) sb.Append(" color ").Append(((Graphic)c).color.r).Append(",").Append(((Graphic)c).color.g).Append(",").Append(((Graphic)c).color.b);
             }
             sb.AppendLine();
             foreach (Transform ch in go.transform.children.ToList())

@@ -12,6 +12,8 @@ namespace UnityEngine
     public enum TextureWrapMode { Repeat, Clamp, Mirror }
     public enum SpriteMeshType { FullRect, Tight }
 
+    public static class GL { public static void InvalidateState() { } }
+
     public class Texture : Object
     {
         public virtual int width { get; set; }
@@ -19,6 +21,7 @@ namespace UnityEngine
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
         public int anisoLevel { get; set; }
+        public IntPtr GetNativeTexturePtr() { return new IntPtr(GetInstanceID()); }
     }
 
     public class Texture2D : Texture

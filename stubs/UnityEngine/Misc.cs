@@ -60,7 +60,9 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return UnityStub.Host.Platform; } }
         public static string persistentDataPath { get { return UnityStub.Host.DataPath; } }
         public static string temporaryCachePath { get { return Path.Combine(UnityStub.Host.DataPath, "cache"); } }
-        public static string streamingAssetsPath { get { return Path.Combine(UnityStub.Host.DataPath, "StreamingAssets"); } }
+        // Android's is a URL that WWW reads; a scene's `set UnityEngine.Application.streamingAssetsPath URL` points it at a server.
+        internal static string streamingAssets;
+        public static string streamingAssetsPath { get { return streamingAssets ?? Path.Combine(UnityStub.Host.DataPath, "StreamingAssets"); } private set { streamingAssets = value; } }
         public static string dataPath { get { return UnityStub.Host.DataPath; } }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.LinuxEditor; } }

@@ -94,7 +94,10 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) list.Add(c);
             }
-            return list.ToArray();
+            // as in Unity, the array is of the type asked for, so (Marker[])FindObjectsOfType(typeof(Marker)) holds
+            Array a = Array.CreateInstance(type, list.Count);
+            Array.Copy(list.ToArray(), a, list.Count);
+            return (Object[])a;
         }
     }
 
@@ -149,6 +152,7 @@ namespace UnityEngine
             Runtime.RefreshTree(this);
         }
         [Obsolete] public bool active { get { return activeSelf; } set { SetActive(value); } }
+        [Obsolete] public void SetActiveRecursively(bool state) { foreach (Transform t in transform.children.ToList()) t.gameObject.SetActiveRecursively(state); SetActive(state); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
