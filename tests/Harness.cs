@@ -52,3 +52,16 @@ public abstract class Harness : IDisposable
         try { Directory.Delete(Root, true); } catch (IOException) { }
     }
 }
+
+static class TestPaths
+{
+    public static string Repo
+    {
+        get
+        {
+            string d = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(d, "Game.csproj"))) d = Path.GetDirectoryName(d);
+            return d;
+        }
+    }
+}

@@ -93,6 +93,8 @@ namespace UnityStub
             lock (Log) Log.Clear();
             CameraFrame = null;
             UnityEngine.XR.iOS.UnityARSessionNativeInterface.Reset();
+            VoidAR.instance = null;
+            Application.streamingAssets = null;
             PlayerPrefs.Reload();
         }
 
@@ -270,6 +272,8 @@ namespace UnityStub
                             break;
                         }
                     case "scene": SceneManager.LoadScene(rest); RunFrames(2); break;
+                    case "camera": CameraFrame = new Texture2D(2, 2); CameraFrame.LoadImage(File.ReadAllBytes(rest)); RunFrame(); break;
+                    case "marker": VoidAR.SetFound(rest.Split(' ')[0], rest.EndsWith(" found")); RunFrame(); break;
                     case "tree": Output.Write(Tree(rest.Length == 0 ? null : rest)); break;
                     case "quit": Quit(); return false;
                     default: Print("[host] unknown command: " + cmd); break;
@@ -408,12 +412,21 @@ namespace UnityStub
             PropertyInfo prop = f == null ? type.GetProperty(member, flags) : null;
             if (f == null && prop == null) throw new ArgumentException(type.Name + " has no member " + member);
             Type mt = f != null ? f.FieldType : prop.PropertyType;
-            if (typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(mt))
+            if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(mt))
             {
-                // a call wired in the inspector: "PATH METHOD" sends METHOD to the object at PATH
-                string[] call = value.Split(' ');
-                GameObject receiver = Need(call[0]);
-                ((UnityEngine.Events.UnityEvent)(f != null ? f.GetValue(target) : prop.GetValue(target))).AddListener(() => receiver.SendMessage(call[1]));
+                // a call wired in the inspector: "TARGET METHOD" sends METHOD to TARGET; "TARGET Type.Method [ARG]" calls it
+                string[] c = value.Split(new[] { ' ' }, 3);
+                var ev = (UnityEngine.Events.UnityEventBase)(f != null ? f.GetValue(target) : prop.GetValue(target));
+                if (!c[1].Contains("."))
+                {
+                    GameObject receiver = Need(c[0]);
+                    ev.listeners.Add((UnityEngine.Events.UnityAction)(() => receiver.SendMessage(c[1])));
+                    return;
+                }
+                Component comp = Need(c[0]).GetComponent(FindType(c[1].Substring(0, c[1].LastIndexOf('.')), true));
+                MethodInfo m = comp.GetType().GetMethod(c[1].Substring(c[1].LastIndexOf('.') + 1));
+                object[] args = m.GetParameters().Select(x => Convert(c[2], x.ParameterType)).ToArray();
+                ev.listeners.Add((UnityEngine.Events.UnityAction)(() => m.Invoke(comp, args)));
                 return;
             }
             object v = Convert(value, mt);
@@ -484,6 +497,7 @@ namespace UnityStub
                 else if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" texture ").Append(((RawImage)c).texture.width).Append("x").Append(((RawImage)c).texture.height);
                 else if (c is ScrollRect) sb.Append(" scroll ").Append(((ScrollRect)c).normalizedPosition);
                 else if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite ").Append(((Image)c).sprite.texture.width).Append("x").Append(((Image)c).sprite.texture.height);
+                if (c is Graphic && ((Graphic)c).color != Color.white) sb.Append(" color ").Append(((Graphic)c).color.r).Append(",").Append(((Graphic)c).color.g).Append(",").Append(((Graphic)c).color.b);
             }
             sb.AppendLine();
             foreach (Transform ch in go.transform.children.ToList())

@@ -133,7 +133,7 @@ namespace UnityEngine
         internal byte[] data;
         internal static readonly List<AssetBundle> loadedBundles = new List<AssetBundle>();
         public bool isStreamedSceneAssetBundle { get { return false; } }
-        public Object mainAsset { get { return LoadAsset(name); } }
+        public Object mainAsset { get { return LoadAsset(Path.GetFileNameWithoutExtension(name)); } }
         static AssetBundle Open(byte[] data, string name)
         {
             if (data == null || data.Length == 0) { Debug.LogError("Failed to decompress data for the AssetBundle"); return null; }
