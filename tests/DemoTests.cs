@@ -103,13 +103,3 @@ public class DemoTests : Harness
         Assert.False(VoidAR.GetInstance().isMarkerExist(Server.Url + "StreamingAssets/1yuan.jpg"));
     }
 }
-
-// The example's scene table, its server address pointed at the test's server stand-in.
-static class SceneTable
-{
-    public static void Load(string folder, string serverUrl)
-    {
-        foreach (string f in Directory.GetFiles(Path.Combine(TestPaths.Repo, "player", folder), "*.scene").OrderBy(f => f, StringComparer.Ordinal))
-            Host.DefineScene(Path.GetFileNameWithoutExtension(f), File.ReadAllLines(f).Select(l => l.Replace("http://127.0.0.1:8080/", serverUrl)));
-    }
-}

@@ -164,8 +164,8 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
 
             _storePanel = storePanelObj;
-            ClientStartManager.ClientStartManager.panelListAnd.Add(_storePanel);
-            ClientStartManager.ClientStartManager.ShowOcclusion(_storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend2").gameObject);//开启门帘效果
+            ClientStartManager.panelListAnd.Add(_storePanel);
+            ClientStartManager.ShowOcclusion(_storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend2").gameObject);//开启门帘效果
             //获取默认TopBar高度
             TopBarheight = _storePanel.transform.Find("TopBar").GetComponent<RectTransform>().sizeDelta.y;
             AllRoot = _storePanel.transform.Find("ScrollAll/Viewport/Content").gameObject;
@@ -210,8 +210,8 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
 
             _storePanel = storePanelObj;
-            ClientStartManager.ClientStartManager.panelListAnd.Add(_storePanel);
-            ClientStartManager.ClientStartManager.ShowOcclusion(_storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend2").gameObject);//开启门帘效果
+            ClientStartManager.panelListAnd.Add(_storePanel);
+            ClientStartManager.ShowOcclusion(_storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend2").gameObject);//开启门帘效果
             //获取默认TopBar高度
             TopBarheight = _storePanel.transform.Find("TopBar").GetComponent<RectTransform>().sizeDelta.y;
             AllRoot = _storePanel.transform.Find("ScrollAll/Viewport/Content").gameObject;
@@ -256,7 +256,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
 
             _storePanel = storePanelObj;
-            ClientStartManager.ClientStartManager.panelListAnd.Add(_storePanel);
+            ClientStartManager.panelListAnd.Add(_storePanel);
 
             _storeRecommendRoot = _storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend/Recommend").gameObject;
             Btn_information = _storePanel.transform.Find("ScrollAll/Viewport/Content/ScrollBanner/TopBar/Btn_Logo/Logo").gameObject;
@@ -714,7 +714,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 CompanyinformationPanel.transform.Find("Scroll View/Viewport/Content/BlankItem").SetSiblingIndex(CompanyinformationPanel.transform.Find("Scroll View/Viewport/Content").childCount - 1);
                 CompanyinformationPanel.transform.Find("Scroll View/Viewport/Content/BlankItemiPhoneX").SetSiblingIndex(CompanyinformationPanel.transform.Find("Scroll View/Viewport/Content").childCount - 1);
             });
-            ClientStartManager.ClientStartManager.panelListAnd.Add(CompanyinformationPanel);
+            ClientStartManager.panelListAnd.Add(CompanyinformationPanel);
 
 
 
@@ -768,7 +768,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             ShareInformationPanel = GameObject.Instantiate(ShareInformationPanel);
             ShareInformationPanel.transform.SetParent(CompanyinformationPanel.transform.parent);
             ShareInformationPanel.FullParent();
-            ClientStartManager.ClientStartManager.panelListAnd.Add(ShareInformationPanel);
+            ClientStartManager.panelListAnd.Add(ShareInformationPanel);
             UGUIEventModule.UGUIEventListener.Get(ShareInformationPanel).onClick = ExitShareInformationPanel;
             ShareInformationPanel.transform.Find("SharePanel/Btnshare1").GetComponent<Image>().color = Color.grey;
             ShareInformationPanel.transform.Find("SharePanel/Btnshare2").GetComponent<Image>().color = Color.grey;
@@ -811,7 +811,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         public void ExitShareInformationPanel(GameObject go)
         {
             Destroy(ShareInformationPanel);
-            ClientStartManager.ClientStartManager.panelListAnd.Remove(ShareInformationPanel);
+            ClientStartManager.panelListAnd.Remove(ShareInformationPanel);
         }
         #endregion
         public void OnSearchClick(GameObject go)
@@ -850,7 +850,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 Btn_ClearInput = _searchModule.transform.Find("SearchBar/Btn_ClearInput").gameObject;
                 Btn_CleanHistory = _searchModule.transform.Find("SearchExecutionPanel/SearchHistorySet").gameObject;
 
-                ClientStartManager.ClientStartManager.panelListAnd.Add(_searchModule);
+                ClientStartManager.panelListAnd.Add(_searchModule);
                 UGUIEventModule.UGUIEventListener.Get(Btn_CleanHistory.transform.Find("Btn_CleanHistory").gameObject).onClick = DestroySearchHistory;
                 UGUIEventModule.UGUIEventListener.Get(Btn_Search).onClick = OnSearchBtnClick;
                 UGUIEventModule.UGUIEventListener.Get(Btn_ClearInput).onClick = OnClearInput;
@@ -872,7 +872,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 Btn_CleanHistory.transform.Find("Btn_CleanHistory").gameObject.SetActive(true);
             }
             _searchModule.SetActive(true);
-            ClientStartManager.ClientStartManager.panelListAnd.Add(_searchModule);
+            ClientStartManager.panelListAnd.Add(_searchModule);
             SearchExecutionPanel.SetActive(true);
             SearchContentFailurePanel.SetActive(false);
             SearchContentSuccessPanel.SetActive(false);
@@ -947,7 +947,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         public void OnSearchBack(GameObject go)
         {
             _searchModule.SetActive(false);
-            ClientStartManager.ClientStartManager.panelListAnd.Remove(_searchModule);
+            ClientStartManager.panelListAnd.Remove(_searchModule);
             //保持原有页面状态--因为没写关闭就是返回键,所以不用分开
             if (GlobalData.CurrentState == "AssetStore")
             {
@@ -993,7 +993,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 InitSearch();
             }
             _searchModule.SetActive(true);
-            ClientStartManager.ClientStartManager.panelListAnd.Add(_searchModule);
+            ClientStartManager.panelListAnd.Add(_searchModule);
             SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
             SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("search_value", req);
             SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("business_user_id", GlobalData.BusinessID);
@@ -1716,7 +1716,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             CompilationDetailsPanel = go1;
 
             Debug.Log("go.name:" + go.name);
-            ClientStartManager.ClientStartManager.panelListAnd.Add(CompilationDetailsPanel);
+            ClientStartManager.panelListAnd.Add(CompilationDetailsPanel);
             string col_id = GetId(go.name);
             if (!CompilationDetailInfo.ContainsKey(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails))
             {
@@ -1831,13 +1831,13 @@ namespace Assets.Script.Modules.AssetStoreModule
                 if (GlobalData.CurrentState != "AssetStore")
                 {
                     _storePanel.SetActive(false);
-                    ClientStartManager.ClientStartManager.panelListAnd.Remove(_storePanel);
+                    ClientStartManager.panelListAnd.Remove(_storePanel);
                 }
             }
             else if (isShow)
             {
                 _storePanel.SetActive(true);
-                ClientStartManager.ClientStartManager.panelListAnd.Add(_storePanel);
+                ClientStartManager.panelListAnd.Add(_storePanel);
             }
         }
         public void OnApplicationQuit()

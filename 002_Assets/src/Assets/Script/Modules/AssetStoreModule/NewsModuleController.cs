@@ -127,7 +127,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
             else if (GameObject.Find("TableBarView"))
             {
-                GameObject.Find("TableBarViewBG/Toggle_News/RedPoint").SetActive(false);
+                GameObject.Find("TableBarViewBG/Toggle_News").transform.Find("RedPoint").gameObject.SetActive(false);
             }
         }
         

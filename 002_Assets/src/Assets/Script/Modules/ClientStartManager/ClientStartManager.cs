@@ -53,7 +53,7 @@ namespace Assets.Script.Modules.ClientStartManager
             LoadedPicturesData.Instance.Init();
             ShareController.Instance.Init();
             ScenesModuleController.Instance.Init();
-            EnterBusiness(PlayerPrefs.GetString("BusinessID"), "0");
+            EnterBusiness(PlayerPrefs.GetString("BusinessID"), "0", true);
         }
 
         void Update()
@@ -67,9 +67,9 @@ namespace Assets.Script.Modules.ClientStartManager
         }
 
         /// <summary>
-        /// 进入商家：没有商家识别码时进入平台商店，否则向服务器确认入口，"401" 为拒绝
+        /// 进入商家：没有商家识别码时进入平台商店，否则向服务器确认入口，"401" 为拒绝（启动时改为进入平台商店）
         /// </summary>
-        private static void EnterBusiness(string sign, string entry)
+        private static void EnterBusiness(string sign, string entry, bool atStart)
         {
             if (string.IsNullOrEmpty(sign))
             {
@@ -88,8 +88,8 @@ namespace Assets.Script.Modules.ClientStartManager
                 {
                     PromptModuleController.Instance.PromptMessage.Enqueue("无法进入该商家");
                     PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
-                    if (GlobalData.CurrentState == "None")
-                        EnterBusiness(string.Empty, entry);
+                    if (atStart)
+                        EnterBusiness(string.Empty, entry, true);
                     return;
                 }
                 BusinessId[] business = JsonMapper.ToObject<BusinessId[]>(www.text);
@@ -108,7 +108,7 @@ namespace Assets.Script.Modules.ClientStartManager
         {
             if (!text.Contains("?") || !text.Contains("="))
                 return;
-            EnterBusiness(text.Split('=')[1], entry);
+            EnterBusiness(text.Split('=')[1], entry, false);
         }
 
         public static void ClearList()

@@ -22,6 +22,7 @@ using Assets.Script.Modules.SLamModule;
 using Assets.Script.Modules.CommonModule;
 using Assets.Script.Modules.ScenesModule;
 using Vuforia;
+using Image = UnityEngine.UI.Image;
 
 namespace Assets.Script.Modules.ImageTrackinModule
 {

@@ -1,0 +1,87 @@
+using UnityEngine;
+
+/// <summary>
+/// AR 场景中当前选中模型的操作：单指拖动按当前模式移动、缩放或旋转模型，
+/// 位置指示（LocationDisplayCanvas）跟随选中的模型
+/// </summary>
+public class ModelController : MonoBehaviour
+{
+    public static ModelController Instance;
+
+    public bool isMove;
+    public bool isScale;
+    public bool isRotate;
+    /// <summary>当前操作的模型</summary>
+    public GameObject activeObj;
+    /// <summary>选中模型的位置指示</summary>
+    public GameObject LocationDisplayCanvas;
+
+    public float moveSpeed = 0.002f;
+    public float rotateSpeed = 0.5f;
+    public float scaleSpeed = 0.005f;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this)
+            Instance = null;
+    }
+
+    /// <summary>
+    /// 选中模型，位置指示移到模型下
+    /// </summary>
+    public void Select(GameObject obj)
+    {
+        activeObj = obj;
+        if (LocationDisplayCanvas != null)
+        {
+            LocationDisplayCanvas.transform.SetParent(obj.transform, false);
+            LocationDisplayCanvas.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// 取消选中
+    /// </summary>
+    public void CancelActive()
+    {
+        activeObj = null;
+        isMove = isScale = isRotate = false;
+        if (LocationDisplayCanvas != null)
+        {
+            LocationDisplayCanvas.transform.SetParent(null);
+            LocationDisplayCanvas.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// 删除选中的模型
+    /// </summary>
+    public void DeleteObject()
+    {
+        GameObject obj = activeObj;
+        CancelActive();
+        if (obj != null)
+            Destroy(obj);
+    }
+
+    void Update()
+    {
+        if (activeObj == null || Input.touchCount != 1)
+            return;
+        Touch touch = Input.GetTouch(0);
+        if (touch.phase != TouchPhase.Moved)
+            return;
+        Vector2 delta = touch.deltaPosition;
+        if (isMove)
+            activeObj.transform.position += new Vector3(delta.x, 0, delta.y) * moveSpeed;
+        else if (isRotate)
+            activeObj.transform.Rotate(0, -delta.x * rotateSpeed, 0, Space.World);
+        else if (isScale)
+            activeObj.transform.localScale *= Mathf.Max(0.1f, 1 + delta.y * scaleSpeed);
+    }
+}
