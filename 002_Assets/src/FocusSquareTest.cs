@@ -59,7 +59,6 @@ public class FocusSquareTest : MonoBehaviour
     private void AnchorAdded(ARPlaneAnchor anchor)
     {
         UnityARSessionNativeInterface.ARAnchorAddedEvent -= AnchorAdded;
-        IsShowOcen = false;
         if (planePrefab == null)
             return;
         if (occlusionPlane == null)
@@ -87,6 +86,7 @@ public class FocusSquareTest : MonoBehaviour
         if (!foundPlane)
         {
             foundPlane = true;
+            IsShowOcen = false;
             ARKitSLamModuleController.Instance.FoundPlaneSucc();
         }
     }

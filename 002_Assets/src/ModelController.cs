@@ -1,4 +1,6 @@
+using Assets.Script.Modules.SLamModule;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// AR 场景中当前选中模型的操作：单指拖动按当前模式移动、缩放或旋转模型，
@@ -32,7 +34,7 @@ public class ModelController : MonoBehaviour
     }
 
     /// <summary>
-    /// 选中模型，位置指示移到模型下
+    /// 选中模型，位置指示移到模型下，显示模型操作面板
     /// </summary>
     public void Select(GameObject obj)
     {
@@ -42,10 +44,11 @@ public class ModelController : MonoBehaviour
             LocationDisplayCanvas.transform.SetParent(obj.transform, false);
             LocationDisplayCanvas.SetActive(true);
         }
+        ARKitSLamModuleController.Instance.Operation.SetActive(true);
     }
 
     /// <summary>
-    /// 取消选中
+    /// 取消选中，隐藏模型操作面板
     /// </summary>
     public void CancelActive()
     {
@@ -56,6 +59,7 @@ public class ModelController : MonoBehaviour
             LocationDisplayCanvas.transform.SetParent(null);
             LocationDisplayCanvas.SetActive(false);
         }
+        ARKitSLamModuleController.Instance.Operation.SetActive(false);
     }
 
     /// <summary>
@@ -80,8 +84,14 @@ public class ModelController : MonoBehaviour
         if (isMove)
             activeObj.transform.position += new Vector3(delta.x, 0, delta.y) * moveSpeed;
         else if (isRotate)
+        {
             activeObj.transform.Rotate(0, -delta.x * rotateSpeed, 0, Space.World);
+            ARKitSLamModuleController.Instance.Lable_rotation.GetComponent<Text>().text = Mathf.CeilToInt(activeObj.transform.localEulerAngles.y * 1) + "°";
+        }
         else if (isScale)
+        {
             activeObj.transform.localScale *= Mathf.Max(0.1f, 1 + delta.y * scaleSpeed);
+            ARKitSLamModuleController.Instance.Lable_scale.GetComponent<Text>().text = Mathf.CeilToInt(activeObj.transform.localScale.x * 100) + "%";
+        }
     }
 }

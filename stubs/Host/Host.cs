@@ -271,6 +271,17 @@ namespace UnityStub
                             RunFrame();
                             break;
                         }
+                    case "touch":
+                        {
+                            // a one-finger swipe from the screen's centre by DX DY: began, moved, ended
+                            string[] p = rest.Split(' ');
+                            var d = new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture));
+                            var c = new Vector2(ScreenWidth / 2, ScreenHeight / 2);
+                            Touch(new UnityEngine.Touch { phase = TouchPhase.Began, position = c });
+                            Touch(new UnityEngine.Touch { phase = TouchPhase.Moved, position = c + d, deltaPosition = d });
+                            Touch(new UnityEngine.Touch { phase = TouchPhase.Ended, position = c + d });
+                            break;
+                        }
                     case "scene": SceneManager.LoadScene(rest); RunFrames(2); break;
                     case "camera": CameraFrame = new Texture2D(2, 2); CameraFrame.LoadImage(File.ReadAllBytes(rest)); RunFrame(); break;
                     case "marker": VoidAR.SetFound(rest.Split(' ')[0], rest.EndsWith(" found")); RunFrame(); break;

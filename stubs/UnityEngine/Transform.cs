@@ -66,7 +66,8 @@ namespace UnityEngine
                 Transform next = t.children.FirstOrDefault(c => c.go.name == part && !c.destroyed);
                 if (next == null)
                 {
-                    if (!go.placeholder) return null;
+                    // a server id ("101", "7|12") names an item the code adds, never a prefab's art
+                    if (!go.placeholder || part.All(ch => char.IsDigit(ch) || ch == '|')) return null;
                     var created = new GameObject(part);
                     created.placeholder = true;
                     created.transform.SetParent(t, false);
@@ -156,7 +157,13 @@ namespace UnityEngine
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        Vector2 size = new Vector2(100, 100);
+        // a root screen-space canvas is sized to the screen, as Unity drives it
+        public Vector2 sizeDelta
+        {
+            get { Canvas c = parentT == null ? gameObject.GetComponents<Canvas>().FirstOrDefault() : null; return c != null && c.renderMode != RenderMode.WorldSpace ? new Vector2(Screen.width, Screen.height) / c.scaleFactor : size; }
+            set { size = value; }
+        }
         public Vector2 anchoredPosition
         {
             get { return new Vector2(localPosition.x, localPosition.y); }

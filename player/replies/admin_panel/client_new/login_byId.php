@@ -1,0 +1,1 @@
+[{"user_id":"5","user_name":"小明","user_img":"1","user_sign":""}]

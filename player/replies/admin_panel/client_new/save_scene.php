@@ -1,0 +1,1 @@
+[{"scene_id":"31","scene_img":"scene/31.jpg"}]
