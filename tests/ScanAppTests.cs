@@ -99,8 +99,8 @@ public class ScanAppTests : Harness
 
         Reply("SearchVersion.txt", "1.0");
         Start();
+        Assert.True(WaitFor(() => Requests.Count == 1));
         Host.Wait(0.3);
-        Assert.Single(Requests);
         Assert.False(Shown("UI/Update"));
 
         Reply("SearchVersion.txt", "1.1");
