@@ -67,7 +67,7 @@ namespace UnityStub
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 string word = line.Split(' ')[0];
-                if (word == "new" || word == "add" || word == "set") Execute(line);
+                if (word == "new" || word == "add" || word == "set" || word == "prefab") Execute(line);
                 else foreach (string type in line.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
                         new GameObject(type).AddComponent(FindType(type, true));
             }
@@ -249,6 +249,28 @@ namespace UnityStub
                             break;
                         }
                     case "set": Set(rest); break;
+                    case "prefab":
+                        {
+                            // prefab RESOURCE[:CHILD/PATH][/] [COMPONENT ...]: what the missing art holds, made before the
+                            // code loads it; a closing '/' says that the object's art children are all made
+                            string[] p = Split(rest, int.MaxValue), r = p[0].Split(new[] { ':' }, 2);
+                            Transform t = ((GameObject)LoadResource(r[0], typeof(GameObject))).transform;
+                            if (r.Length > 1) t = t.Find(r[1]);
+                            t.gameObject.childrenMade |= p[0].EndsWith("/");
+                            foreach (string c in p.Skip(1)) if (t.gameObject.GetComponents(FindType(c, true)).Length == 0) t.gameObject.AddComponent(FindType(c, true));
+                            break;
+                        }
+                    case "touch":
+                        {
+                            // touch X,Y,DX,DY,PHASE ...: one frame with these fingers on the screen
+                            Touch(rest.Split(' ').Select((f, i) =>
+                            {
+                                string[] n = f.Split(',');
+                                Func<int, float> at = k => float.Parse(n[k], CultureInfo.InvariantCulture);
+                                return new UnityEngine.Touch { fingerId = i, position = new Vector2(at(0), at(1)), deltaPosition = new Vector2(at(2), at(3)), phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), n[4], true), tapCount = 1 };
+                            }).ToArray());
+                            break;
+                        }
                     case "keyboard": TouchScreenKeyboard.Type(rest); RunFrame(); break;
                     case "scan":
                         {
@@ -499,6 +521,10 @@ namespace UnityStub
                 else if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite ").Append(((Image)c).sprite.texture.width).Append("x").Append(((Image)c).sprite.texture.height);
                 if (c is Graphic && ((Graphic)c).color != Color.white) sb.Append(" color ").Append(((Graphic)c).color.r).Append(",").Append(((Graphic)c).color.g).Append(",").Append(((Graphic)c).color.b);
             }
+            Transform tr = go.transform;
+            if (tr.localPosition != Vector3.zero) sb.Append(" at ").Append(tr.localPosition);
+            if (tr.localRotation != Quaternion.identity) sb.Append(" turned ").Append(tr.localEulerAngles);
+            if (tr.localScale != Vector3.one) sb.Append(" scale ").Append(tr.localScale);
             sb.AppendLine();
             foreach (Transform ch in go.transform.children.ToList())
                 if (!ch.destroyed) Tree(ch.gameObject, depth + 1, sb);

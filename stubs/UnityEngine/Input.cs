@@ -82,7 +82,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) { return down.Contains(KeyCode.Mouse0 + b); }
         public static bool GetMouseButtonUp(int b) { return down.Contains(KeyCode.Mouse0 + b); }
         public static bool GetButtonDown(string name) { return false; }
-        public static float GetAxis(string name) { return 0; }
+        // as on a phone: the mouse axes follow the first finger (pixels times Unity's default sensitivity 0.1)
+        public static float GetAxis(string name) { return current.Length == 0 ? 0 : name == "Mouse X" ? current[0].deltaPosition.x * 0.1f : name == "Mouse Y" ? current[0].deltaPosition.y * 0.1f : 0; }
         public static bool anyKeyDown { get { return down.Count > 0; } }
         public static bool anyKey { get { return down.Count > 0; } }
         public static Vector3 mousePosition { get { return mouse; } }

@@ -1,6 +1,6 @@
 // Stand-ins for WWW, WWWForm and UnityWebRequest: real HTTP (GET, and POST with form fields)
 // through HttpClient; file:// addresses read the file. AssetBundle: a bundle file stands for
-// itself and its assets are blank placeholders named as asked for.
+// itself and its assets are blank placeholders named as asked for (a model also has a renderer).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -156,7 +156,10 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type)
         {
             if (destroyed) return null;
-            return UnityStub.Host.Placeholder(name, type);
+            Object asset = UnityStub.Host.Placeholder(name, type);
+            // a model: a blank object that renders
+            if (asset is GameObject) ((GameObject)asset).AddComponent<MeshRenderer>();
+            return asset;
         }
         public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name) }; }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }

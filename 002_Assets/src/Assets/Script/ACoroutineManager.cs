@@ -6,7 +6,8 @@ using UnityEngine;
 namespace Assets.Script
 {
     /// <summary>
-    /// 协程任务管理：任务结束后把它最后 yield 的值（通常是 WWW）交给回调
+    /// 协程任务管理：任务结束后把它最后 yield 的值（通常是 WWW）交给回调；
+    /// 同一个任务再次启动时不重跑，等它结束后把同一个结果交给回调
     /// </summary>
     public static class ACoroutineManager
     {
@@ -16,6 +17,7 @@ namespace Assets.Script
 
         private static CoroutineRunner runner;
         private static readonly Dictionary<IEnumerator, Coroutine> tasks = new Dictionary<IEnumerator, Coroutine>();
+        private static readonly Dictionary<IEnumerator, object> results = new Dictionary<IEnumerator, object>();
 
         private static CoroutineRunner Runner
         {
@@ -44,10 +46,19 @@ namespace Assets.Script
         private static IEnumerator RunTask(IEnumerator task, Action<object> callback)
         {
             object last = null;
-            while (task.MoveNext())
+            if (tasks.ContainsKey(task))
             {
-                last = task.Current;
-                yield return last;
+                while (!results.ContainsKey(task))
+                    yield return null;
+            }
+            if (!results.TryGetValue(task, out last))
+            {
+                while (task.MoveNext())
+                {
+                    last = task.Current;
+                    yield return last;
+                }
+                results[task] = last;
             }
             tasks.Remove(task);
             if (callback != null)
@@ -68,6 +79,7 @@ namespace Assets.Script
         public static void StopAllCoroutineTask()
         {
             tasks.Clear();
+            results.Clear();
             if (runner != null)
                 runner.StopAllCoroutines();
         }

@@ -1001,6 +1001,10 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                              }
                          }
                      }
+                     if (askcount == 0)
+                     {
+                         StartCoroutine(DeletePlaceHolder(commentsListDatas.Length));
+                     }
                      if (CommentParent != null)
                      {
                          DetailsParent.transform.Find("Recommend2").gameObject.SetActive(false);
@@ -1220,7 +1224,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 {
                     FabulousNumber fabulousNumber = JsonMapper.ToObject<FabulousNumber>(www.text);
                     Debug.Log(("成功"));
-                    text.text = www.text;
+                    text.text = fabulousNumber.likes.ToString();
                 }
                 ChangeToggleState(go, true);
             });
@@ -1799,8 +1803,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             }
             else
             {
-                Transform recommendRoot = AssetStoreModuleControllerBusinessNew.Instance._storeRecommendRoot.transform;
-                for (int i = 0; i < recommendRoot.childCount; i++)
+                Transform recommendRoot = AssetStoreModuleControllerBusinessNew.Instance._storeRecommendRoot == null ? null : AssetStoreModuleControllerBusinessNew.Instance._storeRecommendRoot.transform;
+                for (int i = 0; recommendRoot != null && i < recommendRoot.childCount; i++)
                 {
                     if (recommendRoot.GetChild(i).name == productId)
                     {
@@ -1848,6 +1852,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 {
                     ResourcesListModuleController.Instance.ShowEntry(false);
                 }
+                ClientStartManager.ClientStartManager.panelListAnd.Remove(ResourcesDetailsCommentsPanel);
                 DestroyImmediate(ResourcesDetailsCommentsPanel);
                 if (AssetStoreModuleControllerBusiness.Instance && AssetStoreModuleControllerBusiness.Instance.themeResourceBtnState != null)
                 {

@@ -940,6 +940,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 WTMonoSingleton<ResourcesListModuleController>.Instance.ShowEntry(false); ;
             }
             WTMonoSingleton<ResourcesListModuleController>.Instance.uistateHandle -= ResourcesDetailsCommentsBusinesUI;
+            ClientStartManager.ClientStartManager.panelListAnd.Remove(ResourcesDetailsCommentsPanel);
             UnityEngine.Object.DestroyImmediate(ResourcesDetailsCommentsPanel);
             if (WTMonoSingleton<AssetStoreModuleControllerBusiness>.Instance != null && WTMonoSingleton<AssetStoreModuleControllerBusiness>.Instance.themeResourceBtnState != null)
             {
