@@ -202,7 +202,7 @@ namespace UnityEngine.EventSystems
                 ExecuteHierarchy(target, ev, pointerUpHandler);
                 if (clickHandler != null) Execute(clickHandler, ev, pointerClickHandler);
                 lastClicked = target; lastClickTime = now;
-                return down != null || clickHandler != null;
+                return (object)down != null || (object)clickHandler != null;   // the tap may destroy them
             }
             finally { pointerOverUI = false; }
         }
