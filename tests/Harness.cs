@@ -29,6 +29,11 @@ public abstract class Harness : IDisposable
         Host.Platform = UnityEngine.RuntimePlatform.Android;
         GlobalData.SeverAddress = Server.Url;
         GlobalData.StorageAddress = Server.Url;
+        // The static data as a new process has it.
+        GlobalData.UserName = "";
+        GlobalData.CurrentState = "None";
+        GlobalData.Message = "";
+        Assets.Script.NetWorkManagerModule.NetWorkManagerModuleController.formQueue.Clear();
     }
 
     // A reply file of the server stand-in; "path@field=value" answers only that form value.

@@ -67,7 +67,7 @@ namespace UnityEngine
                 if (next == null)
                 {
                     // a server id ("101", "7|12") names an item the code adds, never a prefab's art
-                    if (!go.placeholder || part.All(ch => char.IsDigit(ch) || ch == '|')) return null;
+                    if (!go.placeholder || t.go.childrenMade || part.All(ch => char.IsDigit(ch) || ch == '|')) return null;
                     var created = new GameObject(part);
                     created.placeholder = true;
                     created.transform.SetParent(t, false);
