@@ -66,7 +66,8 @@ namespace UnityEngine
                 Transform next = t.children.FirstOrDefault(c => c.go.name == part && !c.destroyed);
                 if (next == null)
                 {
-                    if (!go.placeholder) return null;
+                    // a server id ("101", "7|12") names an item the code adds, never a prefab's art
+                    if (!go.placeholder || part.All(ch => char.IsDigit(ch) || ch == '|')) return null;
                     var created = new GameObject(part);
                     created.placeholder = true;
                     created.transform.SetParent(t, false);

@@ -322,7 +322,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 }
                 else
                 {
-                    RedBottom.SetActive(true);
+                    RedBottom.SetActive(false);
                     ResourcesLoadCount.text = count.ToString();
                 }
             }

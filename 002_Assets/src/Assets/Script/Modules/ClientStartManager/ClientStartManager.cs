@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using Assets.Script.Modules.AssetStoreModule;
 using Assets.Script.Modules.CommonModule;
+using Assets.Script.Modules.RescourcesListModule;
 using Assets.Script.Modules.ScenesModule;
 using Assets.Script.NetWorkManagerModule;
 using LitJson;
@@ -96,7 +97,10 @@ namespace Assets.Script.Modules.ClientStartManager
                 PlayerPrefs.SetString("BusinessID", sign);
                 GlobalData.BusinessID = business[0].user_id;
                 if (GlobalData.BusinessID != "0")
+                {
                     AssetStoreModuleControllerBusiness.Instance.Init(business[0].user_theme);
+                    ResourcesListModuleController.Instance.Init();//按商家主题放置资源列表按钮
+                }
                 ScenesModuleController.Instance.GoToAssetStore();
             });
         }

@@ -99,6 +99,9 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				Btn_ResourcesIcon = WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.Btn_ResourcesIcon.transform.Find("Btn_ResourcesIcon").gameObject;
 				RedDotItem = Btn_ResourcesIcon.transform.Find("Image").gameObject;
 				RedDotItemText = Btn_ResourcesIcon.transform.Find("Image/Text").GetComponent<Text>();
+				// 主题3商店自己的资源按钮红点，详情页换掉浮动按钮后仍要更新
+				RedDotItem4 = RedDotItem;
+				RedDotItemText4 = RedDotItemText;
 				RedDotItem.SetActive(false);
 				UGUIEventListener.Get(Btn_ResourcesIcon).onClick = OnResourcesIconClick;
 			}
@@ -588,14 +591,17 @@ namespace Assets.Script.Modules.RescourcesListModule {
 			if (string.IsNullOrEmpty (sceneid)) {
 				MaterialCount [pid]--;
 			}
-			if (MaterialCount[pid] == 0) {
+			// 场景模型不计数：它的材质都已加载时替换
+			if (string.IsNullOrEmpty (sceneid) ? MaterialCount[pid] == 0 : !modelMaterial [pid].ContainsValue (null)) {
 				Renderer[] renderList = activeObject.GetComponentsInChildren<Renderer> ();
 				for (int a = 0; a < renderList.Length; a++) {
 					if (modelMaterial [pid].ContainsKey( renderList [a].material.name.Split (' ') [0])) {
 						renderList [a].material = modelMaterial [pid] [renderList [a].material.name.Split (' ') [0]];
 					}
 				}
-				modelMaterial.Remove (pid);
+				if (string.IsNullOrEmpty (sceneid)) {
+					modelMaterial.Remove (pid);
+				}
 			}
 			if (string.IsNullOrEmpty (sceneid)) {
 				if (MaterialCount [pid] == 0) {
@@ -1088,6 +1094,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				if (toggleAsset.transform.Find("TogAsset/Background").GetComponent<Toggle>().isOn && this.ResourcesDownLoadedObjPool.ContainsKey(toggleAsset.name)) {
 					this.ResourcesDownLoadedObjPool.Remove(toggleAsset.name);
 					this.ResourcesDownLoadedDataList.Remove(toggleAsset.name);
+					DownDetail detail;
+					if (this.ResourcesDownLoadedObjDetail.TryGetValue(toggleAsset.name, out detail)) {
+						DeletAB(detail.downloadUrl);
+					}
 					this.ResourcesDownLoadedObjDetail.Remove(toggleAsset.name);
 					if(this.uistateHandle != null){
 						this.uistateHandle(toggleAsset.name);
