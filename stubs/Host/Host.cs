@@ -67,7 +67,7 @@ namespace UnityStub
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 string word = line.Split(' ')[0];
-                if (word == "new" || word == "add" || word == "set") Execute(line);
+                if (word == "new" || word == "add" || word == "set" || word == "art") Execute(line);
                 else foreach (string type in line.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
                         new GameObject(type).AddComponent(FindType(type, true));
             }
@@ -249,6 +249,15 @@ namespace UnityStub
                             break;
                         }
                     case "set": Set(rest); break;
+                    case "art":
+                        {
+                            // art RESOURCE PATH [CHILD ...]: the missing prefab holds PATH; given CHILDren, just these there
+                            string[] p = Split(rest, int.MaxValue);
+                            Transform t = ((GameObject)LoadResource(p[0], typeof(GameObject))).transform.Find(p[1]);
+                            foreach (string c in p.Skip(2)) t.Find(c);
+                            if (p.Length > 2) t.gameObject.placeholder = false;
+                            break;
+                        }
                     case "keyboard": TouchScreenKeyboard.Type(rest); RunFrame(); break;
                     case "scan":
                         {

@@ -27,6 +27,8 @@ namespace UnityEngine
         public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
         public Canvas rootCanvas { get { Canvas c = this; foreach (Canvas p in GetComponentsInParent<Canvas>()) c = p; return c; } }
         public static void ForceUpdateCanvases() { }
+        // a root canvas is as big as the screen
+        void Awake() { var r = transform as RectTransform; if (r != null && transform.parent == null) { r.anchorMin = r.anchorMax = Vector2.zero; r.sizeDelta = new Vector2(Screen.width, Screen.height); } }
     }
     public sealed class CanvasGroup : Behaviour
     {

@@ -1,1 +1,1 @@
-[{"ban_id":"1","ban_thumbnail":"banner1.jpg","product_id":"101"}]
+[{"ban_id":"1","ban_thumbnail":"banner1.jpg","product_id":"101"},{"ban_id":"2","ban_thumbnail":"banner2.jpg","ban_gid":"7"}]

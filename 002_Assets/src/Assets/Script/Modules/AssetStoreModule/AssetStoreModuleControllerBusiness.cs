@@ -272,6 +272,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             ResourcesLoadCount = _storePanel.transform.Find("ScrollAll/Viewport/Content/ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon/Image/Text").GetComponent<Text>();
             themeResourceBtnState += ShowRightResource;
             SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesIconShow += ChangeThemeResources;
+            SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.uistateHandle += BusinessFourThemeItem;
 
             if (backHome)
             {
@@ -322,7 +323,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 }
                 else
                 {
-                    RedBottom.SetActive(true);
+                    RedBottom.SetActive(false);
                     ResourcesLoadCount.text = count.ToString();
                 }
             }

@@ -1,0 +1,1 @@
+[{"comp_name":"家居馆有限公司","comp_logo":"logo1.jpg","comp_url":"www.example.com","comp_industry":"家居","comp_intro":"北欧风格家居","comp_address":"上海市","comp_contact":"021-12345678","comp_city":"上海","comp_contacts_person":"王先生","comp_vr":"showroom.unity3d","p_material":""}]

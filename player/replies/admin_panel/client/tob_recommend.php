@@ -1,0 +1,1 @@
+[{"pid":"502","p_name":"台灯","p_pic":"lamp.jpg"}]

@@ -1,0 +1,1 @@
+[{"comp_name":"家居馆有限公司","comp_logo":"logo1.jpg","comp_nickname":"家居馆","comp_theme":"1","comp_industry":"家居"}]

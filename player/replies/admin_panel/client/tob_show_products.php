@@ -1,0 +1,1 @@
+[{"pid":"501","p_name":"北欧沙发","p_pic":"sofa.jpg"},{"pid":"502","p_name":"台灯","p_pic":"lamp.jpg"}]

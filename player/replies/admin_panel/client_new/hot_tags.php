@@ -1,0 +1,1 @@
+[{"tg_subname":"沙发"},{"tg_subname":"台灯"}]

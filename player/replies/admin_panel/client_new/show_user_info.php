@@ -1,0 +1,1 @@
+[{"user_id":"16","user_name":"设计师小王","user_img":"avatar16.jpg","user_email":"wang@example.com","user_contact_num":"13800000000","user_contacts":"小王","user_province":"浙江","user_city":"杭州","user_intro":"专注&quot;北欧&quot;软装","user_url":"www.example.com/wang","user_weibo_url":"","user_register_time":"2019-01-01","user_wechat":"wang16","industry_name":"家居","user_qq":""}]
