@@ -85,7 +85,7 @@ public class ScanAppTests : Harness
         Do("click Album/Back");
         Assert.Equal("Scan", SceneManager.GetActiveScene().name);
         Do("marker ScanTarget lost");
-        Assert.True(Shown("UI/Scanning"));
+        Assert.True(WaitFor(() => Shown("UI/Scanning")));
         Assert.Empty(Host.Exceptions);
     }
 
