@@ -169,12 +169,25 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
-            return null;
+            if (!placeholder || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            // a placeholder's image shows a blank sprite named after its object; the prefab's own
+            // (engine) components come before the scripts that code adds to it, as in Unity
+            Component added = AddComponent(type);
+            if (type.Assembly == typeof(GameObject).Assembly)
+            {
+                components.Remove(added);
+                int i = components.FindIndex(c => c.GetType().Assembly != type.Assembly);
+                components.Insert(i < 0 ? components.Count : i, added);
+            }
+            if (added is UI.Image) ((UI.Image)added).sprite = (Sprite)UnityStub.Host.Placeholder(name, typeof(Sprite));
+            return added;
         }
         public Component GetComponent(string type)
         {
-            return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
+            Component found = components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
+            if (found != null || !placeholder) return found;
+            Type t = typeof(GameObject).Assembly.GetTypes().FirstOrDefault(x => x.Name == type && typeof(Component).IsAssignableFrom(x));
+            return t == null ? null : GetComponent(t);
         }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }

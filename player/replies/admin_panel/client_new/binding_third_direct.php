@@ -1,0 +1,1 @@
+[{"user_id":"8","user_img":"http://127.0.0.1:8080/picture/wx.png","user_name":"WxUser","user_phone":"","user_sign":"u8"}]

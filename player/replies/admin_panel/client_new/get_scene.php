@@ -1,0 +1,1 @@
+{"GameObjects":[{"scenes":[{"gameObject":[{"name":"11","position":{"x":"0","y":"0","z":"1"},"rotation":{"x":"0","y":"90","z":"0"},"scale":{"x":"1","y":"1","z":"1"}}]}]}]}

@@ -1,0 +1,1 @@
+[{"pid":"11","p_name":"Chair","p_pic":"chair.jpg","andAddr":"chair.assetbundle","andSize":"11","iosAddr":"chair.assetbundle","iosSize":"11","winAddr":"chair.assetbundle","winSize":"11"}]

@@ -1,0 +1,1 @@
+[{"user_id":"7","user_img":"2","user_name":"Tom","user_phone":"13800000000","user_sign":"u7"}]

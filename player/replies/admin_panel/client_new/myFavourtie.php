@@ -1,0 +1,1 @@
+[{"pid":"11","p_name":"Chair","p_pic":"chair.jpg"}]

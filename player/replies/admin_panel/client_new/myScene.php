@@ -1,0 +1,1 @@
+[{"scene_id":"42","scene_name":"Room","scene_img":"scene/42.png","scene_save_time":"2018-06-01"}]
