@@ -42,7 +42,7 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             // inside a placeholder a missing child is a blank copy named after its parent
-            while (go.placeholder && index >= children.Count) { var blank = new GameObject(go.name); blank.placeholder = true; blank.transform.SetParent(this, false); }
+            while (go.placeholder && !go.childrenMade && index >= children.Count) { var blank = new GameObject(go.name); blank.placeholder = true; blank.transform.SetParent(this, false); }
             if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
             return children[index];
         }
