@@ -49,7 +49,7 @@ public class ScriptMovieBase : MonoBehaviour
         videoPlayer = this.gameObject.GetComponent<VideoPlayer>();
         videoPlayer.playOnAwake = false;
         videoPlayer.isLooping = true;
-        BtnCache = GameObject.Find("2D_UI/Layer_1/ScanPhotoPanel/TakephotoReturn/Btn_Cache");
+        BtnCache = GameObject.Find("2D_UI/Layer_1/ScanPhotoPanel").transform.Find("TakephotoReturn/Btn_Cache").gameObject;
     }
 
 

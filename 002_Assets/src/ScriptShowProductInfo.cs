@@ -58,7 +58,6 @@ public class ScriptShowProductInfo : MonoBehaviour
         tr = this.transform;
         ButtonIndex = 0;
         LoadARObj();
-        LoadPictureInfo();
     }
 
     void LoadARObj()
@@ -113,6 +112,8 @@ public class ScriptShowProductInfo : MonoBehaviour
                 }
 
 
+                GetChild();
+                LoadPictureInfo();
                 for (int j = 0; j < descTextList.Count; j++)
                 {
                     print("给3d文字加文字");
@@ -228,6 +229,7 @@ public class ScriptShowProductInfo : MonoBehaviour
 
 
         GetChild();
+        LoadPictureInfo();
         for (int j = 0; j < descTextList.Count; j++)
         {
             print("给3d文字加文字");

@@ -179,6 +179,9 @@ namespace UnityStub
             string key = type.FullName + ":" + path;
             Object o;
             if (resources.TryGetValue(key, out o) && o) return o;
+            // A prefab that a loaded scene holds under its inactive root "Resources" is that object.
+            GameObject held = type == typeof(GameObject) ? Find("Resources/" + path) : null;
+            if (held != null) return held;
             o = Placeholder(path.Split('/').Last(), type);
             resources[key] = o;
             return o;
@@ -495,6 +498,8 @@ namespace UnityStub
                 else if (c is InputField) sb.Append(" input=\"").Append(((InputField)c).text).Append("\"");
                 else if (c is Toggle) sb.Append(((Toggle)c).isOn ? " on" : " off");
                 else if (c is RawImage && ((RawImage)c).texture != null) sb.Append(" texture ").Append(((RawImage)c).texture.width).Append("x").Append(((RawImage)c).texture.height);
+                else if (c is TextMesh) sb.Append(" \"").Append(((TextMesh)c).text).Append("\"");
+                else if (c is Renderer && ((Renderer)c).material.mainTexture != null) sb.Append(" texture ").Append(((Renderer)c).material.mainTexture.width).Append("x").Append(((Renderer)c).material.mainTexture.height);
                 else if (c is ScrollRect) sb.Append(" scroll ").Append(((ScrollRect)c).normalizedPosition);
                 else if (c is Image && ((Image)c).sprite != null) sb.Append(" sprite ").Append(((Image)c).sprite.texture.width).Append("x").Append(((Image)c).sprite.texture.height);
                 if (c is Graphic && ((Graphic)c).color != Color.white) sb.Append(" color ").Append(((Graphic)c).color.r).Append(",").Append(((Graphic)c).color.g).Append(",").Append(((Graphic)c).color.b);

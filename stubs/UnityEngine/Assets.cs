@@ -195,6 +195,7 @@ namespace UnityEngine
         public void Encapsulate(Bounds b) { Vector3 mn = Vector3.Min(min, b.min), mx = Vector3.Max(max, b.max); center = (mn + mx) / 2; size = mx - mn; }
         public void Encapsulate(Vector3 p) { Encapsulate(new Bounds(p, Vector3.zero)); }
         public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z; }
+        public bool Intersects(Bounds o) { return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z; }
     }
 
     public class Shader : Object
@@ -274,6 +275,24 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public RigidbodyConstraints constraints { get; set; }
+        readonly List<Collider> touching = new List<Collider>();
+
+        // Contacts, as boxes: a body's collider (a blank model has the one asked for) that comes to
+        // overlap another object's collider sends OnCollisionEnter to the body's object once.
+        internal static void Contacts(List<Component> live)
+        {
+            List<Collider> colliders = live.OfType<Collider>().Where(c => c.enabled && !c.isTrigger).ToList();
+            foreach (Rigidbody body in live.OfType<Rigidbody>().ToList())
+            {
+                Collider own = body.GetComponent<Collider>();
+                if (own == null) continue;
+                foreach (Collider other in colliders.Where(c => !c.transform.IsChildOf(body.transform)))
+                {
+                    if (!own.bounds.Intersects(other.bounds)) body.touching.Remove(other);
+                    else if (!body.touching.Contains(other)) { body.touching.Add(other); body.gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver); }
+                }
+            }
+        }
     }
     public class Collision { }
     public class TextMesh : Component { public string text { get; set; } = ""; }

@@ -323,6 +323,7 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             Each("FixedUpdate", true);
+            Rigidbody.Contacts(LiveComponents());
             foreach (Component c in LiveComponents())
             {
                 var b = c as MonoBehaviour;

@@ -224,11 +224,11 @@ namespace Assets.Script.Modules.ImageTrackinModule
                     GameObject targetChild = GameObject.Find("CloudRecoTarget").transform.GetChild(2).gameObject;
                     if (targetChild != null && !targetChild.GetComponent<UnityEngine.Video.VideoPlayer>()) // video can't be deleted because other target's videos are under that same videoplayer
                     {
-                        // The Augmentations entry is keyed by the child's object name and removed
+                        // The Augmentations entry is keyed by the current target's name and removed
                         // before the object goes.
-                        if (ImageTrackingModuleController.Instance.Augmentations.ContainsKey(targetChild.name))
+                        if (ImageTrackingModuleController.Instance.Augmentations.ContainsKey(ImageTrackingModuleController.Instance.currentTargetName))
                         {
-                            ImageTrackingModuleController.Instance.Augmentations.Remove(targetChild.name);
+                            ImageTrackingModuleController.Instance.Augmentations.Remove(ImageTrackingModuleController.Instance.currentTargetName);
                         }
                         if (targetChild.GetComponent<ScriptModelBase>())
                         {

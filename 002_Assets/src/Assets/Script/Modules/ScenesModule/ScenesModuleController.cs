@@ -163,11 +163,13 @@ namespace Assets.Script.Modules.ScenesModule
 
             UGUIEventListener.Get(Toggle_AssetStore).onClick = OnAssetStoreClick;
             UGUIEventListener.Get(Toggle_AR).onClick = OnSlamClick;
+            UGUIEventListener.Get(Toggle_scan).onClick = OnScanClick;
             UGUIEventListener.Get(Toggle_User).onClick = OnUserModuleClick;
             UGUIEventListener.Get(Toggle_News).onClick = OnNewsClick;
 
             UGUIEventListener.Get(Toggle_AssetStore).onDoubleClick = OnAssetStoreClick;
             UGUIEventListener.Get(Toggle_AR).onDoubleClick = OnSlamClick;
+            UGUIEventListener.Get(Toggle_scan).onDoubleClick = OnScanClick;
             UGUIEventListener.Get(Toggle_User).onDoubleClick = OnUserModuleClick;
             UGUIEventListener.Get(Toggle_News).onDoubleClick = OnNewsClick;
 
