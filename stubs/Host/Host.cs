@@ -176,12 +176,12 @@ namespace UnityStub
         // ------------------------------------------------------------------ assets
         internal static Object LoadResource(string path, Type type)
         {
-            string key = type.FullName + ":" + path;
-            Object o;
-            if (resources.TryGetValue(key, out o) && o) return o;
             // A prefab that a loaded scene holds under its inactive root "Resources" is that object.
             GameObject held = type == typeof(GameObject) ? Find("Resources/" + path) : null;
             if (held != null) return held;
+            string key = type.FullName + ":" + path;
+            Object o;
+            if (resources.TryGetValue(key, out o) && o) return o;
             o = Placeholder(path.Split('/').Last(), type);
             resources[key] = o;
             return o;
