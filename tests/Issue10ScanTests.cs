@@ -9,9 +9,16 @@ using Xunit;
 
 // Issue 10: the Scan tab, from the app's start: cloud recognition (host `scan`/`track`), the AR
 // content by script_name, the photo, and the QR scanner (camera frames from the host).
-public class Issue10ScanTests : Harness
+public class Issue10ScanTests : Harness, System.IDisposable
 {
     const string Panel = "2D_UI/Layer_1/ScanPhotoPanel/";
+
+    // A request still on its way when a test ends leaves its fields queued: the next program starts without them.
+    void System.IDisposable.Dispose()
+    {
+        Dispose();
+        Assets.Script.NetWorkManagerModule.NetWorkManagerModuleController.formQueue.Clear();
+    }
 
     void OpenScanPage()
     {
