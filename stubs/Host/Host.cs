@@ -103,7 +103,8 @@ namespace UnityStub
         {
             double now = clock.Elapsed.TotalSeconds;
             float dt = (float)Math.Max(now - lastFrame, 0.001);
-            if (lastFrame == 0 || dt > 0.25f) dt = FrameSeconds;
+            // as Unity's Time.maximumDeltaTime: a slow frame counts a third of a second at most
+            if (lastFrame == 0) dt = FrameSeconds; else if (dt > 1f / 3) dt = 1f / 3;
             lastFrame = now;
             Runtime.Frame(dt);
         }
