@@ -67,7 +67,7 @@ namespace UnityStub
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 string word = line.Split(' ')[0];
-                if (word == "new" || word == "add" || word == "set") Execute(line);
+                if (word == "new" || word == "add" || word == "set" || word == "prefab") Execute(line);
                 else foreach (string type in line.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
                         new GameObject(type).AddComponent(FindType(type, true));
             }
@@ -249,6 +249,17 @@ namespace UnityStub
                             break;
                         }
                     case "set": Set(rest); break;
+                    case "prefab":
+                        {
+                            // prefab RESOURCE[:CHILD/PATH][/] [COMPONENT ...]: what the missing art holds, made before the
+                            // code loads it; a closing '/' says that the object's art children are all made
+                            string[] p = Split(rest, int.MaxValue), r = p[0].Split(new[] { ':' }, 2);
+                            Transform t = ((GameObject)LoadResource(r[0], typeof(GameObject))).transform;
+                            if (r.Length > 1) t = t.Find(r[1]);
+                            t.gameObject.childrenMade |= p[0].EndsWith("/");
+                            foreach (string c in p.Skip(1)) if (t.gameObject.GetComponents(FindType(c, true)).Length == 0) t.gameObject.AddComponent(FindType(c, true));
+                            break;
+                        }
                     case "keyboard": TouchScreenKeyboard.Type(rest); RunFrame(); break;
                     case "scan":
                         {

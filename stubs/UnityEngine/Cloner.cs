@@ -37,6 +37,7 @@ namespace UnityEngine
             var go = new GameObject(src.name);
             go.activeSelfFlag = src.activeSelfFlag;
             go.placeholder = src.placeholder;
+            go.childrenMade = src.childrenMade;
             go.tag = src.tag; go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;

@@ -106,6 +106,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true;
         internal bool placeholder;
+        internal bool childrenMade;   // a placeholder whose art children are all made: Find makes no more
         internal bool asset;
         internal SceneManagement.Scene sceneRef;
         public string tag { get; set; } = "Untagged";

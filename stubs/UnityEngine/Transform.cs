@@ -66,7 +66,7 @@ namespace UnityEngine
                 Transform next = t.children.FirstOrDefault(c => c.go.name == part && !c.destroyed);
                 if (next == null)
                 {
-                    if (!go.placeholder) return null;
+                    if (!go.placeholder || t.go.childrenMade) return null;
                     var created = new GameObject(part);
                     created.placeholder = true;
                     created.transform.SetParent(t, false);

@@ -114,7 +114,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             GetNewsData();
             if (GlobalData.CurrentState != "News")
                 _newsPanel.SetActive(false);
-            TableBarRedPoint = GameObject.Find("2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_News/RedPoint");
+            TableBarRedPoint = GameObject.Find("2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_News").transform.Find("RedPoint").gameObject;
         }
 
         public void GetNewsData()
@@ -654,9 +654,9 @@ namespace Assets.Script.Modules.AssetStoreModule
                     WTMonoSingleton<AssetStoreModuleController>.Instance.SwitchBusiness(Item_Comment_Like.transform.GetChild(0).GetChild(0).GetChild(1).gameObject);
                 });
                 Item_Comment_Like.transform.Find("GameObject/Button/Text_Name").name = commentsReplies.user_sign;
-                Item_Comment_Like.transform.GetChild(0).name = commentsReplies.from_uid;
-                Item_Comment_Like.transform.GetChild(0).GetChild(0).name = commentsReplies.cr_author_id;
             }
+            Item_Comment_Like.transform.GetChild(0).name = commentsReplies.from_uid;
+            Item_Comment_Like.transform.GetChild(0).GetChild(0).name = commentsReplies.cr_author_id;
         }
         #endregion
 

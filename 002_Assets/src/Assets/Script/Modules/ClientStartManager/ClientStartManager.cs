@@ -48,11 +48,12 @@ namespace Assets.Script.Modules.ClientStartManager
             GlobalData.IsFirstOpenApp = isFirstOpenApp ? "1" : "0";
             isFirstOpenApp = false;
             ipAddr = GetIpAddress();
-            panelListAnd.Clear();
 
             LoadedPicturesData.Instance.Init();
             ShareController.Instance.Init();
             ScenesModuleController.Instance.Init();
+            NewsModuleController.Instance.InitNewsPanel();
+            panelListAnd.Clear();
             EnterBusiness(PlayerPrefs.GetString("BusinessID"), "0", true);
         }
 

@@ -345,10 +345,11 @@ namespace Assets.Script.Modules.InformationDetailModule
         private void Show()
         {
             commentFrequency = 1;
+            Count = 0;
             if (string.IsNullOrEmpty(InformationDetailData.n_video))
             {
                 InitWrite();
-                InformationIens.Add("DealWriteContent", DealWriteContent());
+                InformationIens["DealWriteContent"] = DealWriteContent();
                 StartCoroutine(InformationIens["DealWriteContent"]);
             }
             else
@@ -362,7 +363,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                 }
                 else
                 {
-                    InformationIens.Add(Protocol.RPC_C2G_NewsPics + InformationDetailData.n_vid_cover, WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_NewsPics + WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(InformationDetailData.n_vid_cover, 1080)));
+                    InformationIens[Protocol.RPC_C2G_NewsPics + InformationDetailData.n_vid_cover] = WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_NewsPics + WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(InformationDetailData.n_vid_cover, 1080));
                     ACoroutineManager.StartCoroutineTask(InformationIens[Protocol.RPC_C2G_NewsPics + InformationDetailData.n_vid_cover], (obj) =>
                     {
                         var www = obj as WWW;
@@ -743,7 +744,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                 {
                     var data = JsonMapper.ToObject<FabulousNumber>(www.text);
                     Debug.Log("成功");
-                    text.text = www.text;
+                    text.text = data.likes.ToString();
                 }
             });
         }
@@ -754,7 +755,7 @@ namespace Assets.Script.Modules.InformationDetailModule
         private void InitRandom()
         {
             //产品推荐
-            InformationIens.Add(Protocol.RPC_C2G_ProductRandomNew, WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_ProductRandomNew));
+            InformationIens[Protocol.RPC_C2G_ProductRandomNew] = WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_ProductRandomNew);
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("nid", InformationDetailData.nid);
 
