@@ -53,6 +53,7 @@ namespace Assets.Script.Modules.ClientStartManager
             ShareController.Instance.Init();
             ScenesModuleController.Instance.Init();
             NewsModuleController.Instance.InitNewsPanel();
+            // 初始化时建好的（隐藏的）面板不算打开，返回栈从空开始
             panelListAnd.Clear();
             EnterBusiness(PlayerPrefs.GetString("BusinessID"), "0", true);
         }

@@ -447,7 +447,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                         }
                         if (WTMonoSingleton<LoadedPicturesData>.Instance.HasLoadedPicture(InformationContent[i]))
                         {
-                            StartCoroutine(WTMonoSingleton<LoadedPicturesData>.Instance.LoadLocalFromWWW(InformationContent[i], null, (i), null));
+                            yield return StartCoroutine(WTMonoSingleton<LoadedPicturesData>.Instance.LoadLocalFromWWW(InformationContent[i], null, (i), null));
                             Count += 1;
                         }
                         else
