@@ -176,7 +176,8 @@ public class Issue7NewsTests : Harness
     public void AnArticlesCommentsArePagedWithTheirRepliesAndCanBeLiked()
     {
         OpenArticle71();
-        Assert.Equal("阿杰 回复 家居馆", Text(ArtC + "Recommend1/81/Comment/Comment/81|92/Name"));
+        // the reply's name text is its first child, renamed after the replier's id
+        Assert.Equal("阿杰 回复 家居馆", Wait(ArtC + "Recommend1/81/Comment/Comment/81|92").transform.GetChild(0).GetComponent<Text>().text);
         Host.Execute("set " + ArtC.TrimEnd('/') + " RectTransform.anchoredPosition 0,1000");   // scrolled to the end
         Assert.Equal("灯罩能换颜色吗", Text(ArtC + "Recommend1/83/Comment/T_Comment"));
         string like = ArtC + "Recommend1/81/Comment/UserNameTime/Like/";
