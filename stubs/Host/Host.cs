@@ -373,7 +373,6 @@ namespace UnityStub
         {
             GUI.pendingPress = label;
             RunFrame();
-            if (GUI.pendingPress == null && GUI.drawn.Contains(label)) return;
         }
         public static void Drag(string path, Vector2 delta)
         {

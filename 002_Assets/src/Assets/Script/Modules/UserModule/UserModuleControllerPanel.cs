@@ -212,30 +212,7 @@ namespace Assets.Script.Modules.UserModule
                 PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
                 return;
             }
-            NetWorkManagerModuleController.Instance.WriteData("user_name", phone);
-            NetWorkManagerModuleController.Instance.WriteData("user_password", passWord);
-            NetWorkManagerModuleController.Instance.WriteData("company_id", GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(NetWorkManagerModuleController.Instance.WriteSend(Protocol.RPC_C2G_Login), (Obj) =>
-            {
-                WWW www = Obj as WWW;
-                Debug.Log("登录结果返回：" + www.text);
-                if (www.text == "0")
-                {
-                    PromptModuleController.Instance.PromptMessage.Enqueue("用户名或密码错误");
-                    PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
-                }
-                else if (www.text == "2")
-                {
-                    PromptModuleController.Instance.PromptMessage.Enqueue("用户未注册");
-                    PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
-                }
-                else
-                {
-                    PlayerPrefs.SetString("user", phone);
-                    PlayerPrefs.SetString("pass", passWord);
-                    SignInSuccess(www.text);
-                }
-            });
+            DirectLogin(phone, passWord, SignInPanel);
         }
 
         /// <summary>
