@@ -1,6 +1,7 @@
 // Test helper: the server stand-in on a free loopback port with a temporary reply folder, and a
 // fresh host (data folder, scene table, log) for each test.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -15,13 +16,13 @@ public abstract class Harness : IDisposable
 {
     protected readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     protected readonly ReplyServer Server;
-    protected readonly List<string> Requests = new List<string>();
+    protected readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 
     protected Harness()
     {
         Directory.CreateDirectory(Path.Combine(Root, "www"));
         Server = new ReplyServer(Path.Combine(Root, "www")) { Log = TextWriter.Null };
-        Server.Logged += line => { lock (Requests) Requests.Add(line); };
+        Server.Logged += line => Requests.Enqueue(line);
         Server.Start();
         Host.Reset();
         Host.Output = null;

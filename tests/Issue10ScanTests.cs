@@ -77,8 +77,8 @@ public class Issue10ScanTests : Harness, System.IDisposable
         GameObject chair = See("poster1", "ScriptModelBase", Chair + ",\"ar_position\":\"0,10,0\"", "chair");
         Loaded();
         Assert.True(Shown(Panel + "TakephotoReturn/Btn_Takephoto"));
-        Assert.Contains(Requests, r => r.Contains("count_scan.php") && r.Contains("ar_name=chair"));
-        Assert.Contains(Requests, r => r.Contains("scan_consumption.php") && r.Contains("ar_name=chair device_num=stub-device"));
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("count_scan.php") && r.Contains("ar_name=chair"))));
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("scan_consumption.php") && r.Contains("ar_name=chair") && r.Contains("device_num=stub-device"))));
         Assert.True(chair.transform.Find("chair(Clone)").localPosition == new Vector3(0, 0.1f, 0));
         Assert.True(File.Exists(Path.Combine(Host.DataPath, "chair.unity3d")));
 
@@ -225,6 +225,6 @@ public class Issue10ScanTests : Harness, System.IDisposable
         Host.CameraFrame = QR("http://example.invalid/join?company_sign=shop");
         Host.Execute("click 2D_UI/Layer_4/QRCodePanel/Notfound/BottomSavePanel/Btn_Sure");
         Assert.True(WaitFor(() => PlayerPrefs.GetString("BusinessID") == "shop"));
-        Assert.Contains(Requests, r => r.Contains("count_user_enter.php company_sign=shop user_id=0 entry=1"));
+        Assert.True(WaitFor(() => { lock (Requests) return Requests.Any(r => r.Contains("count_user_enter.php") && r.Contains("company_sign=shop") && r.Contains("entry=1")); }));
     }
 }

@@ -75,7 +75,7 @@ public class Issue9ARPlacementTests : Harness
         Assert.True(model.position == new Vector3(0, -1.5f, 2));
         Assert.True(model.localScale == Vector3.one * 2);
         Assert.True(Go(List + "Operation").activeSelf);
-        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("slam_consumption.php device_num=stub-device pid=101"))));
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("slam_consumption.php") && r.Contains("device_num=stub-device") && r.Contains("pid=101"))));
         Place();
         Time.timeScale = 100;
         try { Assert.True(WaitFor(() => Requests.Any(r => r.Contains("count_slam.php count_json=[{\"pid\":\"101\",\"count\":\"2\"}]")))); }
@@ -181,6 +181,7 @@ public class Issue9ARPlacementTests : Harness
         Assert.True(WaitFor(() => SceneManager.GetSceneByName("ARKitScene").isLoaded && !Go(Main + "Camerawaiting").activeSelf));
         Assert.Equal(0, Placed.childCount);
         Place();
+        Assert.True(WaitFor(() => Placed.Find("101") != null));
         Assert.True(Placed.Find("101").position == new Vector3(0, -1.5f, 2));
         // clearing on the second visit looks for the floor again and finds it
         Do("click " + Main + "Btn_More", "click " + Main + "MoreGroup/Btn_Reset", "click 2D_UI/Layer_3/ResetPanelItem/BottomSavePanel/Btn_Save");

@@ -70,7 +70,7 @@ public class ScanAppTests : Harness
         Directory.CreateDirectory(Path.Combine(Host.DataPath, "Search"));
         File.WriteAllText(Path.Combine(Host.DataPath, "SearchVersion.txt"), "1.0\n");
         File.WriteAllBytes(Path.Combine(Host.DataPath, "photo.png"), new Texture2D(3, 5).EncodeToPNG());
-        Reply("SearchVersion.txt", "1.0\n");
+        Reply("SearchVersion.txt", "1.0");
         Start();
         Do("marker ScanTarget found");
         Do("click UI/Found/Album");
