@@ -2,7 +2,6 @@
 // fresh host (data folder, scene table, log) for each test.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Script;
