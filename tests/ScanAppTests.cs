@@ -140,23 +140,18 @@ public class ScanAppTests : Harness
         MessageCenter.Ins.PostMessage(null, "PAUSESOUND");
         Assert.False(music.isPlaying || effect.isPlaying);
 
-        RotateProbe probe = new GameObject("Probe").AddComponent<RotateProbe>();
-        MessageCenter.Ins.AddObserver(probe, "OBJECTROTATE");
+        // a one-finger drag turns the target about the up axis; no finger leaves it
+        Transform target = Host.Find("ScanTarget").transform;
+        Host.RunFrames(1);
+        Assert.Equal(Quaternion.identity, target.localRotation);
         Host.Touch(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(5, -3) });
         Host.RunFrames(1);
-        Assert.Equal(new Vector2(5, -3), probe.delta);
+        Assert.Equal(-5f, Mathf.DeltaAngle(0, target.localEulerAngles.y), 3);
 
-        // the scene change destroys the probe: it gets no more messages
+        // the scene change destroys the target: a later message reaches no observer
         Do("scene ScanAlbum");
         MessageCenter.Ins.PostMessage(null, "OBJECTROTATE", Vector2.one);
-        Assert.Equal(new Vector2(5, -3), probe.delta);
         Assert.Same(Host.Find("MainCamera").GetComponent<Camera>(), Host.Find("Album").GetComponent<Canvas>().worldCamera);
         Assert.Empty(Host.Exceptions);
     }
-}
-
-public class RotateProbe : MonoBehaviour
-{
-    public Vector2 delta;
-    void HandleNotification(MSG msg) { delta = (Vector2)msg.data; }
 }

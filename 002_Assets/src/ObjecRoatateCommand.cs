@@ -25,4 +25,9 @@ public class ObjecRoatateCommand : MonoBehaviour {
 
         }
     }
+
+    void HandleNotification(MSG msg)
+    {
+        transform.Rotate(Vector3.up, -((Vector2)msg.data).x, Space.World);
+    }
 }
