@@ -273,6 +273,11 @@ public class Issue5StoreTests : Harness
         Assert.True(Shown(panel + Content + "Recommend/502"));
         Host.Click(top + "TopBar/SearchBar/Btn_SearchField");
         Assert.True(Find(Search + "SearchExecutionPanel").activeInHierarchy);
+        // back to the store from another tab: neither start nor return throws
+        Host.Click("2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_News");
+        Host.Click("2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_Selected");
+        Assert.True(Find(panel).activeInHierarchy);
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]

@@ -924,7 +924,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         /// <param name="go"></param>
         public void OnExit(GameObject go)
         {
-            if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
+            if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4") && GameObject.Find("2D_UI/Layer_3/Btn_ResourcesIcon/Btn_ResourcesIcon"))
             {
                 if (!WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.ClassificationTitleIsDown)
                 {

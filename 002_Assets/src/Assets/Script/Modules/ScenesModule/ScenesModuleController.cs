@@ -244,7 +244,7 @@ namespace Assets.Script.Modules.ScenesModule
             WTMonoSingleton<UserModule.UserModuleController>.Instance.ShowModule(ToggleUserisOn);
             DeleteScanData();
 
-            if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
+            if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4") && GameObject.Find("2D_UI/Layer_3/Btn_ResourcesIcon/Btn_ResourcesIcon"))
             {
                 GameObject.Find("2D_UI/Layer_3/Btn_ResourcesIcon/Btn_ResourcesIcon").SetActive(false);
             }
