@@ -385,10 +385,29 @@ namespace UnityEngine
     {
         public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity); }
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, -1); }
+        // The colliders in the scene answer: the nearest box collider of an active object on a layer
+        // of the mask that the ray meets (slabs of the box in its object's space).
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
             hit = default(RaycastHit);
-            return false;
+            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || (layerMask & 1 << box.gameObject.layer) == 0) continue;
+                Vector3 p = box.transform.InverseTransformPoint(ray.origin), o = p - box.center;
+                Vector3 d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - p;
+                float near = 0, far = maxDistance;
+                for (int i = 0; i < 3 && near <= far; i++)
+                {
+                    float h = Mathf.Abs(box.size[i]) / 2;
+                    if (d[i] == 0) { if (Mathf.Abs(o[i]) > h) far = -1; continue; }
+                    float a = (-h - o[i]) / d[i], b = (h - o[i]) / d[i];
+                    near = Mathf.Max(near, Mathf.Min(a, b));
+                    far = Mathf.Min(far, Mathf.Max(a, b));
+                }
+                if (near > far || (hit.collider != null && near >= hit.distance)) continue;
+                hit = new RaycastHit { collider = box, distance = near, point = ray.GetPoint(near) };
+            }
+            return hit.collider != null;
         }
     }
 

@@ -151,14 +151,21 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) }; }
         [Obsolete] public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
         [Obsolete] public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return LoadFromMemory(binary); }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(GameObject)); }
+        // Asked for without a type, an asset is what it was built as: the engine type that the
+        // bundle file names (a material bundle "Material"), a model where it names none.
+        public Object LoadAsset(string name)
+        {
+            string[] words = WWW.DecodeText(data).Split();
+            Type type = typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Namespace == "UnityEngine" && typeof(Object).IsAssignableFrom(t) && words.Contains(t.Name));
+            return LoadAsset(name, type ?? typeof(GameObject));
+        }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type)
         {
             if (destroyed) return null;
             Object asset = UnityStub.Host.Placeholder(name, type);
-            // a model: a blank object that renders
-            if (asset is GameObject) ((GameObject)asset).AddComponent<MeshRenderer>();
+            // a model: a blank object that renders, in a material named after it
+            if (asset is GameObject) ((GameObject)asset).AddComponent<MeshRenderer>().material.name = name;
             return asset;
         }
         public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name) }; }

@@ -205,12 +205,13 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
-            Collect(this, type, includeInactive, list);
+            Collect(this, type, includeInactive, list, true);
             return list.ToArray();
         }
-        static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
+        // as in Unity, includeInactive concerns the children: the object searched from is always searched
+        static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list, bool root = false)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !root && !go.activeInHierarchy) return;
             foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
             foreach (Transform ch in go.transform.children.ToArray()) Collect(ch.gameObject, type, includeInactive, list);
         }
