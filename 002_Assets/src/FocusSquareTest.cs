@@ -15,16 +15,13 @@ public class FocusSquareTest : MonoBehaviour
     public GameObject focusSquare;
     /// <summary>模型的父物体</summary>
     public Transform scenesRoot;
-    /// <summary>找到平面后显示的遮挡平面</summary>
-    public GameObject planePrefab;
 
     /// <summary>是否显示对焦框</summary>
     public bool IsSquareAppear = true;
-    /// <summary>是否在等待平面（显示遮挡平面）</summary>
+    /// <summary>是否在等待平面</summary>
     public bool IsShowOcen { get; set; }
 
     private bool foundPlane;
-    private GameObject occlusionPlane;
 
     void Awake()
     {
@@ -41,30 +38,16 @@ public class FocusSquareTest : MonoBehaviour
 
     void OnDestroy()
     {
-        UnityARSessionNativeInterface.ARAnchorAddedEvent -= AnchorAdded;
         if (Instance == this)
             Instance = null;
     }
 
     /// <summary>
-    /// 等待识别平面：识别到的第一个平面放置遮挡平面
+    /// 重新等待识别平面
     /// </summary>
     public void ARAnchorAdd()
     {
         foundPlane = false;
-        UnityARSessionNativeInterface.ARAnchorAddedEvent -= AnchorAdded;
-        UnityARSessionNativeInterface.ARAnchorAddedEvent += AnchorAdded;
-    }
-
-    private void AnchorAdded(ARPlaneAnchor anchor)
-    {
-        UnityARSessionNativeInterface.ARAnchorAddedEvent -= AnchorAdded;
-        if (planePrefab == null)
-            return;
-        if (occlusionPlane == null)
-            occlusionPlane = Instantiate(planePrefab);
-        occlusionPlane.transform.position = UnityARMatrixOps.GetPosition(anchor.transform);
-        occlusionPlane.transform.rotation = UnityARMatrixOps.GetRotation(anchor.transform);
     }
 
     void Update()
@@ -105,6 +88,9 @@ public class FocusSquareTest : MonoBehaviour
         scene.name = obj.name;
         scene.transform.position = FocusPosition();
         scene.SetActive(true);
+        // 保存的场景中的模型是隐藏的，放置时显示
+        foreach (Transform model in scene.transform)
+            model.gameObject.SetActive(true);
     }
 
     /// <summary>

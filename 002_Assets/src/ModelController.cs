@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// AR 场景中当前选中模型的操作：单指拖动按当前模式移动、缩放或旋转模型，
+/// AR 场景中当前选中模型的操作：点击放置的模型选中它，单指拖动按当前模式移动、缩放或旋转模型，
 /// 位置指示（LocationDisplayCanvas）跟随选中的模型
 /// </summary>
 public class ModelController : MonoBehaviour
@@ -42,6 +42,9 @@ public class ModelController : MonoBehaviour
         if (LocationDisplayCanvas != null)
         {
             LocationDisplayCanvas.transform.SetParent(obj.transform, false);
+            LocationDisplayCanvas.transform.localPosition = Vector3.zero;
+            LocationDisplayCanvas.transform.localRotation = Quaternion.identity;
+            LocationDisplayCanvas.transform.localScale = Vector3.one;
             LocationDisplayCanvas.SetActive(true);
         }
         ARKitSLamModuleController.Instance.Operation.SetActive(true);
@@ -75,9 +78,15 @@ public class ModelController : MonoBehaviour
 
     void Update()
     {
-        if (activeObj == null || Input.touchCount != 1)
+        if (Input.touchCount != 1)
             return;
         Touch touch = Input.GetTouch(0);
+        // 点击放置的模型（第 11 层）再次选中它
+        RaycastHit hit;
+        if (touch.phase == TouchPhase.Began && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(touch.position), out hit, Mathf.Infinity, 1 << 11))
+            Select(hit.collider.gameObject);
+        if (activeObj == null)
+            return;
         if (touch.phase != TouchPhase.Moved)
             return;
         Vector2 delta = touch.deltaPosition;

@@ -454,6 +454,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                         return;
                     }
                     var infoData = JsonMapper.ToObject<categoryData[]>(www.text);
+                    RescourcesDetailModule.RescourcesDetailModuleController.InitSizeAngle(infoData[0].pid, infoData[0].p_scale, infoData[0].p_rotation);
                     string url;
                     if (GlobalData.Platform == "ios")
                     {

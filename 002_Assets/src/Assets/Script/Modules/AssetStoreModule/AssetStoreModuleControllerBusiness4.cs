@@ -696,6 +696,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                         return;
                     }
                     categoryData[] myObject = JsonMapper.ToObject<categoryData[]>(www.text);
+                    RescourcesDetailModuleController.InitSizeAngle(myObject[0].pid, myObject[0].p_scale, myObject[0].p_rotation);
                     string pkgAddr;
                     // The package address and size come from the first record and follow
                     // GlobalData.Platform: "ios", "and" or "pc". Any other platform queues

@@ -536,6 +536,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                         Debug.Log("RPC_C2G_ProductDetails:" + www.text);
                         if (www.text == "error") return;
                         var jsonInfo = JsonMapper.ToObject<categoryData[]>(www.text);
+                        RescourcesDetailModuleController.InitSizeAngle(jsonInfo[0].pid, jsonInfo[0].p_scale, jsonInfo[0].p_rotation);
                         string url;
                         if (GlobalData.Platform == "ios")
                         {

@@ -497,6 +497,8 @@ public class categoryData
     //数据库存在
     public string p_comp_category { get; set; }   //资源所属类型（p_comp_category）
     public string p_comments_rating { get; set; }   //资源评星（p_comments_rating）
+    public string p_scale { get; set; }   //资源原始大小（p_scale）
+    public string p_rotation { get; set; }   //资源原始角度（p_rotation）
     public override string ToString()
     {
         return string.Format("[categoryData: pid={0}, p_name={1}, p_pic={2}, iosAddr={3}, andAddr={4}, winAddr={5}, iosSize={6}, andSize={7}, winSize={8}, type1={9}, type2={10}, type3={11}, type4={12}, p_comp_category={13}, p_comments_rating={14}]", pid, p_name, p_pic, iosAddr, andAddr, winAddr, iosSize, andSize, winSize, type1, type2, type3, type4, p_comp_category, p_comments_rating);

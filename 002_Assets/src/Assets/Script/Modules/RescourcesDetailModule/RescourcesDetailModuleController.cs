@@ -400,27 +400,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             business_user_id = myObject2[0].user_id;
 
             //初始化縮放大小角度有數據則解析沒有則點擊商品初始化
-            if (!ARKitSLamModuleController.Instance.originalSizeAngle.ContainsKey(myObject2[0].pid))
-            {
-                SizeAngleControl saControl = new SizeAngleControl();
-                if (!string.IsNullOrEmpty(myObject2[0].p_scale) && myObject2[0].p_scale != "null")
-                {
-                    saControl.oriSize = new Vector3(float.Parse(myObject2[0].p_scale.Split('|')[0]), float.Parse(myObject2[0].p_scale.Split('|')[1].Split('|')[0]), float.Parse(myObject2[0].p_scale.Split('|')[2]));
-                }
-                else
-                {
-                    saControl.oriSize = Vector3.zero;
-                }
-                if (!string.IsNullOrEmpty(myObject2[0].p_rotation) && myObject2[0].p_rotation != "null")
-                {
-                    saControl.oriAngle = new Vector3(float.Parse(myObject2[0].p_rotation.Split('|')[0]), float.Parse(myObject2[0].p_rotation.Split('|')[1].Split('|')[0]) + 180, float.Parse(myObject2[0].p_rotation.Split('|')[2]));
-                }
-                else
-                {
-                    saControl.oriAngle = new Vector3(0, 180, 0);
-                }
-                ARKitSLamModuleController.Instance.originalSizeAngle.Add(myObject2[0].pid, saControl);
-            }
+            InitSizeAngle(myObject2[0].pid, myObject2[0].p_scale, myObject2[0].p_rotation);
 
             
 
@@ -744,6 +724,34 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             });
 
             OnToggle_Evaluation(true);//加载资源详情评论
+        }
+
+        /// <summary>
+        /// 记录商品的原始大小和角度，模型摆放时按它缩放
+        /// </summary>
+        public static void InitSizeAngle(string pid, string p_scale, string p_rotation)
+        {
+            if (!ARKitSLamModuleController.Instance.originalSizeAngle.ContainsKey(pid))
+            {
+                SizeAngleControl saControl = new SizeAngleControl();
+                if (!string.IsNullOrEmpty(p_scale) && p_scale != "null")
+                {
+                    saControl.oriSize = new Vector3(float.Parse(p_scale.Split('|')[0]), float.Parse(p_scale.Split('|')[1].Split('|')[0]), float.Parse(p_scale.Split('|')[2]));
+                }
+                else
+                {
+                    saControl.oriSize = Vector3.zero;
+                }
+                if (!string.IsNullOrEmpty(p_rotation) && p_rotation != "null")
+                {
+                    saControl.oriAngle = new Vector3(float.Parse(p_rotation.Split('|')[0]), float.Parse(p_rotation.Split('|')[1].Split('|')[0]) + 180, float.Parse(p_rotation.Split('|')[2]));
+                }
+                else
+                {
+                    saControl.oriAngle = new Vector3(0, 180, 0);
+                }
+                ARKitSLamModuleController.Instance.originalSizeAngle.Add(pid, saControl);
+            }
         }
 
         public void OnClickBannner(Texture texture)

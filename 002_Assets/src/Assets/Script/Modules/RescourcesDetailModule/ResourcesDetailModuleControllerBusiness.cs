@@ -215,6 +215,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             ResourcesDetailsCommentsPanel.SetActive(true);
             ClientStartManager.ClientStartManager.panelListAnd.Add(ResourcesDetailsCommentsPanel);
             myObject2 = JsonMapper.ToObject<DetailData[]>(detailData);
+            RescourcesDetailModuleController.InitSizeAngle(myObject2[0].pid, myObject2[0].p_scale, myObject2[0].p_rotation);
             Debug.Log("///****----+++" + myObject2[0].p_name);
             Debug.Log(myObject2[0].pid);
             DetailTitle.text = myObject2[0].p_name;
