@@ -224,6 +224,7 @@ public class Issue4MineTests : Harness
         Do("click 2D_UI/Layer_1/MainPanel/Camerawaiting/Btn_Open");
         Assert.True(WaitFor(() => GameObject.Find("ScenesRoot/42") != null));
         Assert.Equal(new Vector3(0, 0, 1), GameObject.Find("ScenesRoot/42").transform.GetChild(0).localPosition);
+        Assert.True(GameObject.Find("ScenesRoot/42").transform.GetChild(0).gameObject.activeSelf);
     }
 
     // a camera frame showing a QR code with that text

@@ -102,10 +102,12 @@ public class Issue8ResourcesListTests : Harness
     public void ABundleIsSavedInTheDataFolderGetsItsMaterialsAndIsLoadedFromThereNextTime()
     {
         Company("4", "801");
-        Reply("admin_panel/client_new/get_product_material.php@pid=801", "{\"sofa\":{\"ml_package\":\"1\",\"shader\":\"Standard\",\"color\":\"1,0.5,0.25,1\",\"emission_switch\":\"0\",\"metalness\":\"0.2\",\"roughness\":\"0.6\",\"normalScale\":\"1\",\"albedoMap\":\"sofa.png\",\"metalnessMap\":\"\",\"normalMap\":\"\"}}");
+        // the model's material (named after it) and a material from a bundle
+        Reply("admin_panel/client_new/get_product_material.php@pid=801", "{\"m801\":{\"ml_package\":\"1\",\"shader\":\"Standard\",\"color\":\"1,0.5,0.25,1\",\"emission_switch\":\"0\",\"metalness\":\"0.2\",\"roughness\":\"0.6\",\"normalScale\":\"1\",\"albedoMap\":\"sofa.png\",\"metalnessMap\":\"\",\"normalMap\":\"\"},\"leg\":{\"ml_package\":\"0\",\"andAddr\":\"leg.unity3d\"}}");
+        Reply("products/leg.unity3d", "leg Material");
         Get("801");
         Assert.Equal(Bundle, File.ReadAllText(Path.Combine(Host.DataPath, "m801.unity3d")));
-        Assert.Contains(Requests, r => r.StartsWith("GET /products/sofa.png"));
+        Assert.NotNull(RL.transform.Find("801").GetComponent<Renderer>().material.mainTexture);
         Assert.False(RL.transform.Find("801").gameObject.activeSelf);
 
         Host.Reset();

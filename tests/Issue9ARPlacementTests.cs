@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Assets.Script;
+using Assets.Script.Modules.RescourcesListModule;
 using Assets.Script.Modules.SLamModule;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -100,9 +101,17 @@ public class Issue9ARPlacementTests : Harness
         Assert.False(Go(List + "Operation").activeSelf);
 
         Place();
+        // the marker sits on the model each time it is selected
+        Transform marker = ModelController.Instance.LocationDisplayCanvas.transform;
+        Assert.True(marker.parent == Placed.GetChild(0) && marker.localPosition == Vector3.zero && marker.localScale == Vector3.one);
         Do("click " + Op + "Btn_Confirm", "touch 100 0");
         Assert.False(Go(List + "Operation").activeSelf);
         Assert.True(Placed.GetChild(0).position == new Vector3(0, -1.5f, 2));
+        // a tap on the confirmed model (its place on the screen) selects it again
+        Do("touch 0,-1.5,0,0,Began");
+        Assert.True(Go(List + "Operation").activeSelf && marker.parent == Placed.GetChild(0));
+        Do("click " + Op + "Btn_position", "touch 100 50");
+        Assert.True(Placed.GetChild(0).position == new Vector3(0.2f, -1.5f, 2.1f));
         Place();
         Do("click " + Main + "Btn_More", "click " + Main + "MoreGroup/Btn_Reset", "click 2D_UI/Layer_3/ResetPanelItem/BottomSavePanel/Btn_Save");
         Host.RunFrames(2);
@@ -165,6 +174,38 @@ public class Issue9ARPlacementTests : Harness
         Assert.Equal("保存成功", TextOf("2D_UI/Layer_4/Prompt/Prompt/Text"));
         Do("click " + photo + "SharePanel/Btnshare", "click " + photo + "SharePanelItem(Clone)/SharePanel/Btnshare3");
         Assert.True(Logged("ShareIamge(\"" + file + "\", 1)"));
+    }
+
+    [Fact]
+    public void AModelGotWithAStoresOwnButtonIsPlacedAtItsProductsSize()
+    {
+        Reply("admin_panel/client_new/count_user_enter.php@company_sign=rl", "[{\"user_id\":\"48\",\"user_theme\":\"4\"}]");
+        Reply("admin_panel/client/tob_show_products.php", "[{\"pid\":\"801\",\"p_name\":\"沙发\",\"p_pic\":\"p.png\"}]");
+        Reply("admin_panel/client_new/product_details.php", "[{\"pid\":\"801\",\"p_scale\":\"1|3|1\",\"p_rotation\":\"0|0|0\",\"andAddr\":\"sofa.unity3d\",\"andSize\":\"4\",\"p_pic\":\"p.png\"}]");
+        Reply("admin_panel/client_new/get_product_material.php", "[]");
+        Reply("products/sofa.unity3d", "sofa");
+        PlayerPrefs.SetString("BusinessID", "rl");
+        SceneTable.Load("scenes", Server.Url);
+        Host.Start("Client");
+        const string store = "2D_UI/Layer_1/BusinessStorePanel_LessProducts/ScrollAll/Viewport/Content/";
+        Assert.True(WaitFor(() => GameObject.Find(store + "Recommend/Recommend/801") != null));
+        Do("click " + store + "Recommend/Recommend/801/TogAsset_Obtain");
+        Assert.True(WaitFor(() => ResourcesListModuleController.Instance.MaterialIsOK.Contains("801")));
+        Do("click " + store + "ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon", "click 2D_UI/Layer_3/ResourcesPanel/ResourcesModelPanel/AssetPanel/801/TogAsset/Image");
+        Do("click " + Main + "Camerawaiting/Btn_Open");
+        Assert.True(WaitFor(() => GameObject.Find(Main + "Scenesdiscern") != null));
+        Do("plane floor 0 -1.5 2", "click " + List + "Viewport/Content/801");
+        Assert.True(Placed.Find("801").localScale == Vector3.one * 3);
+    }
+
+    [Fact]
+    public void AddWithoutTheCameraGoesBackToTheStore()
+    {
+        SceneTable.Load("scenes", Server.Url);
+        Host.Start("Client");
+        Do("click 2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_scan", "click " + List + "Viewport/Content/Btn_Add");
+        Assert.True(WaitFor(() => Go("2D_UI/Layer_1/StorePanel").activeSelf));
+        Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("ARKitSLamModuleController"));
     }
 
     [Fact]
