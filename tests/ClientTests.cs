@@ -68,4 +68,41 @@ public class ClientTests : Harness
         Host.Execute("key Escape");
         Assert.NotNull(GameObject.Find("2D_UI/Layer_1/StorePanel"));
     }
+
+    [Fact]
+    public void AfterATabSwitchTheBackKeyStillClosesAProductPageButNotTheStore()
+    {
+        PlatformStoreReplies();
+        Reply("admin_panel/client_new/product_details.php", "[{\"pid\":\"101\",\"p_name\":\"北欧沙发\",\"p_pic\":\"sofa.jpg\",\"user_img\":\"1\",\"user_sign\":\"\",\"p_banner\":\"\"}]");
+        StartApp();
+        const string tabs = "2D_UI/Layer_2/TableBarView/TableBarViewBG/", page = "2D_UI/Layer_3/ResourcesDetailsCommentsPanel";
+        Assert.True(WaitFor(() => GameObject.Find(Store + "Recommend/101") != null));
+        Host.Execute("click " + tabs + "Toggle_News");
+        Host.Execute("click " + tabs + "Toggle_Selected");
+        Host.Execute("click " + Store + "Recommend/101");
+        Assert.True(WaitFor(() => GameObject.Find(page) != null));
+        Host.Execute("key Escape");
+        Host.RunFrames(1);
+        Assert.Null(GameObject.Find(page));
+        Host.Execute("key Escape");
+        Assert.NotNull(GameObject.Find("2D_UI/Layer_1/StorePanel"));
+    }
+
+    [Fact]
+    public void ARememberedUserIsSignedInAtTheStartAndSavesInARWithoutTheSignInScreen()
+    {
+        PlatformStoreReplies();
+        Reply("admin_panel/client_new/login_byId.php@user_id=12", "[{\"user_id\":\"12\",\"user_img\":\"1\",\"user_name\":\"小明\"}]");
+        PlayerPrefs.SetString("userid", "12");
+        StartApp();
+        const string main = "2D_UI/Layer_1/MainPanel/";
+        Assert.True(WaitFor(() => GlobalData.UserName == "小明"));   // from login_byId.php, before any tab is opened
+        Host.Execute("click 2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_scan");
+        Host.Execute("click " + main + "Camerawaiting/Btn_Open");
+        Assert.True(WaitFor(() => GameObject.Find("ScenesRoot") != null));
+        Host.Execute("click " + main + "Btn_More");
+        Host.Execute("click " + main + "MoreGroup/Btn_Save");
+        Assert.Null(GameObject.Find("2D_UI/Layer_4/SignInPanel"));
+        Assert.Equal("请放置模型", GameObject.Find("2D_UI/Layer_4/Prompt/Prompt/Text").GetComponent<Text>().text);
+    }
 }

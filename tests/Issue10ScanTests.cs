@@ -146,6 +146,19 @@ public class Issue10ScanTests : Harness, System.IDisposable
     }
 
     [Fact]
+    public void AVideoIsCachedWithItsButtonAndPlaysFromTheDataFolderWhenSeenAgain()
+    {
+        Reply("arscan/promo.mp4", "movie");
+        const string promo = "\"vid_location\":\"promo.mp4\",\"vid_width\":\"1920\",\"vid_height\":\"1080\",\"ar_pwidth\":\"60\",\"ar_pheight\":\"90\"";
+        StartScanning();
+        See("poster2", "ScriptMovieBase", promo, "promo.mp4");
+        Host.Execute("click " + Panel + "TakephotoReturn/Btn_Cache");
+        Assert.True(WaitFor(() => File.Exists(Path.Combine(Host.DataPath, "promo.mp4")) && !Shown(Panel + "TakephotoReturn/Btn_Cache")));
+        Host.Execute("track poster2 lost");
+        Assert.Equal("file:///" + Host.DataPath + "/promo.mp4", See("poster2", "ScriptMovieBase", promo, "promo.mp4").GetComponent<VideoPlayer>().url);
+    }
+
+    [Fact]
     public void LostContentIsHiddenAndRecognitionRestartsThenFoundAgainItIsShown()
     {
         Reply("arscan/radio.unity3d", "bundle");

@@ -74,6 +74,15 @@ public class Issue11ShareTests : Harness
     [Fact]
     public void AProductLinkOpensItsPageAtOnceOrAfterTheCompanySwitch()
     {
+        Reply("admin_panel/client/tob_product_details.php@pid=201", Product);
+        StartApp("mall");
+        Link("ResourcesID=201&company_sign=mall");
+        Assert.True(WaitFor(() => GameObject.Find("2D_UI/Layer_3/ResourcesDetailsCommentsPanelBusiness/DetailsPageResourceStore/ScrollAll/Viewport/Content/ResourcesInformationItemBusiness/Image0/Text") != null));
+        Link("company_sign=qwerty");
+        Assert.True(WaitFor(() => GameObject.Find("2D_UI/Layer_1/StorePanel") != null));
+        Assert.False(Requested("client_new/product_details.php"));
+
+        Host.Reset();
         StartApp("qwerty");
         Link("ResourcesID=201&company_sign=qwerty");
         Assert.True(WaitFor(() => GameObject.Find(Detail + "ScrollAll/Viewport/Content/DetailsPage/TitleCompilation1/Text") != null));
@@ -112,18 +121,25 @@ public class Issue11ShareTests : Harness
         Transform root = ResourcesListModuleController.Instance.transform;
         Assert.True(WaitFor(() => root.Find("42/201") != null));
         Assert.Equal(new Vector3(0, 0, 1), root.Find("42/201").localPosition);
+
+        // the platform's scene link reloads the app on the platform store, which shows it there
+        Link("SceneID=42&company_sign=qwerty");
+        Assert.True(WaitFor(() => GlobalData.BusinessID == "0" && GameObject.Find(Receive + "BottomReceivePanel/Btn_Save") != null));
+        Host.Execute("click " + Receive + "BottomReceivePanel/Btn_Save");
+        Assert.True(WaitFor(() => ResourcesListModuleController.Instance.transform.Find("42/201") != null));
     }
 
     [Fact]
     public void SharingAProductPrintsTheBridgesCallAndTheAnswerComesBack()
     {
+        Reply("admin_panel/client_new/login_byId.php@user_id=12", "[{\"user_id\":\"12\",\"user_img\":\"1\",\"user_name\":\"小明\"}]");
         PlayerPrefs.SetString("userid", "12");
         StartApp("qwerty");
         Link("ResourcesID=201&company_sign=qwerty");
         Assert.True(WaitFor(() => GameObject.Find(Detail + "ResourceStoreTableBar/Btn_Share") != null));
         Host.Execute("click " + Detail + "ResourceStoreTableBar/Btn_Share");
         Host.Execute("click " + Detail + "SharePanelItem(Clone)/SharePanel/Btnshare4");
-        Assert.True(Logged("[android] com.CynoVik.Search.AndroidWXSDK.ShareLinkUrl(\"实木餐桌\", \"来自的分享\", \"" + Server.Url + "products/table.jpg\", \"" + Server.Url + "mobile/productDetail.html?pid=201\", 0)"));
+        Assert.True(Logged("[android] com.CynoVik.Search.AndroidWXSDK.ShareLinkUrl(\"实木餐桌\", \"来自小明的分享\", \"" + Server.Url + "products/table.jpg\", \"" + Server.Url + "mobile/productDetail.html?pid=201\", 0)"));
         Host.Execute("send ShareSDK ShareBack {\"errCode\":0}");
         Assert.True(Logged("{\"errCode\":0}"));
     }

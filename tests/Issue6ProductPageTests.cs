@@ -85,10 +85,11 @@ public class Issue6ProductPageTests : Harness
     [Fact]
     public void ARecommendedProductOpensWithItsOwnRecommendations()
     {
+        Reply("admin_panel/client_new/products_random.php@pid=102", "[{\"pid\":\"104\",\"p_name\":\"床头柜\",\"p_pic\":\"n.jpg\"}]");
         OpenProduct();
         Do("click " + Details + "ScrollRecommend/Viewport/Content/102");
         Assert.True(WaitFor(() => GameObject.Find(Details + "TitleCompilation1/Text") != null && TextAt(Details + "TitleCompilation1/Text") == "橡木餐桌"));
-        Assert.True(WaitFor(() => GameObject.Find(Details + "ScrollRecommend/Viewport/Content/103") != null));
+        Assert.True(WaitFor(() => GameObject.Find(Details + "ScrollRecommend/Viewport/Content/104") != null));
     }
 
     [Fact]

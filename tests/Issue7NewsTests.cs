@@ -170,6 +170,14 @@ public class Issue7NewsTests : Harness
         Assert.Equal("三分钟看完台灯开箱。", Text(ArtC + "TextContent/Text/T_Message"));
         Tap(ArtC + "TOP/Banner");
         Assert.True(WaitFor(() => Logged("[device] movie " + Server.Url + "news/desklamp.mp4")));
+        // scrolled past the banner the page's own bar replaces the banner's, back at the top the banner's is back
+        // (the scroll view's content link and the page's length are the missing art's)
+        Host.Execute("set " + Art + "ScrollAll ScrollRect.content " + ArtC.TrimEnd('/'));
+        Host.Execute("set " + ArtC.TrimEnd('/') + " RectTransform.sizeDelta 0,3000");
+        Host.Execute("drag " + Art + "ScrollAll 0 800");
+        Assert.True(Host.Find(Art + "TopBar").activeSelf && !Host.Find(ArtC + "TOP/TopBar").activeSelf);
+        Host.Execute("drag " + Art + "ScrollAll 0 -800");
+        Assert.True(!Host.Find(Art + "TopBar").activeSelf && Host.Find(ArtC + "TOP/TopBar").activeSelf);
     }
 
     [Fact]
@@ -180,6 +188,7 @@ public class Issue7NewsTests : Harness
         Assert.Equal("阿杰 回复 家居馆", Wait(ArtC + "Recommend1/81/Comment/Comment/81|92").transform.GetChild(0).GetComponent<Text>().text);
         Host.Execute("set " + ArtC.TrimEnd('/') + " RectTransform.anchoredPosition 0,1000");   // scrolled to the end
         Assert.Equal("灯罩能换颜色吗", Text(ArtC + "Recommend1/83/Comment/T_Comment"));
+        Assert.Equal(new[] { "82", "81", "83" }, Host.Find(ArtC + "Recommend1").transform.Cast<Transform>().Select(t => t.name));   // newest first, page after page
         string like = ArtC + "Recommend1/81/Comment/UserNameTime/Like/";
         Tap(like + "Toggle");
         Assert.True(WaitFor(() => Host.Find(like + "Text").GetComponent<Text>().text == "4"));

@@ -87,6 +87,7 @@ public class ScriptMovieBase : MonoBehaviour
                 //替换缓存的按钮
                 BtnCache.GetComponent<Button>().onClick.RemoveAllListeners();
                 BtnCache.GetComponent<Button>().onClick.AddListener(LoadARObj);
+                BtnCache.SetActive(true);
 
             }
             else

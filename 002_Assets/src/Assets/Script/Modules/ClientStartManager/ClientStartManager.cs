@@ -6,6 +6,7 @@ using Assets.Script.Modules.AssetStoreModule;
 using Assets.Script.Modules.CommonModule;
 using Assets.Script.Modules.RescourcesListModule;
 using Assets.Script.Modules.ScenesModule;
+using Assets.Script.Modules.UserModule;
 using Assets.Script.NetWorkManagerModule;
 using LitJson;
 using UnityEngine;
@@ -54,6 +55,8 @@ namespace Assets.Script.Modules.ClientStartManager
             ShareController.Instance.Init();
             ScenesModuleController.Instance.Init();
             NewsModuleController.Instance.InitNewsPanel();
+            if (GlobalData.isLogin == "Success")
+                UserModuleController.Instance.RefreshPreson();//记住的用户启动时即按id登录，取得用户名
             // 初始化时建好的（隐藏的）面板不算打开，返回栈从空开始
             panelListAnd.Clear();
             EnterBusiness(PlayerPrefs.GetString("BusinessID"), "0", true);
@@ -101,8 +104,8 @@ namespace Assets.Script.Modules.ClientStartManager
                 if (GlobalData.BusinessID != "0")
                 {
                     AssetStoreModuleControllerBusiness.Instance.Init(business[0].user_theme);
-                    ResourcesListModuleController.Instance.Init();//按商家主题放置资源列表按钮
                 }
+                ResourcesListModuleController.Instance.Init();//按商家主题放置资源列表按钮，并打开链接留下的分享场景
                 ScenesModuleController.Instance.GoToAssetStore();
             });
         }

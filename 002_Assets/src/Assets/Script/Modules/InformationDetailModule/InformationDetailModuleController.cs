@@ -403,7 +403,7 @@ namespace Assets.Script.Modules.InformationDetailModule
 
         private void SliderTopBar(Vector2 value)
         {
-            if (CommentRoot.GetComponent<RectTransform>().anchoredPosition3D.y > Btn_Video.transform.parent.GetComponent<RectTransform>().sizeDelta.y)
+            if (CommentRoot.transform.parent.GetComponent<RectTransform>().anchoredPosition3D.y > Btn_Video.transform.parent.GetComponent<RectTransform>().sizeDelta.y)
             {
                 if (TopBar.activeSelf)
                 {
@@ -614,7 +614,6 @@ namespace Assets.Script.Modules.InformationDetailModule
                         panelObject.name = CommentData[i].nc_id;
                         panelObject.transform.SetParent(CommentRoot.transform);
                         UITools.StretchBottom(panelObject);
-                        panelObject.transform.SetSiblingIndex(CommentRoot.transform.childCount - 2);
                         panelObject.transform.Find("User/UserName").GetComponent<Text>().text = CommentData[i].username;
                         if (WTMonoSingleton<LoadedPicturesData>.Instance.HasLoadedPicture(CommentData[i].user_img))
                         {

@@ -191,9 +191,9 @@ namespace Assets.Script.Modules.ScenesModule
                 return;
             }
             ToggleAssetStoreisOn = true;
+            Assets.Script.Modules.ClientStartManager.ClientStartManager.ClearList();
             if (ToggleAssetStoreisOn) GoToAssetStore();
             Debug.Log("OnAssetStoreClick");
-            Assets.Script.Modules.ClientStartManager.ClientStartManager.ClearList();
         }
         /// <summary>
         /// 点击商店模块按钮操作
@@ -263,9 +263,9 @@ namespace Assets.Script.Modules.ScenesModule
                 return;
             }
             ToggleNewsisOn = true;
+            Assets.Script.Modules.ClientStartManager.ClientStartManager.ClearList();
             if (ToggleNewsisOn) GoToNews();
             Debug.Log("OnClassificationClick");
-            Assets.Script.Modules.ClientStartManager.ClientStartManager.ClearList();
         }
 
         /// <summary>
