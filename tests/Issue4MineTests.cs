@@ -200,8 +200,9 @@ public class Issue4MineTests : Harness
         Assert.True(WaitFor(() => GameObject.Find(Personal + "/MyCollection/Viewport/Content/11") != null));
         Do("click " + Personal + "/MyCollection/Viewport/Content/11");
         Assert.True(WaitFor(() => GameObject.Find(Favorite) != null && GameObject.Find(Favorite).GetComponent<Toggle>().isOn));
+        int loads = Count("myFavourtie.php");
         Do("click " + Favorite);
-        Assert.True(WaitFor(() => Count("myFavourtie.php") == 2));
+        Assert.True(WaitFor(() => Count("myFavourtie.php") == loads + 1));
         Assert.True(Sent("delete_myFavourite.php", "user_id=7 pid=[11]"));
         Assert.True(GameObject.Find(Favorite).GetComponent<Toggle>().enabled);
     }
