@@ -204,27 +204,4 @@ public class Issue10ScanTests : Harness, System.IDisposable
         Host.Execute("click " + Panel + "ReturnDownloadShare/TakephotoResult/BtnReturn");
         Assert.True(WaitFor(() => Shown(Panel + "TakephotoReturn") && !Shown(Panel + "ReturnDownloadShare")));
     }
-
-    static Texture2D QR(string text)
-    {
-        var writer = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = { Width = 200, Height = 200 } };
-        var frame = new Texture2D(200, 200);
-        frame.SetPixels32(writer.Write(text));
-        return frame;
-    }
-
-    [Fact]
-    public void AQRCodeWithACompanySignSwitchesToThatCompanyAndOtherCodesShowNotfound()
-    {
-        Reply("admin_panel/client_new/count_user_enter.php", "[{\"user_id\":\"5\",\"user_theme\":\"1\"}]");
-        OpenScanPage();
-        Host.Execute("click " + Panel + "ScanPanel/Btn_QR");
-        Host.CameraFrame = QR("hello world");
-        Assert.True(WaitFor(() => Shown("2D_UI/Layer_4/QRCodePanel/Notfound")));
-
-        Host.CameraFrame = QR("http://example.invalid/join?company_sign=shop");
-        Host.Execute("click 2D_UI/Layer_4/QRCodePanel/Notfound/BottomSavePanel/Btn_Sure");
-        Assert.True(WaitFor(() => PlayerPrefs.GetString("BusinessID") == "shop"));
-        Assert.True(WaitFor(() => { lock (Requests) return Requests.Any(r => r.Contains("count_user_enter.php") && r.Contains("company_sign=shop") && r.Contains("entry=1")); }));
-    }
 }

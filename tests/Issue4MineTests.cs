@@ -243,7 +243,10 @@ public class Issue4MineTests : Harness
         StartOnMine("7");
         Assert.True(WaitFor(() => GameObject.Find(Personal + "/Btn_AddBusiness") != null));
         Do("click " + Personal + "/Btn_AddBusiness");
+        Host.CameraFrame = QrFrame("hello world");
+        Assert.True(WaitFor(() => GameObject.Find("2D_UI/Layer_4/QRCodePanel/Notfound") != null));
         Host.CameraFrame = QrFrame("https://x/admin_panel/share/share_tob.html?company_sign=closed");
+        Do("click 2D_UI/Layer_4/QRCodePanel/Notfound/BottomSavePanel/Btn_Sure");
         Assert.True(WaitFor(() => Prompt == "无法进入该商家"));
         Assert.Null(GameObject.Find("2D_UI/Layer_4/QRCodePanel"));
 
@@ -253,7 +256,8 @@ public class Issue4MineTests : Harness
         Assert.True(Sent("count_user_enter.php", "company_sign=abc user_id=7 entry=1"));
         Assert.Equal("abc", PlayerPrefs.GetString("BusinessID"));
 
-        Do("click " + Mine, "click " + Personal + "/Btn_AddBusiness");
+        // the scan page's QR button opens the same scanner
+        Do("click 2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_AR", "click 2D_UI/Layer_1/ScanPhotoPanel/ScanPanel/Btn_QR");
         Assert.True(WaitFor(() => Prompt == "正在该商家下"));
         Assert.Equal(2, Count("count_user_enter.php", "entry=1"));
     }

@@ -119,30 +119,6 @@ public class Issue5StoreTests : Harness
     }
 
     [Fact]
-    public void TheMerchantCardSwitchesToTheCompanysStorefront()
-    {
-        GlobalData.Message = "ResourcesID=501";
-        StartApp();
-        Assert.True(Shown(Detail + "shop1"));
-        Host.Click(Detail + "shop1");
-        Assert.True(Shown(Shop + "TopBar/TopBar/ButtonInfo"));
-        Assert.Equal("shop1", PlayerPrefs.GetString("BusinessID"));
-        Assert.Equal("11", GlobalData.BusinessID);
-    }
-
-    [Fact]
-    public void GettingAProductOnItsPageGoesToAR()
-    {
-        GlobalData.Message = "ResourcesID=501";
-        StartApp();
-        Assert.True(Shown(Detail + "Btn_VRAR/AR/TogAsset_Obtain"));
-        Host.Click(Detail + "Btn_VRAR/AR/TogAsset_Obtain");
-        Assert.Equal("Slam", GlobalData.CurrentState);
-        Assert.True(Requested("count_download.php", "product_id=501"));
-        Assert.True(WaitFor(() => File.Exists(Path.Combine(Host.DataPath, "m501.unity3d"))));
-    }
-
-    [Fact]
     public void AStorefrontShowsItsHeaderAndBannersAndABannerOpensItsProduct()
     {
         StartApp("shop1");
@@ -273,22 +249,6 @@ public class Issue5StoreTests : Harness
         Assert.True(Shown(panel + Content + "Recommend/502"));
         Host.Click(top + "TopBar/SearchBar/Btn_SearchField");
         Assert.True(Find(Search + "SearchExecutionPanel").activeInHierarchy);
-    }
-
-    [Fact]
-    public void ThemeFourGetsAProductWithABadgeUntilDoneAndAppliesItInAR()
-    {
-        StartApp("shop4");
-        string items = "2D_UI/Layer_1/BusinessStorePanel_LessProducts/" + Content + "Recommend/Recommend/";
-        string badge = "2D_UI/Layer_1/BusinessStorePanel_LessProducts/" + Content + "ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon/Image";
-        Assert.True(WaitFor(() => TextOf(items + "502/Text") == "台灯"));
-        Host.Click(items + "501/TogAsset_Obtain");
-        Assert.True(WaitFor(() => Find(items + "501/TogAsset_Obtain/btn_apply") != null));
-        Assert.True(Requested("product_details.php", "pid=501", "platform=and"));
-        Assert.Equal("0", Host.Find(badge + "/Text").GetComponent<Text>().text);
-        Assert.False(Host.Find(badge).activeSelf);
-        Host.Click(items + "501/TogAsset_Obtain/btn_apply");
-        Assert.Equal("Slam", GlobalData.CurrentState);
     }
 
     [Fact]

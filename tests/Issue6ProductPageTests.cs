@@ -78,7 +78,7 @@ public class Issue6ProductPageTests : Harness
         Reply("admin_panel/client_new/count_user_enter.php@company_sign=shop01", "[{\"user_id\":\"5\",\"user_theme\":\"1\"}]");
         OpenProduct();
         Do("click " + Details + "ScoreDownloadsComments/shop01");
-        Assert.True(WaitFor(() => GlobalData.BusinessID == "5"));
+        Assert.True(WaitFor(() => GlobalData.BusinessID == "5" && GameObject.Find("2D_UI/Layer_1/BusinessStorePanel") != null));
         Assert.Equal("shop01", PlayerPrefs.GetString("BusinessID"));
     }
 
@@ -179,6 +179,8 @@ public class Issue6ProductPageTests : Harness
         Assert.True(Logged(share + "1)") && Logged(share + "0)"));
         Do("click " + Page + "SharePanelItem(Clone)");
         Assert.Null(GameObject.Find(Page + "SharePanelItem(Clone)"));
+        Do("send ShareSDK ShareBack {\"errCode\":0}");
+        Assert.True(Logged("{\"errCode\":0}"));
     }
 
     [Fact]
@@ -200,6 +202,7 @@ public class Issue6ProductPageTests : Harness
         Assert.True(Asked("count_download.php product_id=101 company_id=0"));
         Assert.NotNull(ResourcesListModuleController.Instance.AssetPanel.Find("101/TogAsset"));
         Assert.True(Logged("OnSlamClick") && GameObject.Find(PagePath) == null);
+        Assert.Equal("Slam", GlobalData.CurrentState);
     }
 
     [Fact]

@@ -82,6 +82,9 @@ public class Issue8ResourcesListTests : Harness
         GameObject badge = Host.Find(Four + "ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon/Image");
         Assert.False(badge.activeSelf);
         Assert.Equal("0", badge.transform.Find("Text").GetComponent<Text>().text);
+        Assert.True(WaitFor(() => GameObject.Find(Four + "Recommend/Recommend/801/TogAsset_Obtain/btn_apply") != null));
+        Host.Execute("click " + Four + "Recommend/Recommend/801/TogAsset_Obtain/btn_apply");
+        Assert.Equal("Slam", GlobalData.CurrentState);
     }
 
     [Fact]
