@@ -46,8 +46,10 @@ public class NetWorkTests : Harness
         var task = NetWorkManagerModuleController.Instance.get_image("products/a.jpg");
         bool called = false;
         ACoroutineManager.StartCoroutineTask(task, o => called = true);
+        WWW www = task.Current as WWW;
         ACoroutineManager.StopCoroutineTask(task);
-        Host.Wait(0.3);
+        Assert.True(WaitFor(() => www.isDone));
+        Host.RunFrames(2);
         Assert.False(called);
     }
 }
