@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Script;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,13 +60,35 @@ public class ClientTests : Harness
     public void TheBackKeyClosesTheNewestPanelButNotTheModulesOwn()
     {
         PlatformStoreReplies();
+        Reply("admin_panel/client_new/product_details.php", "[{\"pid\":\"101\",\"p_name\":\"北欧沙发\",\"p_pic\":\"sofa.jpg\",\"p_banner\":\"\",\"user_img\":\"logo1.jpg\",\"user_sign\":\"\"}]");
         StartApp();
-        Assert.True(WaitFor(() => GameObject.Find("2D_UI/Layer_1/StorePanel") != null));
-        var popup = new GameObject("Popup");
-        Assets.Script.Modules.ClientStartManager.ClientStartManager.panelListAnd.Add(popup);
+        Assert.True(WaitFor(() => GameObject.Find(Store + "Recommend/101") != null));
+        Host.Execute("click " + Store + "Recommend/101");
+        Assert.True(WaitFor(() => GameObject.Find("2D_UI/Layer_3/ResourcesDetailsCommentsPanel/ScrollAll/Viewport/Content/DetailsPage/TitleCompilation1/Text") != null));
         Host.Execute("key Escape");
-        Assert.True(popup == null);
+        Host.RunFrames(1);
+        Assert.Null(GameObject.Find("2D_UI/Layer_3/ResourcesDetailsCommentsPanel"));
         Host.Execute("key Escape");
         Assert.NotNull(GameObject.Find("2D_UI/Layer_1/StorePanel"));
+    }
+
+    [Fact]
+    public void LeavingTheScanPageAndTheARCameraSendsTheTimeSpentInEach()
+    {
+        PlatformStoreReplies();
+        StartApp();
+        const string Tabs = "2D_UI/Layer_2/TableBarView/TableBarViewBG/", Scan = "2D_UI/Layer_1/ScanPhotoPanel/", Main = "2D_UI/Layer_1/MainPanel/";
+        Assert.True(WaitFor(() => GameObject.Find(Store + "Recommend/101") != null));
+        Host.Execute("click " + Tabs + "Toggle_AR");
+        Host.Execute("click " + Scan + "ScanPanel/Btn_Scanning");
+        Host.Wait(1.5);
+        Host.Execute("click " + Scan + "TopBar/TopBar/Btn_Back");
+        Host.Execute("click " + Scan + "ScanPanel/TopBar/TopBar/Btn_Back");
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("count_time_length.php company_id=0 time_length=00:00:01 user_id=0 sign=scan"))));
+        Host.Execute("click " + Tabs + "Toggle_scan");
+        Host.Execute("click " + Main + "Camerawaiting/Btn_Open");
+        Host.Wait(1.5);
+        Host.Execute("click " + Main + "ScrollView_ResourceList_Group/ScrollView_ResourceList/Viewport/Content/Btn_Add");
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("count_time_length.php company_id=0 time_length=00:00:01 user_id=0 sign=slam"))));
     }
 }
