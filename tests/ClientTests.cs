@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Script;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,21 +58,7 @@ public class ClientTests : Harness
     }
 
     [Fact]
-    public void TheBackKeyClosesTheNewestPanelButNotTheModulesOwn()
-    {
-        PlatformStoreReplies();
-        StartApp();
-        Assert.True(WaitFor(() => GameObject.Find("2D_UI/Layer_1/StorePanel") != null));
-        var popup = new GameObject("Popup");
-        Assets.Script.Modules.ClientStartManager.ClientStartManager.panelListAnd.Add(popup);
-        Host.Execute("key Escape");
-        Assert.True(popup == null);
-        Host.Execute("key Escape");
-        Assert.NotNull(GameObject.Find("2D_UI/Layer_1/StorePanel"));
-    }
-
-    [Fact]
-    public void AfterATabSwitchTheBackKeyStillClosesAProductPageButNotTheStore()
+    public void TheBackKeyClosesTheNewestPanelButNotTheModulesOwnAlsoAfterATabSwitch()
     {
         PlatformStoreReplies();
         Reply("admin_panel/client_new/product_details.php", "[{\"pid\":\"101\",\"p_name\":\"北欧沙发\",\"p_pic\":\"sofa.jpg\",\"user_img\":\"1\",\"user_sign\":\"\",\"p_banner\":\"\"}]");
@@ -89,20 +77,22 @@ public class ClientTests : Harness
     }
 
     [Fact]
-    public void ARememberedUserIsSignedInAtTheStartAndSavesInARWithoutTheSignInScreen()
+    public void LeavingTheScanPageAndTheARCameraSendsTheTimeSpentInEach()
     {
         PlatformStoreReplies();
-        Reply("admin_panel/client_new/login_byId.php@user_id=12", "[{\"user_id\":\"12\",\"user_img\":\"1\",\"user_name\":\"小明\"}]");
-        PlayerPrefs.SetString("userid", "12");
         StartApp();
-        const string main = "2D_UI/Layer_1/MainPanel/";
-        Assert.True(WaitFor(() => GlobalData.UserName == "小明"));   // from login_byId.php, before any tab is opened
-        Host.Execute("click 2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_scan");
-        Host.Execute("click " + main + "Camerawaiting/Btn_Open");
-        Assert.True(WaitFor(() => GameObject.Find("ScenesRoot") != null));
-        Host.Execute("click " + main + "Btn_More");
-        Host.Execute("click " + main + "MoreGroup/Btn_Save");
-        Assert.Null(GameObject.Find("2D_UI/Layer_4/SignInPanel"));
-        Assert.Equal("请放置模型", GameObject.Find("2D_UI/Layer_4/Prompt/Prompt/Text").GetComponent<Text>().text);
+        const string Tabs = "2D_UI/Layer_2/TableBarView/TableBarViewBG/", Scan = "2D_UI/Layer_1/ScanPhotoPanel/", Main = "2D_UI/Layer_1/MainPanel/";
+        Assert.True(WaitFor(() => GameObject.Find(Store + "Recommend/101") != null));
+        Host.Execute("click " + Tabs + "Toggle_AR");
+        Host.Execute("click " + Scan + "ScanPanel/Btn_Scanning");
+        Host.Wait(1.5);
+        Host.Execute("click " + Scan + "TopBar/TopBar/Btn_Back");
+        Host.Execute("click " + Scan + "ScanPanel/TopBar/TopBar/Btn_Back");
+        Assert.True(WaitFor(() => Requests.Any(r => Regex.IsMatch(r, "count_time_length.php company_id=0 time_length=00:00:0[12] user_id=0 sign=scan"))));
+        Host.Execute("click " + Tabs + "Toggle_scan");
+        Host.Execute("click " + Main + "Camerawaiting/Btn_Open");
+        Host.Wait(1.5);
+        Host.Execute("click " + Main + "ScrollView_ResourceList_Group/ScrollView_ResourceList/Viewport/Content/Btn_Add");
+        Assert.True(WaitFor(() => Requests.Any(r => Regex.IsMatch(r, "count_time_length.php company_id=0 time_length=00:00:0[12] user_id=0 sign=slam"))));
     }
 }

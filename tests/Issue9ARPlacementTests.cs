@@ -122,7 +122,8 @@ public class Issue9ARPlacementTests : Harness
     [Fact]
     public void TheArrangedSceneIsSavedWithARetakenCoverAndItsLinkShared()
     {
-        GlobalData.UserName = "小明";
+        // a user remembered from an earlier start: signed in by id at the start
+        Reply("admin_panel/client_new/login_byId.php", "[{\"user_id\":\"5\",\"user_img\":\"1\",\"user_name\":\"小明\"}]");
         PlayerPrefs.SetString("userid", "5");
         OpenARWithAModel();
         Place();
