@@ -90,6 +90,17 @@ public class Issue10ScanTests : Harness, System.IDisposable
     }
 
     [Fact]
+    public void AModelThatTheServerLacksIsNeitherShownNorCached()
+    {
+        StartScanning();
+        GameObject chair = See("poster1", "ScriptModelBase", Chair, "chair");
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("GET /arscan/chair.unity3d"))));
+        Host.Wait(0.3);
+        Assert.Equal(0, chair.transform.childCount);
+        Assert.False(File.Exists(Path.Combine(Host.DataPath, "chair.unity3d")));
+    }
+
+    [Fact]
     public void AnAdaptModelGrowsUntilItTouchesThePostersFrame()
     {
         Reply("products/vase.unity3d", "bundle");

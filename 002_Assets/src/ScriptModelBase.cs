@@ -214,7 +214,7 @@ public class ScriptModelBase : MonoBehaviour {
         downloadFromNetWWW = w;
         yield return w;
         //如果下载成功
-        if (w.isDone)
+        if (w.isDone && w.error == null)
         {
             byte[] results = w.bytes;
             int receivedBytesLength = results.Length;

@@ -31,7 +31,7 @@ public class Test : MonoBehaviour
 
         yield return w;
 
-        if (w.isDone)
+        if (w.isDone && w.error == null)
         {
             //拿到byte数组
 

@@ -1,6 +1,7 @@
 // Stand-ins for WWW, WWWForm and UnityWebRequest: real HTTP (GET, and POST with form fields)
 // through HttpClient; file:// addresses read the file. AssetBundle: a bundle file stands for
-// itself and its assets are blank placeholders named as asked for (a model also has a renderer).
+// itself and its assets are blank placeholders named as asked for (a model also has a renderer);
+// a download that failed (an error, a 404 among them) gives no bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,12 +103,12 @@ namespace UnityEngine
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(Result.body); return t; } }
         public Texture2D textureNonReadable { get { return texture; } }
         AssetBundle bundle;
-        // One bundle a download, named after the file it came from.
+        // One bundle a download, named after the file it came from; a failed download gives none.
         public AssetBundle assetBundle
         {
             get
             {
-                if (bundle == null && (bundle = AssetBundle.LoadFromMemory(Result.body)) != null) bundle.name = Path.GetFileName(url.Split('?')[0]);
+                if (bundle == null && Result.error == null && (bundle = AssetBundle.LoadFromMemory(Result.body)) != null) bundle.name = Path.GetFileName(url.Split('?')[0]);
                 return bundle;
             }
         }
@@ -196,7 +197,7 @@ namespace UnityEngine.Networking
     {
         public DownloadHandlerAssetBundle(string url, uint crc) { }
         public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
-        public AssetBundle assetBundle { get { return data == null ? null : AssetBundle.LoadFromMemory(data); } }
+        public AssetBundle assetBundle { get { return data == null || result.error != null ? null : AssetBundle.LoadFromMemory(data); } }
         public static AssetBundle GetContent(UnityWebRequest www) { return ((DownloadHandlerAssetBundle)www.downloadHandler).assetBundle; }
     }
     public sealed class DownloadHandlerFile : DownloadHandler
