@@ -35,6 +35,9 @@ public class DemoTests : Harness
     [Fact]
     public void TheShapeDemoTakesTheCameraImageAsATargetAndClearsTheTargets()
     {
+        // the image demo's marker goes with its scene
+        Open("Canvas/ImageDemo");
+        Open("Exit");
         Open("Canvas/ShapeDemo");
         Image state = GameObject.Find("Image").GetComponent<Image>();
         Open("Canvas/add");
@@ -59,6 +62,10 @@ public class DemoTests : Harness
         GameObject video1 = Host.Find("VideoTarget1/Video"), video2 = Host.Find("VideoTarget2/Video");
         Host.Execute("marker VideoTarget1 found");
         Assert.True(video1.activeSelf);
+        // the path goes to the player at a render, which hides the video until it plays
+        Host.RunFrames(3);
+        Assert.True(Logged("[android] cn.voidar.engine.NativeVideoPlayer.setVideoURL(\"" + Server.Url + "videos/1.mp4\")"));
+        Assert.True(video1.GetComponent<Renderer>().enabled);
         Assert.True(Logged("[android] cn.voidar.engine.NativeVideoPlayer.play()"));
         Assert.True(Logged("Find  Video"));
 

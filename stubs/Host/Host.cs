@@ -524,7 +524,7 @@ namespace UnityStub
             if (!go.activeSelf) sb.Append(" (inactive)");
             var comps = go.components.Skip(1).Where(c => !c.destroyed).ToList();
             if (comps.Count > 0)
-                sb.Append(" [").Append(string.Join(", ", comps.Select(c => c.GetType().Name + (c is Behaviour && !((Behaviour)c).enabled ? " off" : "")))).Append("]");
+                sb.Append(" [").Append(string.Join(", ", comps.Select(c => c.GetType().Name + (c is Behaviour && !((Behaviour)c).enabled || c is Renderer && !((Renderer)c).enabled ? " off" : "")))).Append("]");
             foreach (Component c in comps)
             {
                 if (c is Text) sb.Append(" \"").Append(((Text)c).text.Replace("\n", "\\n")).Append("\"");

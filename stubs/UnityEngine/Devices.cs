@@ -1,5 +1,6 @@
 // Stand-ins for devices: audio and video players keep their state only; Android's Java bridge
-// prints each call ("[android] ...") and returns defaults, since the native side is not here.
+// prints each call ("[android] ...") and returns defaults, since the native side is not here
+// (but for the AR SDK's video player, which keeps its state: stubs/VoidAR).
 using System;
 using System.Linq;
 
@@ -41,18 +42,27 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         internal readonly string className;
+        // the Java side, where a stand-in holds one
+        readonly NativeVideoPlayer player;
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
             UnityStub.Host.Print("[android] new " + className + Args(args));
+            if (className == NativeVideoPlayer.ClassName) player = new NativeVideoPlayer();
         }
         internal static string Args(object[] args)
         {
             return "(" + string.Join(", ", (args ?? new object[0]).Select(a => a == null ? "null" : a is string ? "\"" + a + "\"" : a is AndroidJavaObject ? ((AndroidJavaObject)a).className : a.ToString())) + ")";
         }
         void Print(string kind, string method, object[] args) { UnityStub.Host.Print("[android] " + className + "." + method + Args(args)); }
-        public void Call(string methodName, params object[] args) { Print("call", methodName, args); }
-        public T Call<T>(string methodName, params object[] args) { Print("call", methodName, args); return Default<T>(methodName); }
+        public void Call(string methodName, params object[] args) { Print("call", methodName, args); if (player != null) player.Call(methodName); }
+        public T Call<T>(string methodName, params object[] args)
+        {
+            // the video player's state, read each frame, is answered without a line
+            if (player == null || methodName != NativeVideoPlayer.Poll) Print("call", methodName, args);
+            object answer = player == null ? null : player.Call(methodName);
+            return answer == null ? Default<T>(methodName) : (T)answer;
+        }
         public void CallStatic(string methodName, params object[] args) { Print("static", methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { Print("static", methodName, args); return Default<T>(methodName); }
         public T Get<T>(string fieldName) { return Default<T>(fieldName); }

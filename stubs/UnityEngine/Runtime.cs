@@ -337,6 +337,7 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(false);
             Each("LateUpdate", true);
+            Each("OnRenderObject", true);
             GUI.BeginFrame();
             Each("OnGUI", true);
             GUI.EndFrame();

@@ -2,11 +2,13 @@
 // the one the camera sees (one at a time: finding another drops the last). Camera images (`camera FILE`) and found/lost (`marker NAME
 // found|lost`) come from the host. VoidARMain, on the AR camera, takes the scene's Marker scripts
 // as targets at start and hands each frame's found state to their UpdateState, as the engine does.
-// getTrackStatus: 0 no target, 1 targets but none seen, 2 a target seen.
+// getTrackStatus: 0 no target, 1 targets but none seen, 2 a target seen. A scene's markers go
+// when it unloads. NativeVideoPlayer is the SDK's Java video player.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class VoidAR
 {
@@ -23,10 +25,20 @@ public class VoidAR
     internal string seen;
     int shapes;
 
+    static VoidAR() { SceneManager.sceneUnloaded += Unloaded; }
+
     public static VoidAR GetInstance()
     {
         if (instance == null) instance = new VoidAR();
         return instance;
+    }
+
+    // A marker of an unloaded scene goes with it.
+    static void Unloaded(Scene scene)
+    {
+        if (instance == null) return;
+        foreach (KeyValuePair<string, GameObject> t in instance.targets.ToList())
+            if ((object)t.Value != null && t.Value.scene == scene) instance.removeTarget(t.Key);
     }
 
     public bool isMarkerExist(string name) { return targets.ContainsKey(name); }
@@ -94,5 +106,33 @@ public class VoidARMain : MonoBehaviour
         VoidAR ar = VoidAR.GetInstance();
         foreach (KeyValuePair<string, GameObject> t in ar.targets.ToList())
             if (t.Value != null) t.Value.SendMessage("UpdateState", ar.seen == t.Key, SendMessageOptions.DontRequireReceiver);
+    }
+}
+
+// The SDK's Java video player (cn.voidar.engine.NativeVideoPlayer, made through AndroidJavaObject):
+// no video is decoded; it keeps the state that its calls give and answers it to updateVideoTexture
+// as VideoBehaviour's PlayerState reads it. A set video is taken as 1280x720.
+internal class NativeVideoPlayer
+{
+    internal const string ClassName = "cn.voidar.engine.NativeVideoPlayer";
+    internal const string Poll = "updateVideoTexture";
+    const int NotReady = 0, Ready = 1, Playing = 2, Paused = 3;
+    int state = NotReady;
+
+    internal object Call(string method)
+    {
+        switch (method)
+        {
+            case "setVideoURL": state = Ready; break;
+            case "play": if (state != NotReady) state = Playing; break;
+            case "pause": if (state == Playing) state = Paused; break;
+            // seekTo moves within the video, which keeps the state; onExit lets the video go
+            case "seekTo": break;
+            case "onExit": state = NotReady; break;
+            case Poll: return state;
+            case "getVideoWidth": return state == NotReady ? 0 : 1280;
+            case "getVideoHeight": return state == NotReady ? 0 : 720;
+        }
+        return null;
     }
 }
