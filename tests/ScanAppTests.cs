@@ -146,7 +146,7 @@ public class ScanAppTests : Harness
         Assert.Equal(Quaternion.identity, target.localRotation);
         Host.Touch(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(5, -3) });
         Host.RunFrames(1);
-        Assert.Equal(-5f, Mathf.DeltaAngle(0, target.localEulerAngles.y), 3);
+        Assert.Equal(355f, target.localEulerAngles.y, 3);
 
         // the scene change destroys the target: a later message reaches no observer
         Do("scene ScanAlbum");
