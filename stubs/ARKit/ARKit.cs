@@ -14,9 +14,7 @@ namespace UnityEngine.XR.iOS
 
     public enum ARHitTestResultType : long
     {
-        ARHitTestResultTypeFeaturePoint = 1,
         ARHitTestResultTypeHorizontalPlane = 2,
-        ARHitTestResultTypeVerticalPlane = 4,
         ARHitTestResultTypeExistingPlane = 8,
         ARHitTestResultTypeExistingPlaneUsingExtent = 16
     }

@@ -57,7 +57,6 @@ namespace UnityStub
         {
             DefineScene(Path.GetFileNameWithoutExtension(file), File.ReadAllLines(file));
         }
-        internal static int SceneIndex(string name) { return SceneNames.IndexOf(name); }
         internal static void BuildScene(string name)
         {
             List<string> lines;
@@ -150,12 +149,6 @@ namespace UnityStub
             }
             return null;
         }
-        public static string PathOf(GameObject go)
-        {
-            var parts = new List<string>();
-            for (Transform t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name);
-            return string.Join("/", parts);
-        }
 
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
         public static Type FindType(string name, bool component)
@@ -204,8 +197,6 @@ namespace UnityStub
             if (type == typeof(Sprite)) { var t = new Texture2D(2, 2) { name = name }; var s = Sprite.Create(t, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)); s.name = name; return s; }
             if (type == typeof(AudioClip)) return AudioClip.Create(name, 44100, 1, 44100, false);
             if (type == typeof(Material)) return new Material((Shader)null) { name = name };
-            if (type == typeof(Font)) return new Font(name);
-            if (type == typeof(UnityEngine.Video.VideoClip)) return new UnityEngine.Video.VideoClip { name = name };
             return null;
         }
 

@@ -7,10 +7,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror }
-    public enum SpriteMeshType { FullRect, Tight }
+    public enum TextureWrapMode { Repeat, Clamp }
 
     public static class GL { public static void InvalidateState() { } }
 
@@ -38,18 +37,10 @@ namespace UnityEngine
             pixels = new Color32[w * h];
             for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color32(205, 205, 205, 255);
         }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); return t; } }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(0, 0, 0, 255), 16).ToArray()); return t; } }
 
         internal override Object CloneAsset() { var t = (Texture2D)base.CloneAsset(); t.pixels = (Color32[])pixels.Clone(); return t; }
 
-        public bool Resize(int width, int height) { w = width; h = height; pixels = new Color32[w * h]; return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool mip) { this.format = format; return Resize(width, height); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public void Compress(bool highQuality) { }
 
         // Unity's rows run from the bottom up; image files run from the top down.
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
@@ -75,8 +66,6 @@ namespace UnityEngine
                 return false;
             }
         }
-        public void LoadRawTextureData(byte[] data) { }
-        public byte[] GetRawTextureData() { return RawTopDown(false); }
 
         byte[] RawTopDown(bool flip)
         {
@@ -109,9 +98,7 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * w), (int)(v * h)); }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
-        public Color[] GetPixels() { return pixels.Select(p => (Color)p).ToArray(); }
         public Color[] GetPixels(int x, int y, int bw, int bh)
         {
             var r = new Color[bw * bh];
@@ -119,7 +106,6 @@ namespace UnityEngine
             return r;
         }
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-        public void SetPixels(Color[] colors) { SetPixels32(colors.Select(c => (Color32)c).ToArray()); }
         public void SetPixels(int x, int y, int bw, int bh, Color[] colors)
         {
             for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) SetPixel(x + i, y + j, colors[j * bw + i]);
@@ -134,15 +120,6 @@ namespace UnityEngine
             // No renderer: the screen reads as blank.
             for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, Color.black);
         }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
-        public void Release() { }
-        public bool Create() { return true; }
     }
 
     public class WebCamTexture : Texture
@@ -151,14 +128,9 @@ namespace UnityEngine
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) { this.deviceName = deviceName; width = requestedWidth; height = requestedHeight; }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int fps) : this(deviceName, requestedWidth, requestedHeight) { }
         public string deviceName { get; set; }
-        public bool isPlaying { get; private set; }
-        public bool didUpdateThisFrame { get { return isPlaying; } }
-        public int videoRotationAngle { get { return 0; } }
-        public bool videoVerticallyMirrored { get { return false; } }
         public static WebCamDevice[] devices { get { return UnityStub.Host.Cameras.Select(n => new WebCamDevice { name = n, isFrontFacing = false }).ToArray(); } }
-        public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         // A camera frame comes from the host (an image file); none gives a blank frame.
         public Color32[] GetPixels32()
         {
@@ -166,7 +138,6 @@ namespace UnityEngine
             if (frame != null) { width = frame.width; height = frame.height; return frame.GetPixels32(); }
             return new Color32[width * height];
         }
-        public Color[] GetPixels() { return GetPixels32().Select(c => (Color)c).ToArray(); }
     }
     public struct WebCamDevice { public string name { get; set; } public bool isFrontFacing { get; set; } }
 
@@ -175,14 +146,7 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public Rect textureRect { get { return rect; } }
-        public Vector4 border { get; private set; }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0)); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name }; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border) { var s = Create(texture, rect, pivot); s.border = border; return s; }
     }
 
     public struct Bounds
@@ -193,15 +157,12 @@ namespace UnityEngine
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
         public void Encapsulate(Bounds b) { Vector3 mn = Vector3.Min(min, b.min), mx = Vector3.Max(max, b.max); center = (mn + mx) / 2; size = mx - mn; }
-        public void Encapsulate(Vector3 p) { Encapsulate(new Bounds(p, Vector3.zero)); }
-        public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z; }
         public bool Intersects(Bounds o) { return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z; }
     }
 
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -210,65 +171,32 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 2000;
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public Vector2 mainTextureOffset { get; set; }
         public void SetColor(string n, Color c) { props[n] = c; }
-        public Color GetColor(string n) { object v; return props.TryGetValue(n, out v) && v is Color ? (Color)v : Color.white; }
         public void SetTexture(string n, Texture t) { props[n] = t; }
         public Texture GetTexture(string n) { object v; return props.TryGetValue(n, out v) ? v as Texture : null; }
         public void SetFloat(string n, float f) { props[n] = f; }
         public float GetFloat(string n) { object v; return props.TryGetValue(n, out v) && v is float ? (float)v : 0; }
         public void SetInt(string n, int i) { props[n] = (float)i; }
-        public int GetInt(string n) { return (int)GetFloat(n); }
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
         public void SetTextureScale(string n, Vector2 v) { props[n + "_ST_scale"] = v; }
-        public void SetTextureOffset(string n, Vector2 v) { props[n + "_ST_offset"] = v; }
-        public bool HasProperty(string n) { return true; }
         public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
-        public void SetOverrideTag(string tag, string val) { }
         internal override Object CloneAsset() { return new Material(this); }
     }
-
-    public class Mesh : Object
-    {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-        public void Clear() { }
-    }
-    public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
     public class Renderer : Component
     {
         bool enabledValue = true;
         Material[] mats = { new Material((Shader)null) };
         public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
-        public bool isVisible { get { return enabledValue && gameObject.activeInHierarchy; } }
         public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
-        public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-        public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-    public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
-    public class LineRenderer : Renderer { public int positionCount { get; set; } public void SetPosition(int i, Vector3 p) { } }
 
     public class Collider : Component { public bool enabled { get; set; } = true; public bool isTrigger { get; set; } public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } } }
     public class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; }
-    public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
-    public class SphereCollider : Collider { public float radius { get; set; } = 0.5f; }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum CollisionDetectionMode { Discrete, ContinuousDynamic }
+    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
@@ -297,33 +225,13 @@ namespace UnityEngine
     public class Collision { }
     public class TextMesh : Component { public string text { get; set; } = ""; }
 
-    public class Light : Behaviour { public float intensity { get; set; } = 1; public Color color { get; set; } = Color.white; }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-        public static Camera current { get { return main; } }
         public float fieldOfView { get; set; } = 60;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture { get; set; }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public Matrix4x4 projectionMatrix { get; set; }
-        public void Render() { }
         // No renderer: a point's screen position is its x and y, and a ray goes straight ahead.
-        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-        public Vector3 WorldToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
         public Vector3 ViewportToWorldPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
         public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, p.y, 0), Vector3.forward); }
@@ -342,14 +250,8 @@ namespace UnityEngine
             set { switch (i) { case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break; case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break; case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break; case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; default: m33 = value; break; } }
         }
         public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; } }
-        public Vector4 GetRow(int r) { return new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]); }
-        public Vector4 GetColumn(int c) { return new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]); }
         public void SetRow(int r, Vector4 v) { this[r, 0] = v.x; this[r, 1] = v.y; this[r, 2] = v.z; this[r, 3] = v.w; }
         public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Vector3 x = q * new Vector3(s.x, 0, 0), y = q * new Vector3(0, s.y, 0), z = q * new Vector3(0, 0, s.z);
@@ -392,30 +294,8 @@ namespace UnityEngine
         }
     }
 
-    public class TextAsset : Object
-    {
-        public TextAsset() { }
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; private set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
-    }
-
-    public class AnimationClip : Object { public float length { get; set; } }
     public class Animator : Behaviour
     {
-        public void Play(string state) { }
-        public void SetTrigger(string n) { }
-        public void SetBool(string n, bool v) { }
-        public void SetFloat(string n, float v) { }
-        public void SetInteger(string n, int v) { }
         public float speed { get; set; } = 1;
-    }
-    public class Animation : Behaviour
-    {
-        public bool Play() { return true; }
-        public bool Play(string name) { return true; }
-        public void Stop() { }
-        public bool isPlaying { get { return false; } }
-        public AnimationClip clip { get; set; }
     }
 }

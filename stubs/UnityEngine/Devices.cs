@@ -20,23 +20,13 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
-        public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; time = 0; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
     }
-    public class AudioListener : Behaviour { public static float volume { get; set; } = 1; public static bool pause { get; set; } }
+    public class AudioListener : Behaviour { }
 
     public class AndroidJavaObject : IDisposable
     {
@@ -54,13 +44,7 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { Print("call", methodName, args); }
         public T Call<T>(string methodName, params object[] args) { Print("call", methodName, args); return Default<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { Print("static", methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { Print("static", methodName, args); return Default<T>(methodName); }
-        public T Get<T>(string fieldName) { return Default<T>(fieldName); }
         public T GetStatic<T>(string fieldName) { return Default<T>(fieldName); }
-        public void Set<T>(string fieldName, T val) { }
-        public void SetStatic<T>(string fieldName, T val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         // An object-valued answer is another printing stand-in, so that chains of calls go on.
         static T Default<T>(string member)
         {
@@ -74,53 +58,26 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className) { }
     }
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-    }
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput }
     public static class Handheld
     {
-        public static void Vibrate() { UnityStub.Host.Print("[device] vibrate"); }
-        public static void PlayFullScreenMovie(string path) { UnityStub.Host.Print("[device] movie " + path); }
         public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { UnityStub.Host.Print("[device] movie " + path + " " + controlMode); }
     }
 }
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
-    public enum VideoAudioOutputMode { None, AudioSource, Direct }
-    public class VideoClip : Object { public double length { get; set; } }
-
     public class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
-        public VideoSource source { get; set; }
         public string url { get; set; }
-        public VideoClip clip { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isLooping { get; set; }
         public bool isPlaying { get; private set; }
         public bool isPrepared { get; private set; }
-        public bool isPaused { get { return isPrepared && !isPlaying; } }
         public double time { get; set; }
-        public long frame { get; set; }
-        public ulong frameCount { get { return 0; } }
-        public float playbackSpeed { get; set; } = 1;
-        public bool waitForFirstFrame { get; set; } = true;
-        public bool skipOnDrop { get; set; } = true;
-        public VideoRenderMode renderMode { get; set; }
-        public RenderTexture targetTexture { get; set; }
-        public Texture texture { get { return targetTexture; } }
-        public VideoAudioOutputMode audioOutputMode { get; set; }
         public event EventHandler prepareCompleted;
-        public event EventHandler loopPointReached;
         public event EventHandler started;
-        public event ErrorEventHandler errorReceived;
         public void Prepare() { isPrepared = true; var h = prepareCompleted; if (h != null) h(this); }
         public void Play()
         {
@@ -130,13 +87,11 @@ namespace UnityEngine.Video
         }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; isPrepared = false; time = 0; }
-        public void SetTargetAudioSource(ushort track, AudioSource source) { }
-        public void EnableAudioTrack(ushort track, bool enabled) { }
     }
 }
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixer : Object { }
-    public class AudioMixerGroup : Object { }
+    // The namespace is only named in a using.
+    class Audio { }
 }

@@ -10,68 +10,44 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return destroyed; }
     }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public int depth;
         public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public int clickCount { get; set; }
         public float clickTime { get; set; }
-        public int pointerId { get; set; }
         public bool dragging { get; set; }
         public bool eligibleForClick { get; set; }
-        public bool useDragThreshold { get; set; } = true;
-        public InputButton button { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
-        public Camera pressEventCamera { get { return null; } }
-        public Camera enterEventCamera { get { return null; } }
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
     }
 
     public class EventSystem : UIBehaviour
@@ -87,17 +63,9 @@ namespace UnityEngine.EventSystems
             set { currentSystem = value; }
         }
         public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public bool alreadySelecting { get { return false; } }
         void OnEnable() { if (currentSystem == null) currentSystem = this; }
         void OnDisable() { if (currentSystem == this) currentSystem = null; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        public void SetSelectedGameObject(GameObject selected, BaseEventData data) { currentSelectedGameObject = selected; }
-        // The pointer is over a UI object while the host's tap is being handled.
-        public bool IsPointerOverGameObject() { return ExecuteEvents.pointerOverUI; }
-        public bool IsPointerOverGameObject(int pointerId) { return ExecuteEvents.pointerOverUI; }
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
@@ -111,31 +79,12 @@ namespace UnityEngine.EventSystems
     }
 
     public class BaseRaycaster : UIBehaviour { }
-    public class PhysicsRaycaster : BaseRaycaster { }
     public class StandaloneInputModule : BaseInputModule { }
     public class BaseInputModule : UIBehaviour { }
     public class TouchInputModule : BaseInputModule { }
 
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerEnterHandler, IPointerExitHandler
-    {
-        [Serializable] public class TriggerEvent : UnityEngine.Events.UnityEvent<BaseEventData> { }
-        public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
-        public List<Entry> triggers = new List<Entry>();
-        void Fire(EventTriggerType t, BaseEventData d) { foreach (Entry e in triggers.ToList()) if (e.eventID == t) e.callback.Invoke(d); }
-        public virtual void OnPointerClick(PointerEventData e) { Fire(EventTriggerType.PointerClick, e); }
-        public virtual void OnPointerDown(PointerEventData e) { Fire(EventTriggerType.PointerDown, e); }
-        public virtual void OnPointerUp(PointerEventData e) { Fire(EventTriggerType.PointerUp, e); }
-        public virtual void OnPointerEnter(PointerEventData e) { Fire(EventTriggerType.PointerEnter, e); }
-        public virtual void OnPointerExit(PointerEventData e) { Fire(EventTriggerType.PointerExit, e); }
-        public virtual void OnBeginDrag(PointerEventData e) { Fire(EventTriggerType.BeginDrag, e); }
-        public virtual void OnDrag(PointerEventData e) { Fire(EventTriggerType.Drag, e); }
-        public virtual void OnEndDrag(PointerEventData e) { Fire(EventTriggerType.EndDrag, e); }
-    }
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
-
     public static class ExecuteEvents
     {
-        internal static bool pointerOverUI;
         static GameObject lastClicked;
         static float lastClickTime = -10;
         static int clickCount;
@@ -173,7 +122,6 @@ namespace UnityEngine.EventSystems
         public static readonly Action<IDragHandler, BaseEventData> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
         public static readonly Action<IEndDragHandler, BaseEventData> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
         public static readonly Action<IInitializePotentialDragHandler, BaseEventData> initializePotentialDrag = (h, d) => h.OnInitializePotentialDrag((PointerEventData)d);
-        public static readonly Action<IScrollHandler, BaseEventData> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
         public static readonly Action<IUpdateSelectedHandler, BaseEventData> updateSelectedHandler = (h, d) => h.OnUpdateSelected(d);
 
         static Vector2 ScreenPoint(GameObject go)
@@ -185,54 +133,44 @@ namespace UnityEngine.EventSystems
         // A tap as Unity's EventSystem handles it: down, up, then click on the object that takes it.
         internal static bool Tap(GameObject target)
         {
-            pointerOverUI = true;
-            try
-            {
-                float now = Time.unscaledTime;
-                clickCount = lastClicked == target && now - lastClickTime < 0.3f ? clickCount + 1 : 1;
-                var ev = new PointerEventData(EventSystem.current) { position = ScreenPoint(target), pressPosition = ScreenPoint(target), clickCount = clickCount, clickTime = now, eligibleForClick = true };
-                ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
-                ev.pointerPressRaycast = ev.pointerCurrentRaycast;
-                ev.rawPointerPress = target;
-                // a press drops the selection; a Selectable pressed selects itself
-                if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(null);
-                GameObject down = ExecuteHierarchy(target, ev, pointerDownHandler);
-                GameObject clickHandler = GetEventHandler<IPointerClickHandler>(target);
-                ev.pointerPress = down ?? clickHandler;
-                ExecuteHierarchy(target, ev, pointerUpHandler);
-                if (clickHandler != null) Execute(clickHandler, ev, pointerClickHandler);
-                lastClicked = target; lastClickTime = now;
-                return (object)down != null || (object)clickHandler != null;   // the tap may destroy them
-            }
-            finally { pointerOverUI = false; }
+            float now = Time.unscaledTime;
+            clickCount = lastClicked == target && now - lastClickTime < 0.3f ? clickCount + 1 : 1;
+            var ev = new PointerEventData(EventSystem.current) { position = ScreenPoint(target), pressPosition = ScreenPoint(target), clickCount = clickCount, clickTime = now, eligibleForClick = true };
+            ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+            ev.pointerPressRaycast = ev.pointerCurrentRaycast;
+            ev.rawPointerPress = target;
+            // a press drops the selection; a Selectable pressed selects itself
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(null);
+            GameObject down = ExecuteHierarchy(target, ev, pointerDownHandler);
+            GameObject clickHandler = GetEventHandler<IPointerClickHandler>(target);
+            ev.pointerPress = down ?? clickHandler;
+            ExecuteHierarchy(target, ev, pointerUpHandler);
+            if (clickHandler != null) Execute(clickHandler, ev, pointerClickHandler);
+            lastClicked = target; lastClickTime = now;
+            return (object)down != null || (object)clickHandler != null;   // the tap may destroy them
         }
 
         internal static bool Drag(GameObject target, Vector2 delta, int steps)
         {
-            pointerOverUI = true;
-            try
+            Vector2 start = ScreenPoint(target);
+            var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, dragging = true };
+            ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+            ExecuteHierarchy(target, ev, pointerDownHandler);
+            GameObject handler = GetEventHandler<IDragHandler>(target);
+            if (handler == null) return false;
+            ev.pointerDrag = handler;
+            ev.delta = delta / steps;
+            Execute(handler, ev, initializePotentialDrag);
+            Execute(handler, ev, beginDragHandler);
+            for (int i = 0; i < steps; i++)
             {
-                Vector2 start = ScreenPoint(target);
-                var ev = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, dragging = true };
-                ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
-                ExecuteHierarchy(target, ev, pointerDownHandler);
-                GameObject handler = GetEventHandler<IDragHandler>(target);
-                if (handler == null) return false;
-                ev.pointerDrag = handler;
                 ev.delta = delta / steps;
-                Execute(handler, ev, initializePotentialDrag);
-                Execute(handler, ev, beginDragHandler);
-                for (int i = 0; i < steps; i++)
-                {
-                    ev.delta = delta / steps;
-                    ev.position += ev.delta;
-                    Execute(handler, ev, dragHandler);
-                }
-                Execute(handler, ev, endDragHandler);
-                ExecuteHierarchy(target, ev, pointerUpHandler);
-                return true;
+                ev.position += ev.delta;
+                Execute(handler, ev, dragHandler);
             }
-            finally { pointerOverUI = false; }
+            Execute(handler, ev, endDragHandler);
+            ExecuteHierarchy(target, ev, pointerUpHandler);
+            return true;
         }
     }
 }

@@ -8,20 +8,17 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Home = 278, End = 279, Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2
+        None = 0, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48,
+        A = 97
     }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -40,7 +37,7 @@ namespace UnityEngine
     // The on-screen keyboard: the host's `keyboard TEXT` types TEXT into the open one and presses Done.
     public class TouchScreenKeyboard
     {
-        public enum Status { Visible, Done, Canceled, LostFocus }
+        public enum Status { Visible, Done, Canceled }
         static TouchScreenKeyboard open;
         public static bool hideInput { get; set; }
         public string text { get; set; }
@@ -75,25 +72,13 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(string name) { return down.Contains(Parse(name)); }
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(string name) { return down.Contains(Parse(name)); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButtonDown(int b) { return down.Contains(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButton(int b) { return down.Contains(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonUp(int b) { return down.Contains(KeyCode.Mouse0 + b); }
-        public static bool GetButtonDown(string name) { return false; }
         // as on a phone: the mouse axes follow the first finger (pixels times Unity's default sensitivity 0.1)
         public static float GetAxis(string name) { return current.Length == 0 ? 0 : name == "Mouse X" ? current[0].deltaPosition.x * 0.1f : name == "Mouse Y" ? current[0].deltaPosition.y * 0.1f : 0; }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static bool anyKey { get { return down.Count > 0; } }
         public static Vector3 mousePosition { get { return mouse; } }
         public static int touchCount { get { return current.Length; } }
         public static Touch GetTouch(int i) { return current[i]; }
         public static Touch[] touches { get { return current.ToArray(); } }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return true; } }
         public static Gyroscope gyro { get; } = new Gyroscope();
-        public static Vector3 acceleration { get; set; }
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.Portrait;
 
         internal static KeyCode Parse(string name)
@@ -109,24 +94,12 @@ namespace UnityEngine
     }
 
     public sealed class GUILayoutOption { }
-    public class GUIStyle
-    {
-        public int fontSize { get; set; }
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { }
-    }
-    public class GUIContent { public string text; public GUIContent(string t) { text = t; } }
-    public class GUISkin { public GUIStyle button = new GUIStyle(), label = new GUIStyle(), box = new GUIStyle(), textField = new GUIStyle(); }
 
     public static class GUI
     {
         internal static string pendingPress;
         static string press;
         internal static readonly List<string> drawn = new List<string>();
-        public static GUISkin skin { get; set; } = new GUISkin();
-        public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
         internal static void BeginFrame() { press = pendingPress; pendingPress = null; drawn.Clear(); }
         internal static void EndFrame() { }
         internal static bool Pressed(string text)
@@ -136,38 +109,10 @@ namespace UnityEngine
             return false;
         }
         public static bool Button(Rect r, string text) { return Pressed(text); }
-        public static bool Button(Rect r, string text, GUIStyle style) { return Pressed(text); }
-        public static bool Button(Rect r, Texture image) { return Pressed(image == null ? "" : image.name); }
-        public static void Label(Rect r, string text) { drawn.Add(text); }
-        public static void Label(Rect r, string text, GUIStyle style) { drawn.Add(text); }
-        public static void Label(Rect r, Texture image) { }
-        public static void Box(Rect r, string text) { drawn.Add(text); }
-        public static void DrawTexture(Rect r, Texture image) { }
-        public static string TextField(Rect r, string text) { return text; }
-        public static string TextArea(Rect r, string text) { return text; }
-        public static bool Toggle(Rect r, bool value, string text) { return Pressed(text) ? !value : value; }
     }
 
     public static class GUILayout
     {
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-        public static void Label(string text, params GUILayoutOption[] options) { GUI.drawn.Add(text); }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.drawn.Add(text); }
-        public static void Box(string text, params GUILayoutOption[] options) { GUI.drawn.Add(text); }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-        public static void Space(float pixels) { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect r) { }
-        public static void EndArea() { }
-        public static Vector2 BeginScrollView(Vector2 pos, params GUILayoutOption[] options) { return pos; }
-        public static void EndScrollView() { }
-        public static void FlexibleSpace() { }
-        public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-        public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
-        public static GUILayoutOption ExpandWidth(bool e) { return new GUILayoutOption(); }
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
         internal static Scene CurrentSceneForNew() { return loadingScene.IsValid() ? loadingScene : SceneManager.GetActiveScene(); }
         internal static void RegisterRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
         internal static void UnregisterRoot(GameObject go) { roots.Remove(go); }
-        internal static int RootIndex(GameObject go) { return roots.Where(r => r.sceneRef == go.sceneRef).ToList().IndexOf(go); }
         internal static void Renumber(Object o) { typeof(Object).GetField("id", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, new Object().GetInstanceID()); }
         internal static List<GameObject> Roots(Scene s) { return roots.Where(r => r.sceneRef == s && !r.destroyed).ToList(); }
         internal static List<GameObject> AllRoots() { return roots.Where(r => !r.destroyed).ToList(); }
@@ -251,10 +250,7 @@ namespace UnityEngine
                 if (cur == null) { co.waiting = () => Time.frameCount > frame; return; }
                 var wfs = cur as WaitForSeconds;
                 if (wfs != null) { float until = Time.time + wfs.seconds; co.waiting = () => Time.time >= until; return; }
-                var wfr = cur as WaitForSecondsRealtime;
-                if (wfr != null) { float until = Time.realtimeSinceStartup + wfr.waitTime; co.waiting = () => Time.realtimeSinceStartup >= until; return; }
                 if (cur is WaitForEndOfFrame) { co.endOfFrame = true; return; }
-                if (cur is WaitForFixedUpdate) { co.waiting = () => Time.frameCount > frame; return; }
                 var other = cur as Coroutine;
                 if (other != null) { co.waiting = () => other.done; return; }
                 var custom = cur as CustomYieldInstruction;
@@ -287,7 +283,6 @@ namespace UnityEngine
             invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + time, repeat = repeat });
         }
         internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.owner == mb && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.owner == mb && (method == null || i.method == method)); }
 
         static void RunInvokes()
         {
@@ -363,7 +358,6 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -371,44 +365,11 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        internal float waitTime; float until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get { if (until < 0) until = Time.realtimeSinceStartup + waitTime; return Time.realtimeSinceStartup < until; }
-        }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal Func<bool> doneCheck = () => true;
         internal Func<float> progressCheck;
         public bool isDone { get { return doneCheck(); } }
         public float progress { get { return progressCheck != null ? progressCheck() : (isDone ? 1f : 0f); } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add { var op = this; if (isDone) value(op); else Runtime.endOfFrameActions.Add(() => Poll(op, value)); }
-            remove { }
-        }
-        static void Poll(AsyncOperation op, Action<AsyncOperation> cb)
-        {
-            if (op.isDone) cb(op); else Runtime.endOfFrameActions.Add(() => Poll(op, cb));
-        }
     }
 }

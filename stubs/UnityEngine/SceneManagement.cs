@@ -13,11 +13,8 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         internal string sceneName;
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return UnityStub.Host.SceneIndex(sceneName); } }
         public bool isLoaded { get { int h = handle; return h != 0 && SceneManager.loaded.Any(s => s.handle == h); } }
-        public string path { get { return "Assets/Scenes/" + sceneName + ".unity"; } }
         public bool IsValid() { return handle != 0; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects() { return Runtime.Roots(this).ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
@@ -35,34 +32,18 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return UnityStub.Host.SceneNames.Count; } }
         public static Scene GetActiveScene() { return active; }
-        public static bool SetActiveScene(Scene s)
-        {
-            if (!s.isLoaded) return false;
-            Scene old = active; active = s;
-            var h = activeSceneChanged; if (h != null) h(old, s);
-            return true;
-        }
-        public static Scene GetSceneAt(int i) { return loaded[i]; }
         public static Scene GetSceneByName(string name) { return loaded.FirstOrDefault(s => s.name == name); }
-        public static Scene GetSceneByBuildIndex(int i) { return loaded.FirstOrDefault(s => s.buildIndex == i); }
 
         static string NameOf(int index) { return index >= 0 && index < UnityStub.Host.SceneNames.Count ? UnityStub.Host.SceneNames[index] : "Scene" + index; }
 
         public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
-        public static void LoadScene(int index) { LoadScene(NameOf(index), LoadSceneMode.Single); }
-        public static void LoadScene(int index, LoadSceneMode mode) { LoadScene(NameOf(index), mode); }
         public static void LoadScene(string name, LoadSceneMode mode)
         {
             pending.Add(() => LoadNow(name, mode));
         }
-        public static AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(int index) { return LoadSceneAsync(NameOf(index), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) { return LoadSceneAsync(NameOf(index), mode); }
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
         {
             bool done = false;
@@ -72,7 +53,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
         public static AsyncOperation UnloadSceneAsync(string name) { return UnloadSceneAsync(GetSceneByName(name)); }
-        public static AsyncOperation UnloadSceneAsync(int index) { return UnloadSceneAsync(GetSceneByBuildIndex(index)); }
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.isLoaded) return null;
@@ -82,7 +62,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(() => { Unload(scene); done = true; });
             return op;
         }
-        [Obsolete] public static bool UnloadScene(string name) { Unload(GetSceneByName(name)); return true; }
 
         internal static void ProcessPending()
         {
@@ -109,7 +88,7 @@ namespace UnityEngine.SceneManagement
                 foreach (Scene s in loaded.ToList()) Unload(s);
             var scene = new Scene { handle = nextHandle++, sceneName = name };
             loaded.Add(scene);
-            if (mode == LoadSceneMode.Single) { active = scene; Time.levelLoadTime = Time.time; }
+            if (mode == LoadSceneMode.Single) active = scene;
             Runtime.loadingScene = scene;
             Runtime.suspend++;
             try { UnityStub.Host.BuildScene(name); }

@@ -47,7 +47,7 @@ namespace Vuforia
 
     public class CameraDevice
     {
-        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
+        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_CONTINUOUSAUTO }
         public static CameraDevice Instance { get; } = new CameraDevice();
         internal bool running;
         public bool Start() { running = true; return true; }
@@ -61,7 +61,7 @@ namespace Vuforia
 
     public class Image
     {
-        public enum PIXEL_FORMAT { UNKNOWN_FORMAT, RGB565, RGB888, GRAYSCALE, RGBA8888 }
+        public enum PIXEL_FORMAT { UNKNOWN_FORMAT, RGBA8888 }
     }
 
     public class VuforiaRenderer
@@ -180,7 +180,7 @@ namespace Vuforia
 
     public class TrackableBehaviour : MonoBehaviour
     {
-        public enum Status { NOT_FOUND = -1, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
+        public enum Status { NOT_FOUND = -1, UNKNOWN, DETECTED, TRACKED, EXTENDED_TRACKED }
         readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
         public string TrackableName { get; internal set; } = "";
         public Status CurrentStatus { get; private set; } = Status.UNKNOWN;
