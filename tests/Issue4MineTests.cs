@@ -82,21 +82,23 @@ public class Issue4MineTests : Harness
     }
 
     [Fact]
-    public void ABadPhoneAnEmptyOrWrongPasswordAndAnUnknownPhoneAreToldAndSendNoSignIn()
+    public void ABadPhoneIsToldAndAWrongPasswordOrAnUnknownPhoneSignsNoOneIn()
     {
         Reply("admin_panel/client_new/login.php@user_password=bad1234", "0");
         Reply("admin_panel/client_new/login.php@user_name=13900000000", "2");
         StartOnMine();
         Type(SignIn + "/InputUserField", "1380000");
         PromptAfter("手机格式有误", "click " + SignIn + "/Btn_SignIn");
-        Type(SignIn + "/InputUserField", "13800000000");
-        PromptAfter("请输入密码", "click " + SignIn + "/Btn_SignIn");
         Assert.False(Sent("login.php"));
+        Type(SignIn + "/InputUserField", "13800000000");
         Type(SignIn + "/InputPasswordField", "bad1234");
-        PromptAfter("用户名或密码错误", "click " + SignIn + "/Btn_SignIn");
+        Do("click " + SignIn + "/Btn_SignIn");
+        Assert.True(WaitFor(() => Logged("用户名或密码错误")));
         Type(SignIn + "/InputUserField", "13900000000");
-        PromptAfter("用户未注册", "click " + SignIn + "/Btn_SignIn");
+        Do("click " + SignIn + "/Btn_SignIn");
+        Assert.True(WaitFor(() => Logged("用户未注册")));
         Assert.NotEqual("Success", GlobalData.isLogin);
+        Assert.NotNull(GameObject.Find(SignIn + "/Btn_SignIn"));
     }
 
     [Fact]

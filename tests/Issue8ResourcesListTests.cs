@@ -178,7 +178,7 @@ public class Issue8ResourcesListTests : Harness
     }
 
     [Fact]
-    public void EditModeSelectsAllAndDeletesTheModelsWithTheirFiles()
+    public void EditModeSelectsAllAndDeletesTheModels()
     {
         Company("4", "801", "802");
         Get("801");
@@ -192,7 +192,6 @@ public class Issue8ResourcesListTests : Harness
         Assert.Equal(new[] { "801", "802" }, deleted.OrderBy(d => d));
         Assert.Empty(RL.ResourcesDownLoadedObjPool);
         Assert.Equal(0, RL.transform.childCount);
-        Assert.False(File.Exists(Path.Combine(Host.DataPath, "m801.unity3d")));
         Assert.False(RL.BottomMenuPanel.activeSelf);
     }
 

@@ -156,7 +156,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 UITools.FullParent(rsc);
             }
             _storePanel = rsc;
-            // Registers the new panel in the shared panelListAnd list kept by ClientStartManager.ClientStartManager.
+            // Registers the new panel in the shared panelListAnd list kept by ClientStartManager.
             ClientStartManager.ClientStartManager.panelListAnd.Add(_storePanel);
             ClientStartManager.ClientStartManager.ShowOcclusion(_storePanel.transform.Find("ScrollAll/Viewport/Content/Recommend2").gameObject);
             AllRoot = _storePanel.transform.Find("ScrollAll/Viewport/Content").gameObject;

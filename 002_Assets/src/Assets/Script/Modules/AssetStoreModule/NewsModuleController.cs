@@ -23,6 +23,8 @@ using Debug = Assets.Script.Core.Helper.Debug;
 
 namespace Assets.Script.Modules.AssetStoreModule
 {
+    using ClientStartManager = Assets.Script.Modules.ClientStartManager.ClientStartManager;
+
     /// <summary>
     /// 资源库资源商城关注模块
     /// </summary>
@@ -104,7 +106,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 NewsPanel.FullParent();
             }
             _newsPanel = NewsPanel;
-            ClientStartManager.ClientStartManager.panelListAnd.Add(_newsPanel);
+            ClientStartManager.panelListAnd.Add(_newsPanel);
             NoticeView = _newsPanel.transform.Find("ScrollAll/Viewport/Content/NoticeView");
             CommentReply = _newsPanel.transform.Find("ScrollAll/Viewport/Content/CommentReply").gameObject;
             UGUIEventListener.Get(CommentReply).onClick = new DelegateConst.OnButtonEventHander(ShowCommentReply);
@@ -810,7 +812,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                     Debug.Log(commentParent.name.Split('|')[0] + "  " + commentParent.name.Split('|')[1] + "  " + commentParent.transform.GetChild(0).name + "     发送回复");
                     NetWorkManagerModuleController.Instance.WriteData("comment_content", text);
                     NetWorkManagerModuleController.Instance.WriteData("comments_id", parent.name.Split('|')[0]);
-                    NetWorkManagerModuleController.Instance.WriteData("ip", ClientStartManager.ClientStartManager.ipAddr);
+                    NetWorkManagerModuleController.Instance.WriteData("ip", ClientStartManager.ipAddr);
                     NetWorkManagerModuleController.Instance.WriteData("user_id", GlobalData.UserId);
                     NetWorkManagerModuleController.Instance.WriteData("business_user_id", parent.transform.GetChild(0).GetChild(0).name);
                     NetWorkManagerModuleController.Instance.WriteData("be_returned_user_id", parent.transform.GetChild(0).name);
@@ -836,7 +838,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                     Debug.Log(parent.name + "    " + commentParent.transform.GetChild(0).name + "     发送评论");
                     NetWorkManagerModuleController.Instance.WriteData("comment_content", text);
                     NetWorkManagerModuleController.Instance.WriteData("comments_id", parent.name);
-                    NetWorkManagerModuleController.Instance.WriteData("ip", ClientStartManager.ClientStartManager.ipAddr);
+                    NetWorkManagerModuleController.Instance.WriteData("ip", ClientStartManager.ipAddr);
                     NetWorkManagerModuleController.Instance.WriteData("user_id", GlobalData.UserId);
                     NetWorkManagerModuleController.Instance.WriteData("business_user_id", parent.transform.GetChild(0).GetChild(0).name);
                     NetWorkManagerModuleController.Instance.WriteData("be_returned_user_id", parent.transform.GetChild(0).name);
@@ -939,7 +941,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                         CommentReplyPanel.SetActive(false);
                     if (LikesPanel != null && LikesPanel.activeInHierarchy)
                         LikesPanel.SetActive(false);
-                    ClientStartManager.ClientStartManager.panelListAnd.Remove(_newsPanel);
+                    ClientStartManager.panelListAnd.Remove(_newsPanel);
                 }
             }
             else if (isShow)
@@ -947,7 +949,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 if (GlobalData.UserId != "0")
                 {
                     _newsPanel.SetActive(true);
-                    ClientStartManager.ClientStartManager.panelListAnd.Add(_newsPanel);
+                    ClientStartManager.panelListAnd.Add(_newsPanel);
                 }
                 else
                 {

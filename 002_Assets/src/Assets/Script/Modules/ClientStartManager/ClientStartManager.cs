@@ -80,6 +80,28 @@ namespace Assets.Script.Modules.ClientStartManager
                 ScenesModuleController.Instance.GoToAssetStore();
                 return;
             }
+            CheckBusiness(sign, entry, () =>
+            {
+                if (atStart)
+                    EnterBusiness(string.Empty, entry, true);
+            }, (BusinessId[] business) =>
+            {
+                PlayerPrefs.SetString("BusinessID", sign);
+                GlobalData.BusinessID = business[0].user_id;
+                if (GlobalData.BusinessID != "0")
+                {
+                    AssetStoreModuleControllerBusiness.Instance.Init(business[0].user_theme);
+                    ResourcesListModuleController.Instance.Init();//按商家主题放置资源列表按钮
+                }
+                ScenesModuleController.Instance.GoToAssetStore();
+            });
+        }
+
+        /// <summary>
+        /// 向服务器确认商家入口：出错或 "401" 为拒绝，提示后调用 refused；否则把商家信息交给 entered
+        /// </summary>
+        public static void CheckBusiness(string sign, string entry, System.Action refused, System.Action<BusinessId[]> entered)
+        {
             NetWorkManagerModuleController.Instance.WriteData("company_sign", sign);
             NetWorkManagerModuleController.Instance.WriteData("user_id", GlobalData.UserId);
             NetWorkManagerModuleController.Instance.WriteData("entry", entry);
@@ -91,19 +113,10 @@ namespace Assets.Script.Modules.ClientStartManager
                 {
                     PromptModuleController.Instance.PromptMessage.Enqueue("无法进入该商家");
                     PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
-                    if (atStart)
-                        EnterBusiness(string.Empty, entry, true);
+                    refused();
                     return;
                 }
-                BusinessId[] business = JsonMapper.ToObject<BusinessId[]>(www.text);
-                PlayerPrefs.SetString("BusinessID", sign);
-                GlobalData.BusinessID = business[0].user_id;
-                if (GlobalData.BusinessID != "0")
-                {
-                    AssetStoreModuleControllerBusiness.Instance.Init(business[0].user_theme);
-                    ResourcesListModuleController.Instance.Init();//按商家主题放置资源列表按钮
-                }
-                ScenesModuleController.Instance.GoToAssetStore();
+                entered(JsonMapper.ToObject<BusinessId[]>(www.text));
             });
         }
 

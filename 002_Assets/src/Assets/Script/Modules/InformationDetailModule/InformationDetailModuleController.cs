@@ -20,6 +20,8 @@ using System.IO;
 
 namespace Assets.Script.Modules.InformationDetailModule
 {
+    using ClientStartManager = Assets.Script.Modules.ClientStartManager.ClientStartManager;
+
     public class InformationDetailModuleController : WTMonoSingleton<InformationDetailModuleController>
     {
         public DealClickInformationFinish FinishGetInformationData = null;
@@ -102,7 +104,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                 InformationDetailPanel.transform.SetParent(layer3.transform);
                 InformationDetailPanel.transform.SetAsLastSibling();
                 UITools.FullParent(InformationDetailPanel);
-                ClientStartManager.ClientStartManager.panelListAnd.Add(InformationDetailPanel);
+                ClientStartManager.panelListAnd.Add(InformationDetailPanel);
                 if (GlobalData.isIphoneX)
                 {
                     InformationDetailPanel.GetComponent<RectTransform>().offsetMin = new Vector2(0, -102);
@@ -111,10 +113,10 @@ namespace Assets.Script.Modules.InformationDetailModule
             else
             {
                 Destroy(InformationDetailPanel);
-                ClientStartManager.ClientStartManager.panelListAnd.Remove(InformationDetailPanel);
+                ClientStartManager.panelListAnd.Remove(InformationDetailPanel);
                 return;
             }
-            ClientStartManager.ClientStartManager.panelListAnd.Add(InformationDetailPanel);
+            ClientStartManager.panelListAnd.Add(InformationDetailPanel);
             InformationDetailPanel.transform.Find("ScrollAll").GetComponent<RectTransform>().sizeDelta = new Vector2(0, GameObject.Find("2D_UI").GetComponent<RectTransform>().sizeDelta.y - 316);
             CommentRoot = InformationDetailPanel.transform.Find("ScrollAll/Viewport/Content/Recommend1").gameObject;
             RecommendTitle = InformationDetailPanel.transform.Find("ScrollAll/Viewport/Content/TitleCompilation1").gameObject;
@@ -157,7 +159,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                 InformationDetailPanel.transform.SetParent(layer3.transform);
                 InformationDetailPanel.transform.SetAsLastSibling();
                 UITools.FullParent(InformationDetailPanel);
-                ClientStartManager.ClientStartManager.panelListAnd.Add(InformationDetailPanel);
+                ClientStartManager.panelListAnd.Add(InformationDetailPanel);
                 if (GlobalData.isIphoneX)
                 {
                     InformationDetailPanel.GetComponent<RectTransform>().offsetMin = new Vector2(0, -102);
@@ -167,10 +169,10 @@ namespace Assets.Script.Modules.InformationDetailModule
             else
             {
                 Destroy(InformationDetailPanel);
-                ClientStartManager.ClientStartManager.panelListAnd.Remove(InformationDetailPanel);
+                ClientStartManager.panelListAnd.Remove(InformationDetailPanel);
                 return;
             }
-            ClientStartManager.ClientStartManager.panelListAnd.Add(InformationDetailPanel);
+            ClientStartManager.panelListAnd.Add(InformationDetailPanel);
             if (GlobalData.isIphoneX)
             {
                 InformationDetailPanel.transform.Find("ScrollAll/Viewport/Content/TOP/TopBar").GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -124f);
@@ -240,7 +242,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                     panelPrefab.transform.SetParent(layer3.transform);
                     UITools.FullParent(panelPrefab);
                 }
-                ClientStartManager.ClientStartManager.panelListAnd.Add(panelPrefab);
+                ClientStartManager.panelListAnd.Add(panelPrefab);
                 panelPrefab.transform.Find("TopBar/TopBar/Btn_Back").gameObject.GetComponent<Button>().onClick.AddListener(() => { OnResourceEvaluationBack(panelPrefab); });
                 panelPrefab.transform.Find("TopBar/TopBar/Btn_ResourcesIcon").gameObject.GetComponent<Button>().onClick.AddListener(() => { OnSendResourceEvaluation(panelPrefab); });
                 panelPrefab.transform.Find("InputField").GetComponent<InputField>().onValueChanged.AddListener((string str) => { OnValueChanged(str, panelPrefab); });
@@ -266,7 +268,7 @@ namespace Assets.Script.Modules.InformationDetailModule
         public void OnResourceEvaluationBack(GameObject go)
         {
             Destroy(go);
-            ClientStartManager.ClientStartManager.panelListAnd.Remove(go);
+            ClientStartManager.panelListAnd.Remove(go);
 
         }
 
@@ -290,7 +292,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comment_content", msg);
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("targetId", InformationDetailData.nid);
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comments_sign", "news");
-            WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ClientStartManager.ipAddr);
+            WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ipAddr);
             Debug.Log("pid" + InformationDetailData.nid);
             ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_CreateComments), (textureobj) =>
             {
@@ -316,7 +318,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                 }
             });
             Destroy(go);
-            ClientStartManager.ClientStartManager.panelListAnd.Remove(go);
+            ClientStartManager.panelListAnd.Remove(go);
         }
 
 
@@ -398,7 +400,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             InitComment();
             InitRandom();
             InformationDetailPanel.SetActive(true);
-            ClientStartManager.ClientStartManager.panelListAnd.Add(InformationDetailPanel);
+            ClientStartManager.panelListAnd.Add(InformationDetailPanel);
         }
 
         private void SliderTopBar(Vector2 value)
@@ -729,7 +731,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comments_id", go.transform.parent.parent.parent.name);
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("likes_sign", src);
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-            WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ClientStartManager.ipAddr);
+            WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ipAddr);
             ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_CommentsLikes), (textureobj) =>
             {
                 var www = textureobj as WWW;
@@ -848,7 +850,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             }
             lastCommentImage = null;
             Destroy(InformationDetailPanel);
-            ClientStartManager.ClientStartManager.panelListAnd.Remove(InformationDetailPanel);
+            ClientStartManager.panelListAnd.Remove(InformationDetailPanel);
             foreach (var item in InformationIens)
             {
                 StopCoroutine(item.Value);
@@ -872,7 +874,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             ShareListPanel = Instantiate(prefab);
             ShareListPanel.transform.SetParent(parent.transform);
             UITools.FullParent(ShareListPanel);
-            ClientStartManager.ClientStartManager.panelListAnd.Add(ShareListPanel);
+            ClientStartManager.panelListAnd.Add(ShareListPanel);
             UGUIEventListener.Get(ShareListPanel).onClick = ExitShareInformationPanel;
 
             ShareListPanel.transform.Find("SharePanel/Btnshare1").GetComponent<Image>().color = Color.grey;
@@ -887,7 +889,7 @@ namespace Assets.Script.Modules.InformationDetailModule
         public void ExitShareInformationPanel(GameObject go)
         {
             Destroy(ShareListPanel);
-            ClientStartManager.ClientStartManager.panelListAnd.Remove(ShareListPanel);
+            ClientStartManager.panelListAnd.Remove(ShareListPanel);
         }
 
         public void OnShareResourcesClick(GameObject go)
@@ -953,7 +955,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                     Debug.Log(commentObj.name.Split('|')[0] + "  " + commentObj.name.Split('|')[1] + "  " + commentObj.transform.GetChild(0).name + "   " + business_user_id + "     发送回复");
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comment_content", text);//评论内容
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comments_id", go.name.Split('|')[0]);//评论ID
-                    WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ClientStartManager.ipAddr);
+                    WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ipAddr);
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);//当前登陆用户
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("business_user_id", business_user_id);//当前评论对象资源创建者
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("be_returned_user_id", go.transform.GetChild(0).name);//当前回复对象的ID
@@ -985,7 +987,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                     Debug.Log(go.name + "  " + business_user_id + "  " + commentObj.transform.GetChild(0).name + "     发送评论");
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comment_content", text);//评论内容
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comments_id", go.name);//评论ID
-                    WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ClientStartManager.ipAddr);
+                    WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("ip", ClientStartManager.ipAddr);
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);//当前登陆用户
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("business_user_id", business_user_id);//当前评论对象资源创建者
                     WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("be_returned_user_id", go.transform.GetChild(0).name);//当前回复对象的ID

@@ -1094,10 +1094,6 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				if (toggleAsset.transform.Find("TogAsset/Background").GetComponent<Toggle>().isOn && this.ResourcesDownLoadedObjPool.ContainsKey(toggleAsset.name)) {
 					this.ResourcesDownLoadedObjPool.Remove(toggleAsset.name);
 					this.ResourcesDownLoadedDataList.Remove(toggleAsset.name);
-					DownDetail detail;
-					if (this.ResourcesDownLoadedObjDetail.TryGetValue(toggleAsset.name, out detail)) {
-						DeletAB(detail.downloadUrl);
-					}
 					this.ResourcesDownLoadedObjDetail.Remove(toggleAsset.name);
 					if(this.uistateHandle != null){
 						this.uistateHandle(toggleAsset.name);

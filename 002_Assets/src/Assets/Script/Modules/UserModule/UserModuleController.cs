@@ -382,14 +382,10 @@ namespace Assets.Script.Modules.UserModule
                 if (www.text == "0")
                 {
                     Debug.Log("用户名或密码错误");
-                    PromptModuleController.Instance.PromptMessage.Enqueue("用户名或密码错误");
-                    PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
                 }
                 else if (www.text == "2")
                 {
                     Debug.Log("用户未注册");
-                    PromptModuleController.Instance.PromptMessage.Enqueue("用户未注册");
-                    PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
                 }
                 else
                 {

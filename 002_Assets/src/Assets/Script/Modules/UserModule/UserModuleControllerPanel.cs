@@ -1,3 +1,4 @@
+using Assets.Script.Modules.AssetStoreModule;
 using Assets.Script.Modules.CommonModule;
 using Assets.Script.Modules.RescourcesDetailModule;
 using Assets.Script.Modules.RescourcesListModule;
@@ -77,7 +78,6 @@ namespace Assets.Script.Modules.UserModule
         public IEnumerator[] VerificationCodeIEnumerator = new IEnumerator[3];
         public string UserSign;
         public string userImg;
-        private Texture userTexture;
         /// <summary>
         /// 我的场景数据
         /// </summary>
@@ -203,12 +203,6 @@ namespace Assets.Script.Modules.UserModule
             if (!CheckPhone(phone))
             {
                 PromptModuleController.Instance.PromptMessage.Enqueue("手机格式有误");
-                PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
-                return;
-            }
-            if (string.IsNullOrEmpty(passWord))
-            {
-                PromptModuleController.Instance.PromptMessage.Enqueue("请输入密码");
                 PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
                 return;
             }
@@ -481,7 +475,6 @@ namespace Assets.Script.Modules.UserModule
                 UGUIEventListener.Get(PersonalPanel.transform.Find("Btn_AddBusiness").gameObject).onClick = OnAddBusiness;
             }
             PersonalPanel.transform.Find("UserName").GetComponent<Text>().text = GlobalData.UserName;
-            PersonalPanel.transform.Find("HeadPortrait/RawImage").GetComponent<RawImage>().texture = userTexture;
             PersonalPanel.SetActive(GlobalData.CurrentState == "UserModule");
             if (PersonalPanel.activeSelf)
             {
@@ -521,33 +514,15 @@ namespace Assets.Script.Modules.UserModule
         }
 
         /// <summary>
-        /// 加载头像：一位数字为默认头像，http为微信头像，其余为服务器图片
+        /// 加载头像到个人中心，规则同商店里的用户头像
         /// </summary>
         /// <param name="img"></param>
         public void LoadUserImage(string img)
         {
             userImg = img;
-            if (img.Contains("http"))
-            {
-                ACoroutineManager.StartCoroutineTask(NetWorkManagerModuleController.Instance.Get_Headimg(img), (Obj) => SetUserImage((Obj as WWW).texture));
-            }
-            else if (img.Length == 1)
-            {
-                GameObject avatar = Resources.Load("UI/0_CommonModule/AvatarItem" + img) as GameObject;
-                SetUserImage(avatar.transform.Find("RawImage").GetComponent<RawImage>().texture);
-            }
-            else
-            {
-                ACoroutineManager.StartCoroutineTask(NetWorkManagerModuleController.Instance.get_image(Protocol.RPC_C2G_Image + GetCompressedPicture(img, 150)), (Obj) => SetUserImage((Obj as WWW).texture));
-            }
-        }
-
-        private void SetUserImage(Texture texture)
-        {
-            userTexture = texture;
             if (PersonalPanel != null)
             {
-                PersonalPanel.transform.Find("HeadPortrait/RawImage").GetComponent<RawImage>().texture = texture;
+                AssetStoreModuleController.Instance.GetUserLogo(PersonalPanel.transform.Find("HeadPortrait/RawImage").GetComponent<RawImage>(), img, 150);
             }
         }
 
@@ -846,20 +821,8 @@ namespace Assets.Script.Modules.UserModule
                 OnQRBack(null);
                 return;
             }
-            NetWorkManagerModuleController.Instance.WriteData("company_sign", sign);
-            NetWorkManagerModuleController.Instance.WriteData("user_id", GlobalData.UserId);
-            NetWorkManagerModuleController.Instance.WriteData("entry", entry);
-            ACoroutineManager.StartCoroutineTask(NetWorkManagerModuleController.Instance.WriteSend(Protocol.RPC_C2G_BusinessState), (Obj) =>
+            ClientStartManager.ClientStartManager.CheckBusiness(sign, entry, () => OnQRBack(null), (BusinessId[] business) =>
             {
-                WWW www = Obj as WWW;
-                Debug.Log("商家状态：" + www.text);
-                if (www.text == "401")
-                {
-                    PromptModuleController.Instance.PromptMessage.Enqueue("无法进入该商家");
-                    PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
-                    OnQRBack(null);
-                    return;
-                }
                 tempbussID = sign;
                 OnSwitchBusinessComfirm(QRCodePanel);
             });
