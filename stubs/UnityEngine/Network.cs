@@ -155,26 +155,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
-    {
-        internal HttpResult result;
-        public byte[] data { get { return result == null ? null : result.body; } }
-        public void Dispose() { }
-    }
-    public sealed class DownloadHandlerAssetBundle : DownloadHandler
-    {
-        public DownloadHandlerAssetBundle(string url, uint crc) { }
-        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
-        public AssetBundle assetBundle { get { return data == null || result.error != null ? null : AssetBundle.LoadFromMemory(data); } }
-        public static AssetBundle GetContent(UnityWebRequest www) { return ((DownloadHandlerAssetBundle)www.downloadHandler).assetBundle; }
-    }
-
-    public class UnityWebRequest : IDisposable
-    {
-        public DownloadHandler downloadHandler { get; set; }
-
-        public UnityWebRequest() { }
-
-        public void Dispose() { }
-    }
+    // The namespace is only named in a using.
+    class Networking { }
 }
