@@ -200,10 +200,16 @@ public class Issue10ScanTests : Harness, System.IDisposable
     {
         Reply("arscan/chair.unity3d", "bundle");
         StartScanning();
+        // The model's first download goes to a port that takes it and never answers: still loading when lost.
+        var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();
+        GlobalData.StorageAddress = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/";
         See("poster1", "ScriptModelBase", Chair, "chair");
         Host.Execute("track poster1 lost");
         Host.RunFrames(1);
         Assert.False(Shown("CloudRecoTarget/chair"));
+        GlobalData.StorageAddress = Server.Url;
+        silent.Stop();
         GameObject chair = See("poster1", "ScriptModelBase", Chair, "chair");
         Assert.True(WaitFor(() => chair.transform.childCount == 1));
     }
