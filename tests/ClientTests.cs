@@ -31,7 +31,7 @@ public class ClientTests : Harness
         StartApp();
         Assert.True(WaitFor(() => GameObject.Find(Store + "Recommend/101/Text") != null));
         Assert.Equal("北欧沙发", GameObject.Find(Store + "Recommend/101/Text").GetComponent<Text>().text);
-        Assert.NotNull(GameObject.Find(Store + "TitleCompilation/Scroll View/Viewport/Content/3"));
+        Assert.True(WaitFor(() => GameObject.Find(Store + "TitleCompilation/Scroll View/Viewport/Content/3") != null));
         Assert.True(GameObject.Find("2D_UI/Layer_2/TableBarView/TableBarViewBG/Toggle_Selected").GetComponent<Toggle>().isOn);
         Assert.Equal("AssetStore", GlobalData.CurrentState);
         Assert.Equal("0", GlobalData.UserId);

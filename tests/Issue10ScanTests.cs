@@ -121,6 +121,8 @@ public class Issue10ScanTests : Harness, System.IDisposable
         StartScanning();
         GameObject radio = See("poster3", "ScriptButtonSound", "\"andAddr\":\"radio.unity3d\",\"ar_target_width\":\"1\",\"audio_location\":\"click0.mp3|click1.mp3\"", "radio");
         Loaded();
+        // the prompt closes at the first clip; the second takes its own place when it arrives
+        Assert.True(WaitFor(() => radio.GetComponent<ScriptButtonSound>().AudioObject[1].name.EndsWith("click1.mp3")));
         Host.Execute("click CloudRecoTarget/radio/Button1");
         AudioSource audio = radio.GetComponent<AudioSource>();
         Assert.True(audio.isPlaying);

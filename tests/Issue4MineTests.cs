@@ -58,6 +58,7 @@ public class Issue4MineTests : Harness
         StartOnMine("7");
         Assert.True(WaitFor(() => GameObject.Find(Personal + "/MyCollection/Viewport/Content/11/Text") != null));
         Assert.Equal("Tom", GameObject.Find(Personal + "/UserName").GetComponent<Text>().text);
+        Assert.True(WaitFor(() => UserModuleController.Instance.myObject2.Length == 1));
         Assert.Equal("42", UserModuleController.Instance.myObject2.Single().scene_id);
         Assert.True(WaitFor(() => Sent("GET /products/chair.jpg w=190")));
         Assert.Null(GameObject.Find(SignIn));
@@ -199,13 +200,15 @@ public class Issue4MineTests : Harness
         Reply("admin_panel/client_new/product_details.php", "[{\"pid\":\"11\",\"p_name\":\"Chair\",\"p_pic\":\"chair.jpg\",\"fav_status\":\"1\",\"user_id\":\"5\",\"user_img\":\"logo1.jpg\",\"p_show_way\":\"0\",\"andAddr\":\"chair.assetbundle\",\"andSize\":\"11\"}]");
         Reply("admin_panel/client_new/delete_myFavourite.php", "1");
         StartOnMine("7");
+        // the start's sign-in and the tab's each load the collection
+        Assert.True(WaitFor(() => Count("myFavourtie.php") == 2));
         Assert.True(WaitFor(() => GameObject.Find(Personal + "/MyCollection/Viewport/Content/11") != null));
         Do("click " + Personal + "/MyCollection/Viewport/Content/11");
         Assert.True(WaitFor(() => GameObject.Find(Favorite) != null && GameObject.Find(Favorite).GetComponent<Toggle>().isOn));
-        int loads = Count("myFavourtie.php");
         Do("click " + Favorite);
+        Assert.True(WaitFor(() => Sent("delete_myFavourite.php", "user_id=7 pid=[11]")));
+        int loads = Count("myFavourtie.php");
         Assert.True(WaitFor(() => Count("myFavourtie.php") == loads + 1));
-        Assert.True(Sent("delete_myFavourite.php", "user_id=7 pid=[11]"));
         Assert.True(GameObject.Find(Favorite).GetComponent<Toggle>().enabled);
     }
 
@@ -257,7 +260,7 @@ public class Issue4MineTests : Harness
         Do("click " + Personal + "/Btn_AddBusiness");
         Host.CameraFrame = QrFrame("https://x/admin_panel/share/share_tob.html?company_sign=abc");
         Assert.True(WaitFor(() => GlobalData.BusinessID == "5" && GameObject.Find("2D_UI/Layer_1/BusinessStorePanel") != null));
-        Assert.True(Sent("count_user_enter.php", "company_sign=abc user_id=7 entry=1"));
+        Assert.True(Sent("count_user_enter.php", "company_sign=abc", "user_id=7", "entry=1"));
         Assert.Equal("abc", PlayerPrefs.GetString("BusinessID"));
 
         // the scan page's QR button opens the same scanner

@@ -194,7 +194,7 @@ public class Issue5StoreTests : Harness
     {
         Scene("3DModule", "new Canvas Canvas", "new FrontCanvas");
         StartApp("shop1");
-        Assert.True(Shown(Shop + "TopBar/TopBar/ButtonInfo"));
+        Assert.True(WaitFor(() => Find(Shop + "TopBar/TopBar/ButtonInfo/Text")?.GetComponent<Text>().text == "家居馆"));
         Host.Click(Shop + "TopBar/TopBar/ButtonInfo");
         string panel = "2D_UI/Layer_3/showroom.unity3d/";
         Assert.True(WaitFor(() => TextOf(panel + "RawImage/CompanyText") == "家居馆有限公司"));
@@ -211,7 +211,7 @@ public class Issue5StoreTests : Harness
     public void TheCompanyIsSharedToAChatAndToMoments()
     {
         StartApp("shop1");
-        Assert.True(Shown(Shop + "TopBar/TopBar/ButtonInfo"));
+        Assert.True(WaitFor(() => Find(Shop + "TopBar/TopBar/ButtonInfo/Text")?.GetComponent<Text>().text == "家居馆"));
         Host.Click(Shop + "TopBar/TopBar/ButtonInfo");
         Assert.True(Shown("2D_UI/Layer_3/showroom.unity3d/TopBar/TopBar/Btn_share"));
         Host.Click("2D_UI/Layer_3/showroom.unity3d/TopBar/TopBar/Btn_share");

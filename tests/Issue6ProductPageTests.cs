@@ -50,6 +50,7 @@ public class Issue6ProductPageTests : Harness
         Assert.True(WaitFor(() => GameObject.Find(Card) != null));
         Host.Execute("click " + Card);
         Assert.True(WaitFor(() => GameObject.Find(Comments + "11/Comment/Comment/11|21") != null));
+        Assert.True(WaitFor(() => GameObject.Find(Details + "ScrollRecommend/Viewport/Content/103") != null));
     }
 
     void Do(params string[] commands) { foreach (string c in commands) Host.Execute(c); }
@@ -200,7 +201,7 @@ public class Issue6ProductPageTests : Harness
         OpenProduct();
         Do("click " + Details + "ScoreDownloadsComments/Btn_VRAR/AR/TogAsset_Obtain");
         Assert.True(WaitFor(() => ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool.ContainsKey("101")));
-        Assert.True(Asked("count_download.php product_id=101 company_id=0"));
+        Assert.True(WaitFor(() => Asked("count_download.php product_id=101 company_id=0")));
         Assert.NotNull(ResourcesListModuleController.Instance.AssetPanel.Find("101/TogAsset"));
         Assert.True(Logged("OnSlamClick") && GameObject.Find(PagePath) == null);
         Assert.Equal("Slam", GlobalData.CurrentState);

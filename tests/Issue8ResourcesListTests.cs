@@ -160,7 +160,7 @@ public class Issue8ResourcesListTests : Harness
         Assert.Equal(new[] { "801 (0.5, 0.0, 1.0) (1.0, 1.0, 1.0)", "801 (2.0, 0.0, 1.0) (1.0, 1.0, 1.0)", "802 (-1.0, 0.0, 1.0) (0.5, 0.5, 0.5)" },
             scene.Cast<Transform>().Select(t => t.name + " " + t.localPosition + " " + t.localScale).OrderBy(s => s));
         Assert.Equal(new[] { "808", "AddAsset" }, Items());
-        Assert.Equal(4, RL.AssetPanel.Find("808/TogAsset/Image/RawImage").GetComponent<RawImage>().texture.width);
+        Assert.True(WaitFor(() => RL.AssetPanel.Find("808/TogAsset/Image/RawImage").GetComponent<RawImage>().texture?.width == 4));
         GameObject badge = Host.Find("2D_UI/Layer_1/BusinessStorePanel4/ScrollAll/Viewport/Content/ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon/Btn_ResourcesIcon/Image");
         Assert.False(badge.activeSelf);
         Assert.Equal("0", badge.transform.Find("Text").GetComponent<Text>().text);

@@ -89,20 +89,25 @@ public class ReplyServer : IDisposable
             result = $"{req.HttpMethod} {path}{fieldText}";
 
             string? file = req.HttpMethod is "GET" or "POST" ? FindFile(path, fields) : null;
+            byte[] body;
             if (file == null)
             {
                 res.StatusCode = 404;
                 res.ContentType = "text/plain; charset=utf-8";
-                Send(res, Encoding.UTF8.GetBytes("not found"));
+                body = Encoding.UTF8.GetBytes("not found");
                 result += " -> 404";
             }
             else
             {
                 res.StatusCode = 200;
                 res.ContentType = ContentType(file);
-                Send(res, File.ReadAllBytes(file));
+                body = File.ReadAllBytes(file);
                 result += $" -> 200 ({Path.GetRelativePath(root, file).Replace('\\', '/')})";
             }
+            // logged before the reply goes out: whoever has the answer can find its request in the log
+            WriteLog(result);
+            Send(res, body);
+            return;
         }
         catch (Exception e)
         {
