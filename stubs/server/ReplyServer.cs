@@ -107,14 +107,12 @@ public class ReplyServer : IDisposable
             // logged before the reply goes out: whoever has the answer can find its request in the log
             WriteLog(result);
             Send(res, body);
-            return;
         }
         catch (Exception e)
         {
-            result = $"{req.HttpMethod} {path} -> error {e.GetType().Name}: {e.Message}";
+            WriteLog($"{req.HttpMethod} {path} -> error {e.GetType().Name}: {e.Message}");
             try { res.StatusCode = 500; res.Close(); } catch { }
         }
-        WriteLog(result);
     }
 
     static void Send(HttpListenerResponse res, byte[] body)

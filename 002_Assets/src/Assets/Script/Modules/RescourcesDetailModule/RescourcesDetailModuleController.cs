@@ -690,11 +690,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 Toggle_Favorite.transform.Find("Background").GetComponent<Image>().enabled = false;
             }
 
-            if (ProductIens.ContainsKey(Protocol.RPC_C2G_ProductRandomNew))
-            {
-                ProductIens.Remove(Protocol.RPC_C2G_ProductRandomNew);
-            }
-            ProductIens.Add(Protocol.RPC_C2G_ProductRandomNew, NetWorkManagerModuleController.Instance.WriteSend(Protocol.RPC_C2G_ProductRandomNew));
+            ProductIens[Protocol.RPC_C2G_ProductRandomNew] = NetWorkManagerModuleController.Instance.WriteSend(Protocol.RPC_C2G_ProductRandomNew);
             NetWorkManagerModuleController.Instance.WriteData("user_id", GlobalData.UserId);
             NetWorkManagerModuleController.Instance.WriteData("pid", myObject2[0].pid);
 
