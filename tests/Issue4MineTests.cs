@@ -205,9 +205,9 @@ public class Issue4MineTests : Harness
         Assert.True(WaitFor(() => GameObject.Find(Personal + "/MyCollection/Viewport/Content/11") != null));
         Do("click " + Personal + "/MyCollection/Viewport/Content/11");
         Assert.True(WaitFor(() => GameObject.Find(Favorite) != null && GameObject.Find(Favorite).GetComponent<Toggle>().isOn));
+        int loads = Count("myFavourtie.php");
         Do("click " + Favorite);
         Assert.True(WaitFor(() => Sent("delete_myFavourite.php", "user_id=7 pid=[11]")));
-        int loads = Count("myFavourtie.php");
         Assert.True(WaitFor(() => Count("myFavourtie.php") == loads + 1));
         Assert.True(GameObject.Find(Favorite).GetComponent<Toggle>().enabled);
     }
