@@ -52,6 +52,20 @@ public class ToolScriptTests : Harness
     }
 
     [Fact]
+    public void TestKeepsNoFailedDownloadAndLoadsNoMissingBundle()
+    {
+        SceneFile("Test");
+        Host.Start("Test");
+        Host.Execute("gui loadAndSaveAsset");
+        Assert.True(WaitFor(() => Logged("LoadPath:")));
+        Host.Execute("gui LoadFile");
+        Host.Wait(0.3);
+
+        Assert.False(File.Exists(Saved("cube_1.unity3d")));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void DownLoadAssetBundleDownloadsOnceThenLoadsTheKeptFile()
     {
         Reply("unity/win/bench_c801d324bbd344039dab38ec47d7dccd.unity3d", "bench bytes");

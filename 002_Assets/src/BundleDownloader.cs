@@ -21,7 +21,9 @@ public class BundleDownloader : MonoBehaviour
 
         if (www.error != null)
         {
-            throw new Exception("WWW download had an error:" + www.error);
+            string error = www.error;
+            www.Dispose();
+            throw new Exception("WWW download had an error:" + error);
         }
         AssetBundle bundle = www.assetBundle;
         callback(bundle);

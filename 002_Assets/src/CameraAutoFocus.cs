@@ -2,7 +2,8 @@
  * Keeps the device camera in continuous autofocus for the whole Vuforia session and sets Unity's
  * frame rate to the rate Vuforia recommends. Start registers three Vuforia callbacks. The started
  * callback sets focus and frame rate once. The pause callback sets focus again on every pause or
- * resume, and the trackables callback sets it again on every camera frame.
+ * resume, and the trackables callback sets it again on every camera frame. OnDestroy removes the
+ * three callbacks again.
  */
 using UnityEngine;
 using Vuforia;
@@ -97,4 +98,13 @@ public class CameraAutoFocus : MonoBehaviour
         // set auto focus mode
         CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);
     }  
+
+    // remove the callbacks from the shared controller when destroyed
+    void OnDestroy()
+    {
+        VuforiaARController vuforia = VuforiaARController.Instance;
+        vuforia.UnregisterVuforiaStartedCallback(OnVuforiaStarted);
+        vuforia.UnregisterOnPauseCallback(OnPaused);
+        vuforia.UnregisterTrackablesUpdatedCallback(OnTrackablesUpdated);
+    }
 }

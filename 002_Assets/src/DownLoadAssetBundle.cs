@@ -40,7 +40,7 @@ public class DownLoadAssetBundle : MonoBehaviour
         {
             if (names.Length > 0 && File.Exists(names[i]))
             {
-                if (File.Exists(names[i]) != File.Exists(Application.persistentDataPath + "//" + FileName))
+                if (Path.GetFileName(names[i]) != FileName)
                 {
                     Debug.Log("删除旧包");
                     File.Delete(names[i]);
@@ -103,8 +103,10 @@ public class DownLoadAssetBundle : MonoBehaviour
         }
         else
         {
-            Debug.Log("DownLoad Progress:" + w.progress);
+            Debug.Log(w.error);
+            callback(null);
         }
+        w.Dispose();
         StopCoroutine(LoadAndSaveAsset(url, FileName, callback));
     }
 
@@ -119,6 +121,7 @@ public class DownLoadAssetBundle : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log(www.error);
+            www.Dispose();
             yield break;
         }
         else

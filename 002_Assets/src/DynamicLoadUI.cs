@@ -2,8 +2,9 @@
  * Adds and removes an image marker at runtime, with each config entry pairing a marker image URL
  * with an asset bundle that holds its target object. Add downloads the image and then the bundle
  * for every entry not yet registered with VoidAR, builds Image2ImageTarget records and registers
- * them in one addTargets call. Delete removes the first entry's marker. The image URL serves as
- * the marker's key in isMarkerExist, removeTarget and imageUrl.
+ * them in one addTargets call; an Add while a load still runs does nothing. Delete removes the
+ * first entry's marker. The image URL serves as the marker's key in isMarkerExist, removeTarget
+ * and imageUrl.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,8 @@ public class DynamicLoadUI : MonoBehaviour
     GameObject addMarker;
     GameObject exit;
     GameObject delMarker;
+    //加载中，防止重复添加
+    bool isLoading;
 
     //初始化运行时参数
     List<JPGUrl2ImageTargetUrl> jpgUrl2targetUrl = new List<JPGUrl2ImageTargetUrl>();
@@ -100,6 +103,11 @@ public class DynamicLoadUI : MonoBehaviour
 
     IEnumerator LoadGameObjects()
     {
+        if (isLoading)
+        {
+            yield break;
+        }
+        isLoading = true;
         List<VoidAR.Image2ImageTarget> image2ImageTargetes = new List<VoidAR.Image2ImageTarget>();
         foreach (JPGUrl2ImageTargetUrl url in jpgUrl2targetUrl)
         {
@@ -140,5 +148,6 @@ public class DynamicLoadUI : MonoBehaviour
         }
         // Called even when every entry was skipped or failed, in which case the list is empty.
         VoidAR.GetInstance().addTargets(image2ImageTargetes);
+        isLoading = false;
     }
 }

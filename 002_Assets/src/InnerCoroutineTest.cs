@@ -102,7 +102,12 @@ public class InnerCoroutineTest : MonoBehaviour
             {
                 WWW www = obj as WWW;
 
-                GameObject go = Instantiate(www.assetBundle.LoadAssetAsync("model").asset) as GameObject;
+                //没有找到资源包时不实例化
+                if (www.assetBundle != null)
+                {
+                    GameObject go = Instantiate(www.assetBundle.LoadAssetAsync("model").asset) as GameObject;
+                    www.assetBundle.Unload(false);
+                }
 
 
             });

@@ -127,8 +127,8 @@ public class LoadedPicturesData : WTMonoSingleton<LoadedPicturesData>
     /// <returns></returns>
     public bool HasLoadedPicture(string picName)
     {
-        // The name is normalised the same way as when loading, so "abc|5" is looked up as
-        // "abc.jpg"; names containing "http" or ".dat" pass through unchanged.
+        // The name is normalised the same way as when saving, so "abc|5" and "abc?v=2" are looked
+        // up as "abc.jpg"; names containing "http" or ".dat" pass through unchanged.
         picName = DealPictureName(picName);
 
         if (LocalPictures.Contains(picName) && !picName.Contains("http"))
@@ -332,7 +332,8 @@ public class LoadedPicturesData : WTMonoSingleton<LoadedPicturesData>
 
             // The new name is one more than the largest numeric stem among saved file names.
             // Example: values "1.jpg", "3.jpg" and "s-1.jpg" give 3, because "s-1" does not parse,
-            // so the picture is saved as "4.jpg". An empty map gives "1.jpg".
+            // so the picture is saved as "4.jpg". An empty map gives "1.jpg". A plain picture
+            // already saved under that name pushes the number on, so its file is not overwritten.
             int num = 0;
             //需要重新设定文件名
             foreach (KeyValuePair<string, string> item in LocalWechatPictures)
@@ -348,6 +349,10 @@ public class LoadedPicturesData : WTMonoSingleton<LoadedPicturesData>
                 }
             }
 
+            while (LocalPictures.Contains((num + 1).ToString() + ".jpg"))
+            {
+                num++;
+            }
             savedPicName = (num + 1).ToString() + ".jpg";
         }
 
@@ -376,14 +381,19 @@ public class LoadedPicturesData : WTMonoSingleton<LoadedPicturesData>
     /// <returns></returns>
     private string DealPictureName(string picName)
     {
-        // Examples: "abc|5" becomes "abc.jpg" and "x.png" is kept, but the extension check is
+        // Examples: "abc|5" and "abc?v=2" become "abc.jpg" (only one of "?" or "|" is stripped,
+        // "?" first, as SaveToLocal does) and "x.png" is kept, but the extension check is
         // case-sensitive, so "x.PNG" becomes "x.PNG.jpg".
         if (picName.Contains("http") || picName.Contains(".dat"))
             return picName;
         //当我们不知道图片的类型的加上文件尾缀
         if (!picName.EndsWith(".png") && !picName.EndsWith(".jpg") && !picName.EndsWith(".jpeg"))
         {
-             if (picName.Contains("|"))
+            if (picName.Contains("?"))
+            {
+                picName = picName.Split('?')[0];
+            }
+            else if (picName.Contains("|"))
             {
                 picName = picName.Split('|')[0];
             }

@@ -46,6 +46,7 @@ public class QRCodeWriter : MonoBehaviour {
             tempture.SetPixels32(data);
             tempture.Apply();
             Color[] c = tempture.GetPixels(paddingWidth, paddingWidth, width - 2 * paddingWidth, height - 2 * paddingWidth);
+            Destroy(tempture);
             texture.SetPixels(0, 0, width - 2 * paddingWidth, height - 2 * paddingWidth, c);
             texture.Apply();
             rawImage.texture = texture;

@@ -62,6 +62,7 @@ public class Test : MonoBehaviour
         {
             Debug.Log("DownLoad Progress:" + w.progress);
         }
+        w.Dispose();
 
         yield return StartCoroutine(LoadGameObjectPackedByThemselves(ABName));
 
@@ -77,8 +78,12 @@ public class Test : MonoBehaviour
         WWW www = new WWW(URL);
         yield return www;
 
-        Instantiate(www.assetBundle.LoadAsset(www.assetBundle.name.Split('.')[0]));
-        www.assetBundle.Unload(false);
+        //文件不存在或不是AB包时没有assetBundle
+        if (www.assetBundle != null)
+        {
+            Instantiate(www.assetBundle.LoadAsset(www.assetBundle.name.Split('.')[0]));
+            www.assetBundle.Unload(false);
+        }
         www.Dispose();
         this.StopCoroutine(LoadGameObjectPackedByThemselves(FileName));
     }
@@ -113,7 +118,7 @@ public class Test : MonoBehaviour
         for (int i = 0; i < fs.Length; i++)
         {
 
-            if (fs.Length > 0 && File.Exists(fs[i]) &&File.Exists (fs[i]) != File.Exists(Application.persistentDataPath + "//" + FileName))
+            if (fs.Length > 0 && File.Exists(fs[i]) &&Path.GetFileName(fs[i]) != FileName)
             {
                 File.Delete(fs[i]);
             }

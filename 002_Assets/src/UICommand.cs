@@ -230,6 +230,7 @@ public class UICommand : MonoBehaviour
         }
         yield return www;
         shareImage.texture = www.texture;
+        www.Dispose();
         shareImage.enabled = true;
         SetPanels(ui_Panels, 1);
         SetPanels(uiView_Panels, 1);

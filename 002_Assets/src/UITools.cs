@@ -287,7 +287,7 @@ public class UITools
     /// </summary>
     public static GameObject AddNewChild(GameObject parent, GameObject go)
     {
-        bool isActive = go.activeInHierarchy;
+        bool isActive = go.activeSelf;
         go.SetActive(true);
         GameObject instanceGO = GameObject.Instantiate(go);
         instanceGO.transform.SetParent(parent.transform);

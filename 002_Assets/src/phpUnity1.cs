@@ -34,6 +34,7 @@ public class phpUnity1 : MonoBehaviour
         {
             print("php请求成功" + www.text);
         }
+        www.Dispose();
     }
 
 }

@@ -21,6 +21,9 @@ namespace Vuforia
         public void RegisterVuforiaStartedCallback(Action callback) { onStarted += callback; if (started) callback(); }
         public void RegisterOnPauseCallback(Action<bool> callback) { onPause += callback; }
         public void RegisterTrackablesUpdatedCallback(Action callback) { onUpdated += callback; }
+        public void UnregisterVuforiaStartedCallback(Action callback) { onStarted -= callback; }
+        public void UnregisterOnPauseCallback(Action<bool> callback) { onPause -= callback; }
+        public void UnregisterTrackablesUpdatedCallback(Action callback) { onUpdated -= callback; }
     }
 
     // The AR camera: Vuforia starts with it and handles one camera frame a frame while the camera runs.

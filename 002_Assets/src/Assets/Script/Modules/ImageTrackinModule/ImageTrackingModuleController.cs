@@ -258,6 +258,7 @@ namespace Assets.Script.Modules.ImageTrackinModule
             sw.Close();
             sw.Dispose();
             //修改手机拍摄照片方向
+            Texture2D shot = imgPhoto;
             if (so == ScreenOrientation.LandscapeLeft)
             {
                 imgPhoto = Rotate(imgPhoto, true); //旋转90度
@@ -269,6 +270,11 @@ namespace Assets.Script.Modules.ImageTrackinModule
             else if (so == ScreenOrientation.PortraitUpsideDown)
             {
                 imgPhoto = RotateTexture(imgPhoto, 180);
+            }
+            //旋转后释放原图
+            if (imgPhoto != shot)
+            {
+                Destroy(shot);
             }
 
             ShowPhotoResultBG.SetActive(true);
@@ -598,7 +604,6 @@ namespace Assets.Script.Modules.ImageTrackinModule
 
                         return;
                     }
-                    return;
                 }
             }
 
