@@ -36,6 +36,15 @@ public class ClientTests : Harness
         Assert.Equal("AssetStore", GlobalData.CurrentState);
         Assert.Equal("0", GlobalData.UserId);
         Assert.Equal(Server.Url, GlobalData.SeverAddress);
+        Assert.True(Logged("[android] com.CynoVik.Search.AndroidWXSDK.RegToWx"));
+
+        // on iOS the WeChat bridge is the iOS one, with no Android Java calls
+        Host.Reset();
+        Host.Platform = RuntimePlatform.IPhonePlayer;
+        StartApp();
+        Assert.True(WaitFor(() => GameObject.Find(Store + "Recommend/101/Text") != null));
+        Assert.Equal("ios", GlobalData.Platform);
+        Assert.False(Logged("[android]"));
     }
 
     [Fact]

@@ -75,6 +75,7 @@ public class Issue4MineTests : Harness
         Assert.True(Sent("login.php", "user_name=13800000000 user_password=abc123 company_id=0"));
         Assert.Equal("Success", GlobalData.isLogin);
         Assert.Equal("Tom", GlobalData.UserName);
+        Assert.DoesNotContain("abc123", System.IO.File.ReadAllText(System.IO.Path.Combine(Host.DataPath, "PlayerPrefs.txt")));
 
         Host.Reset();
         StartOnMine();
@@ -87,6 +88,7 @@ public class Issue4MineTests : Harness
     {
         Reply("admin_panel/client_new/login.php@user_password=bad1234", "0");
         Reply("admin_panel/client_new/login.php@user_name=13900000000", "2");
+        Reply("admin_panel/client_new/login.php@user_name=13500000000", "error");
         StartOnMine();
         Type(SignIn + "/InputUserField", "1380000");
         PromptAfter("手机格式有误", "click " + SignIn + "/Btn_SignIn");
@@ -98,6 +100,9 @@ public class Issue4MineTests : Harness
         Type(SignIn + "/InputUserField", "13900000000");
         Do("click " + SignIn + "/Btn_SignIn");
         Assert.True(WaitFor(() => Logged("用户未注册")));
+        Type(SignIn + "/InputUserField", "13500000000");
+        Do("click " + SignIn + "/Btn_SignIn");
+        Assert.True(WaitFor(() => Logged("登录结果返回：error")));
         Assert.NotEqual("Success", GlobalData.isLogin);
         Assert.NotNull(GameObject.Find(SignIn + "/Btn_SignIn"));
     }

@@ -103,6 +103,13 @@ public class ScanAppTests : Harness
         Host.Wait(0.3);
         Assert.False(Shown("UI/Update"));
 
+        // offline, or the version address answers an error: no update is announced
+        File.Delete(Path.Combine(Root, "www", "SearchVersion.txt"));
+        Start();
+        Assert.True(WaitFor(() => Requests.Count == 2));
+        Host.Wait(0.3);
+        Assert.False(Shown("UI/Update"));
+
         Reply("SearchVersion.txt", "1.1");
         Start();
         Assert.True(WaitFor(() => Shown("UI/Update")));

@@ -21,7 +21,10 @@ public class ThirdPlatform : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        weChatSdk = new AndroidImp(gameObject.name, "AuthBack", "ShareBack");
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+            weChatSdk = new IOSImpl();
+        else
+            weChatSdk = new AndroidImp(gameObject.name, "AuthBack", "ShareBack");
     }
 
 

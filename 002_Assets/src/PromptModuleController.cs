@@ -13,6 +13,7 @@ public class PromptModuleController : WTMonoSingleton<PromptModuleController> {
     public Text PromptText;
     public bool IsRaycastTarget;
     public Vector3 Startpoint;
+    Coroutine showPrompt;
 
     public Queue<string> PromptMessage = new Queue<string>();
 
@@ -32,9 +33,8 @@ public class PromptModuleController : WTMonoSingleton<PromptModuleController> {
         ToolTip = Instantiate(ToolTip);
         ToolTip.name = "Prompt";
         GameObject layer = GameObject.Find("2D_UI/Layer_4");
+        promptPanel = ToolTip;
         if (layer != null) {
-            promptPanel = ToolTip;
-
             PromptPanel.transform.SetParent(layer.transform);
             PromptPanel.transform.SetAsLastSibling();
             UITools.FullParent(PromptPanel);
@@ -68,7 +68,10 @@ public class PromptModuleController : WTMonoSingleton<PromptModuleController> {
             Prompt.GetComponent<RectTransform>().anchoredPosition3D = Startpoint;
         }
 
-        StartCoroutine( ShowPrompt( time ) );
+        if ( showPrompt != null ) {
+            StopCoroutine( showPrompt );
+        }
+        showPrompt = StartCoroutine( ShowPrompt( time ) );
     }
 
     public void ShowPromptMethod (Vector3 point, PromptType type) {

@@ -1,7 +1,7 @@
 /*
  * Checks for a newer version. On first launch it only writes currentVersion to SearchVersion.txt
  * in persistent storage; on later launches it downloads the text at newVersionPath and posts
- * UPDATEVERSION when it differs from currentVersion.
+ * UPDATEVERSION when the download succeeds and its text differs from currentVersion.
  */
 using UnityEngine;
 using System.Collections;
@@ -44,7 +44,7 @@ public class VersionDetection : MonoBehaviour {
 
         // A plain string comparison, so any extra character in the downloaded text, such as a
         // trailing newline, counts as a different version.
-        if (currentVersion != newVersion)
+        if (newVersion != null && currentVersion != newVersion)
         {
             MessageCenter.Ins.PostMessage(this, "UPDATEVERSION");
         }
@@ -55,7 +55,8 @@ public class VersionDetection : MonoBehaviour {
     {
         WWW www = new WWW(path);
         yield return www;
-        newVersion = www.text;
+        if (string.IsNullOrEmpty(www.error))
+            newVersion = www.text;
     }
     #endregion
 

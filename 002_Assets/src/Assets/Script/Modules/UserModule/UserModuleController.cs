@@ -33,6 +33,10 @@ namespace Assets.Script.Modules.UserModule
             {
                 LogonBtn_SignInNext.GetComponent<Button>().interactable = true;
                 LogonBtn_SignInNext.GetComponent<UGUIEventListener>().enabled = true;
+            }else
+            {
+                LogonBtn_SignInNext.GetComponent<Button>().interactable = false;
+                LogonBtn_SignInNext.GetComponent<UGUIEventListener>().enabled = false;
             }
            
         }
@@ -68,7 +72,7 @@ namespace Assets.Script.Modules.UserModule
                     PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
                     LogonResendRoot.SetActive(false);
                     go.SetActive(true);
-                }else
+                }else if (string.IsNullOrEmpty(www.error))
                 {
                     base.StartCoroutine(VerificationCodeIEnumerator[1]= VerificationCodeCountdown(go,LogonResendRoot,60));
                 }
@@ -387,7 +391,7 @@ namespace Assets.Script.Modules.UserModule
                 {
                     Debug.Log("用户未注册");
                 }
-                else
+                else if (string.IsNullOrEmpty(www.error) && www.text.StartsWith("["))
                 {
                     Debug.Log("登录成功");
                     GlobalData.isLogin = "Success";
@@ -399,7 +403,7 @@ namespace Assets.Script.Modules.UserModule
                     PlayerPrefs.SetString("userid", userInfo[0].user_id);
                     NoAuthEntryBusinessID();
                     PlayerPrefs.SetString("user", phone);
-                    PlayerPrefs.SetString("pass", passWord);
+                    PlayerPrefs.SetString("pass", string.Empty);//密码不保存在本地
                     LoadUserImage(userInfo[0].user_img);
                     InitPersonalPanel();
 
