@@ -308,7 +308,7 @@ namespace Assets.Script.Modules.UserModule
                     PromptModuleController.Instance.PromptMessage.Enqueue("用户未注册");
                     PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
                 }
-                else
+                else if (string.IsNullOrEmpty(www.error))
                 {
                     base.StartCoroutine(VerificationCodeIEnumerator[2] = VerificationCodeCountdown(go, ForgetResendRoot, 60));
                 }
