@@ -177,6 +177,29 @@ public class Issue5StoreTests : Harness
     }
 
     [Fact]
+    public void StorefrontSearchHistoryKeepsTheThreeNewestSearches()
+    {
+        foreach (string word in new[] { "灯", "椅", "桌" })
+            Reply("admin_panel/client_new/tob_search.php@search_value=" + word, "[{\"pid\":\"502\",\"p_name\":\"台灯\",\"p_pic\":\"lamp.jpg\"}]");
+        StartApp("shop1");
+        Assert.True(Shown(Shop + "TopBar/TopBar/Btn_search"));
+        Host.Click(Shop + "TopBar/TopBar/Btn_search");
+        string history = Search + "SearchExecutionPanel/SearchHistorySet/";
+        foreach (string word in new[] { "沙发", "灯", "椅", "桌" })
+        {
+            Host.Type(Search + "SearchBar/InputSearchField", word);
+            Host.Click(Search + "SearchBar/Btn_Search");
+            Assert.True(WaitFor(() => Host.Find(history + word) != null));
+        }
+        Host.RunFrames(1);
+        Assert.Null(Host.Find(history + "沙发"));
+        Assert.NotNull(Host.Find(history + "Title"));
+        Assert.NotNull(Host.Find(history + "Line"));
+        Host.Quit();
+        Assert.Equal("桌/椅/灯/", PlayerPrefs.GetString("11"));
+    }
+
+    [Fact]
     public void StorefrontSearchThatFindsNothingShowsTheCompanysRecommendations()
     {
         StartApp("shop1");
@@ -221,6 +244,27 @@ public class Issue5StoreTests : Harness
         string link = "ShareLinkUrl(\"家居馆有限公司\", \"来自的分享\", \"" + Server.Url + "picture/logo1.jpg\", \"" + Server.Url + "mobile/personalOthers.html?userSign=shop1\", ";
         Assert.True(Logged(link + "0)"));
         Assert.True(Logged(link + "1)"));
+    }
+
+    [Fact]
+    public void TheOverlayPutsCategoriesBeyondItsThreeRowsInTheLastRow()
+    {
+        string names = "{\"cpc_name\":\"沙发\"}";
+        for (int i = 2; i <= 40; i++) names += ",{\"cpc_name\":\"类" + i + "\"}";
+        Reply("admin_panel/client/tob_show_category.php@company_id=11", "[" + names + "]");
+        Reply("admin_panel/client/tob_show_category.php@company_id=13", "[" + names + "]");
+        StartApp("shop1");
+        Assert.True(Shown(Shop + Content + "Recommend/501"));
+        Host.Click(Shop + Content + "TitleCompilation/Btn_More");
+        Assert.NotNull(Find(Shop + "AllClasscificationPanel(Clone)/TagsParents/Row3/类40"));
+
+        PlayerPrefs.SetString("BusinessID", "shop3");
+        Relaunch();
+        string panel = "2D_UI/Layer_1/BusinessStorePanel4/";
+        Assert.True(Shown(panel + Content + "Recommend/501"));
+        Host.Click(panel + Content + "TitleCompilation/Btn_More");
+        Assert.NotNull(Find(panel + "AllClasscificationPanel(Clone)/TagsParents/Row3/类40"));
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
@@ -275,6 +319,19 @@ public class Issue5StoreTests : Harness
         Host.Click(panel + "TopBar/Btn_Share");
         Host.Click("2D_UI/Layer_3/SharePanelItem(Clone)/SharePanel/Btnshare3");
         Assert.True(Logged("ShareLinkUrl(\"设计师小王\""));
+    }
+
+    [Fact]
+    public void ThemeSixsProfileTabStaysEmptyWhenTheUserIsNotFound()
+    {
+        Reply("admin_panel/client_new/show_user_info.php@business_user_id=16", "notFound");
+        StartApp("shop6");
+        string panel = "2D_UI/Layer_1/BusinessStorePanel_New/" + Content;
+        Assert.True(Requested("show_user_info.php"));
+        Assert.True(Shown(panel + "TitleCompilation/Scroll View/Viewport/Content/Btn_TypeLabelBusiness3"));
+        Host.Click(panel + "TitleCompilation/Scroll View/Viewport/Content/Btn_TypeLabelBusiness3");
+        Assert.Equal(0, Find(panel + "Information").transform.childCount);
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]

@@ -786,10 +786,12 @@ namespace Assets.Script.Modules.AssetStoreModule
             Debug.Log("分享面板-分享至微信");
             if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
             {
+                if (SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2 == null) return;
                 SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_name, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_logo, 0);
             }
             else
             {
+                if (myObject2 == null) return;
                 SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, myObject2[0].comp_name, myObject2[0].comp_logo, 0);
             }
         }
@@ -802,10 +804,12 @@ namespace Assets.Script.Modules.AssetStoreModule
             Debug.Log("分享面板-分享至微信朋友圈");
             if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
             {
+                if (SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2 == null) return;
                 SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_name, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_logo, 1);
             }
             else
             {
+                if (myObject2 == null) return;
                 SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, myObject2[0].comp_name, myObject2[0].comp_logo, 1);
             }
         }
@@ -1064,7 +1068,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 UGUIEventModule.UGUIEventListener.Get(btn_History).onClick = OnHotTagsClick;
                 if (Btn_CleanHistory.transform.childCount > 6)
                 {
-                    Destroy(Btn_CleanHistory.transform.GetChild(4).gameObject);
+                    Destroy(Btn_CleanHistory.transform.GetChild(3).gameObject);
                 }
                 else if (Btn_CleanHistory.transform.childCount <= 1)
                 {
@@ -1453,7 +1457,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 LayoutRebuilder.ForceRebuildLayoutImmediate(TableBarLists[indecx].GetComponent<RectTransform>());
                 float panelWidth = GameObject.Find("2D_UI").GetComponent<RectTransform>().rect.width;
                 print("分类长度" + TableBarLists[indecx].GetComponent<HorizontalLayoutGroup>().preferredWidth);
-                if (TableBarLists[indecx].GetComponent<HorizontalLayoutGroup>().preferredWidth >= panelWidth - 20)
+                if (indecx < 2 && TableBarLists[indecx].GetComponent<HorizontalLayoutGroup>().preferredWidth >= panelWidth - 20)
                 {
                     indecx += 1;
                     if (indecx <= 2)
@@ -1492,7 +1496,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             go.transform.GetChild(1).gameObject.SetActive(true);
             go.GetComponent<Toggle>().isOn = true;
 
-            ClassificationTitle.transform.Find("Scroll View").GetComponent<ScrollRect>().horizontalNormalizedPosition = (1f / (ClassificationTags.Length - 1)) * Index;
+            ClassificationTitle.transform.Find("Scroll View").GetComponent<ScrollRect>().horizontalNormalizedPosition = (1f / Mathf.Max(1, ClassificationTags.Length - 1)) * Index;
             On_btnClassClick(ClassificationTableBar.transform.GetChild(Index).gameObject);
             DestroyClassification(AllClassficationPanel.transform.Find("Btn_MoreReturn").gameObject);
         }
@@ -1732,7 +1736,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
             SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("col_id", col_id);
             SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails), delegate (object Obj)
+            ACoroutineManager.StartCoroutineTask(CompilationDetailInfo[NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails], delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("textObj:" + www.text.ToString());

@@ -770,15 +770,17 @@ namespace Assets.Script.Modules.AssetStoreModule
                 WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
                 WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("pid", go.name);
                 WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
+                // The pid and the thumbnail are read from the item at the time of the tap: a
+                // category switch may destroy the item before the reply arrives.
+                string pid = go.name;
+                Texture tex = go.transform.Find("SceneBG/ModeBG/RawImage").GetComponent<RawImage>().texture;
                 ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_ProductDetailsNew), (Obj) => {
                     WWW www = Obj as WWW;
                     Debug.Log("RPC_C2G_ProductDetails:" + www.text);
                     if (www.text == "20") { return; }
-                    // The thumbnail is read from the item when the reply arrives, not at the time
-                    // of the tap.
-                    WTMonoSingleton<RescourcesDetailModuleController>.Instance.Show(true, www.text, go.transform.Find("SceneBG/ModeBG/RawImage").GetComponent<RawImage>().texture, false);
-                    WTMonoSingleton<RescourcesDetailModuleController>.Instance.pid = go.name;
-                    Debug.Log("RescourcesDetailModuleController.Instance.ResourcesID:" + go.name);
+                    WTMonoSingleton<RescourcesDetailModuleController>.Instance.Show(true, www.text, tex, false);
+                    WTMonoSingleton<RescourcesDetailModuleController>.Instance.pid = pid;
+                    Debug.Log("RescourcesDetailModuleController.Instance.ResourcesID:" + pid);
                 });
             }
         }
@@ -858,7 +860,8 @@ namespace Assets.Script.Modules.AssetStoreModule
                 }
                 // A tag goes into the current row, and the row is then measured. If its preferred
                 // width reaches the screen width minus 20 (for example 735 on a 750-wide screen),
-                // listIndex advances and this tag moves to the next row.
+                // listIndex advances and this tag moves to the next row. The third row takes all
+                // remaining tags.
                 if (listIndex <= 2)
                 {
                     tagItem.transform.SetParent(Tags[listIndex]);
@@ -867,7 +870,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 LayoutRebuilder.ForceRebuildLayoutImmediate(Tags[listIndex].GetComponent<RectTransform>());
                 float iphoneWidth = GameObject.Find("2D_UI").GetComponent<RectTransform>().rect.width;
                 print("分类长度" + Tags[listIndex].GetComponent<HorizontalLayoutGroup>().preferredWidth);
-                if (Tags[listIndex].GetComponent<HorizontalLayoutGroup>().preferredWidth >= iphoneWidth - 20)
+                if (listIndex < 2 && Tags[listIndex].GetComponent<HorizontalLayoutGroup>().preferredWidth >= iphoneWidth - 20)
                 {
                     listIndex++;
                     if (listIndex <= 2)
@@ -904,7 +907,7 @@ namespace Assets.Script.Modules.AssetStoreModule
 
             // Scrolls the tab bar in proportion to Index. With 5 tags, Index 2 gives 1/4 × 2 =
             // 0.5, Index 0 gives the left end and Index 4 gives the right end.
-            ClassificationTitle.transform.Find("Scroll View").GetComponent<ScrollRect>().horizontalNormalizedPosition = 1f / ((float)ClassificationTags.Length - 1) * (float)Index;
+            ClassificationTitle.transform.Find("Scroll View").GetComponent<ScrollRect>().horizontalNormalizedPosition = 1f / Mathf.Max(1f, (float)ClassificationTags.Length - 1) * (float)Index;
 
             // Selection goes through the tab-bar path, so the tab highlight and product list
             // update as if the tab itself had been tapped.

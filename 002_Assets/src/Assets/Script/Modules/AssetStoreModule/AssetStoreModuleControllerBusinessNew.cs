@@ -186,6 +186,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         private void ShareCompanyInformationWechat(GameObject go)
         {
             Debug.Log("分享面板-分享至微信");
+            if (myObject2 == null) return;
             ShareController.Instance.ShareCompanyInformation(
                 GlobalData.BusinessID,
                 myObject2[0].user_name,
@@ -197,6 +198,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         private void ShareCompanyInformation(GameObject go)
         {
             Debug.Log("分享面板-分享至微信朋友圈");
+            if (myObject2 == null) return;
             ShareController.Instance.ShareCompanyInformation(
                 GlobalData.BusinessID,
                 myObject2[0].user_name,
@@ -383,7 +385,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 _storeRecommendRootNews.SetActive(false);
                 _storeRecommendRootInformation.SetActive(true);
                 AllText.SetActive(false);
-                if (_storeRecommendRootInformation.transform.childCount < 1)
+                if (_storeRecommendRootInformation.transform.childCount < 1 && myObject2 != null)
                     LoadUserInformation(_storeRecommendRootInformation.transform, this.myObject2);
             }
         }

@@ -40,7 +40,7 @@ namespace Assets.Script.Modules.CommonModule
         public void OpenIosApp(string parmaters)
         {
             Debug.Log("openUrl传过来的字符串为： " + parmaters);
-            if (parmaters.Split(':')[0] == "searchar")
+            if (parmaters.Split(':')[0] == "searchar" && parmaters.Contains("?"))
             {
                 Debug.Log("parmaters.Split('?')[1].Split('=')[0]： " + parmaters.Split('?')[1].Split('=')[0]);
                 string str_id = parmaters.Split('?')[1];
@@ -528,7 +528,7 @@ public class CompilationsDetailData
     public string comp_sign { get; set; }
     public override string ToString()
     {
-        return string.Format("col_show_img:{0};col_online_time:{1};author_name:{2};author_portrait:{3};pid:{4};p_name:{5};p_pic:{6};comp_sign:{7}", col_show_img, col_online_time, author_name, author_portrait, pid, p_name, p_pic, col_detail, comp_sign);
+        return string.Format("col_show_img:{0};col_online_time:{1};author_name:{2};author_portrait:{3};pid:{4};p_name:{5};p_pic:{6};col_detail:{7};comp_sign:{8}", col_show_img, col_online_time, author_name, author_portrait, pid, p_name, p_pic, col_detail, comp_sign);
     }
 }
 //商家
