@@ -121,6 +121,18 @@ public class Issue8ResourcesListTests : Harness
     }
 
     [Fact]
+    public void APackagedMaterialOnAPCIsLoadedFromItsAndroidBundle()
+    {
+        Host.Platform = RuntimePlatform.WindowsEditor;
+        Company("4", "801");
+        Reply("admin_panel/client_new/product_details.php@pid=801", "[{\"pid\":\"801\",\"p_name\":\"沙发\",\"p_pic\":\"p.png\",\"p_show_way\":\"3\",\"winAddr\":\"m801.unity3d\",\"winSize\":\"14\",\"user_img\":\"u.png\",\"user_sign\":\"rl\",\"p_banner\":\"\"}]");
+        Reply("admin_panel/client_new/get_product_material.php@pid=801", "{\"m801\":{\"ml_package\":\"0\",\"iosAddr\":\"leg_ios.unity3d\",\"andAddr\":\"leg.unity3d\"}}");
+        Reply("products/leg.unity3d", "leg Material");
+        Get("801");
+        Assert.Contains(Requests, r => r.StartsWith("GET /products/leg.unity3d"));
+    }
+
+    [Fact]
     public void ABundleOfTheWrongSizeIsDeletedAndFetchedAgain()
     {
         Company("4", "801");

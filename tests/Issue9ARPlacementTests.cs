@@ -148,6 +148,39 @@ public class Issue9ARPlacementTests : Harness
     }
 
     [Fact]
+    public void ACoverPhotoNotKeptIsNotUploadedAndAFailedSaveOrShareIsNoSuccess()
+    {
+        Reply("admin_panel/client_new/login_byId.php", "[{\"user_id\":\"5\",\"user_img\":\"1\",\"user_name\":\"小明\"}]");
+        PlayerPrefs.SetString("userid", "5");
+        OpenARWithAModel();
+        Place();
+        File.Delete(Path.Combine(Root, "www", "admin_panel", "client_new", "save_scene.php"));
+        const string save = "2D_UI/Layer_3/SavePanelItem/", cover = "2D_UI/Layer_3/TakeCoverPanel/";
+        // the phone held sideways: the screenshot is square, a cover photo is not
+        Host.ScreenWidth = 1920; Host.ScreenHeight = 1080;
+        try
+        {
+            Do("click " + Op + "Btn_Confirm", "click " + Main + "Btn_More", "click " + Main + "MoreGroup/Btn_Save");
+            Assert.True(WaitFor(() => GameObject.Find(save + "BtnMode") != null));
+            Do("click " + save + "BtnMode", "click " + cover + "TakePhotoReturn/Btn_Takephoto");
+            Assert.True(WaitFor(() => GameObject.Find(cover + "TakePhotoComfirm/Btn_OK") != null));
+            // retaken, then left without a new photo: the screenshot stays the cover
+            Do("click " + cover + "TakePhotoComfirm/Btn_Return", "click " + cover + "TakePhotoReturn/Btn_Return");
+        }
+        finally { Host.ScreenWidth = 1080; Host.ScreenHeight = 1920; }
+        Do("type " + save + "InputField 我的客厅", "click " + save + "BottomSavePanel/Btn_Save");
+        Assert.True(WaitFor(() => TextOf("2D_UI/Layer_4/Prompt/Prompt/Text") == "网络错误"));
+        int shown = ((Texture2D)Go(save + "BtnMode/RawImage").GetComponent<RawImage>().texture).EncodeToJPG().Length;
+        Assert.Contains(Requests, r => r.Contains("save_scene.php") && r.Contains("scene_img=<file " + shown + " bytes>"));
+        Do("click " + save + "BottomSavePanel/Btn_Share");
+        Assert.True(WaitFor(() => Requests.Count(r => r.Contains("save_scene.php")) == 2));
+        Host.Wait(0.3);
+        Assert.False(Go(save + "TextNameRepeat").activeSelf);
+        Assert.Null(GameObject.Find(save + "SharePanelItem(Clone)"));
+        Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("ARKitSLamModuleController"));
+    }
+
+    [Fact]
     public void SavingAsksAGuestToSignInAndAnEmptySceneForAModel()
     {
         OpenARWithAModel();

@@ -29,6 +29,8 @@ public class ResourcesAssetPanelManader : MonoBehaviour {
         //如果是全选框状态发生改变
         if (go == togAll.gameObject)
         {
+            //删除过资源后，重新获取现有的Toggle
+            togAssets = panelAsset.GetComponentsInChildren<Toggle>();
             for (int i = 0; i < togAssets.Length; i++)
             {
                 //将全选器的状态赋值给所有子对象的Toggle
@@ -42,6 +44,7 @@ public class ResourcesAssetPanelManader : MonoBehaviour {
         //如果是点击的删除按钮
         if (go == btnDelete)
         {
+            togAssets = panelAsset.GetComponentsInChildren<Toggle>();
             for (int i = 0; i < togAssets.Length; i++)
             {
                 //如果此子对象的toggle被选中，则删掉他

@@ -527,15 +527,18 @@ namespace Assets.Script.Modules.RescourcesListModule {
 						AssetBundleRequest request = bundleObj.assetBundle.LoadAssetAsync(bundleObj.assetBundle.name.Split('.')[0]);
 						material = GameObject.Instantiate(request.asset) as Material;
 						material.name = name;
+						bundleObj.assetBundle.Unload(false);
 					});
 				}
-				else if (GlobalData.Platform == "and") {
+				// 材质包只有 iOS 和安卓两种地址，其它平台（PC、编辑器）用安卓的
+				else {
 					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.andAddr), (Action<object>)delegate(object obj) {
 						askcount = askcount+1;
 						WWW bundleObj = obj as WWW;
 						AssetBundleRequest request = bundleObj.assetBundle.LoadAssetAsync(bundleObj.assetBundle.name.Split('.')[0]);
 						material = GameObject.Instantiate(request.asset) as Material;
 						material.name = name;
+						bundleObj.assetBundle.Unload(false);
 					});
 				}
 			}

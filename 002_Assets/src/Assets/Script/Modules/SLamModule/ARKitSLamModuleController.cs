@@ -382,6 +382,7 @@ namespace Assets.Script.Modules.SLamModule
             if (Screen.width > Screen.height) { WTDebug.Log(" 横屏 ***********************"); width = Screen.height; height = Screen.height; }
             else { WTDebug.Log(" 竖屏 ***********************"); width = Screen.width; height = Screen.width; }
 
+            Destroy(tex);
             tex = new Texture2D(width, height, TextureFormat.RGB24, false);
             tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             tex.Apply();
@@ -502,6 +503,11 @@ namespace Assets.Script.Modules.SLamModule
                 (_categoryObj) =>
                 {
                     WWW _info = _categoryObj as WWW;
+                    // 上传失败时 UploadPNG 已提示网络错误
+                    if (_info.error != null)
+                    {
+                        return;
+                    }
 
                     WTDebug.Log("保存到服務器回調：" + _info.text);
                     NameRepeatText.GetComponent<Text>().text = "保存成功！";
@@ -698,6 +704,7 @@ namespace Assets.Script.Modules.SLamModule
         public void OnTakeCoverPanel_OK(GameObject go)
         {
             tex = TakeCoverPanel.transform.Find("RawImag/ImageScreenshots").GetComponent<RawImage>().texture as Texture2D;
+            byt = tex.EncodeToJPG();
             FocusSquareTest.Instance.IsSquareAppear = true;
             SavePanelBtnMode.transform.Find("RawImage").GetComponent<RawImage>().texture = tex;
             if (orientation == "left")
@@ -767,6 +774,7 @@ namespace Assets.Script.Modules.SLamModule
             ClientStartManager.ClientStartManager.panelListAnd.Remove(TakeCoverPanel_TakePhotoComfirm);
             TakeCoverPanel.transform.Find("BackgroundBlack").gameObject.SetActive(false);
             TakeCoverPanel.transform.Find("RawImag/ImageScreenshots").gameObject.SetActive(false);
+            Destroy(TakeCoverPanel.transform.Find("RawImag/ImageScreenshots").GetComponent<RawImage>().texture);
 
         }
         public void OnTakeCoverPhoto(GameObject go)
@@ -811,7 +819,6 @@ namespace Assets.Script.Modules.SLamModule
                 WTDebug.Log("不是iPhoneX ***********************");
             }
             tex1.Apply();
-            byt = tex1.EncodeToJPG();
             WTDebug.Log("保存圖片：" + Application.persistentDataPath + "//" + Time.time + ".png");
             TakeCoverPanel_TakePhotoReturnRoot.SetActive(false);
             ClientStartManager.ClientStartManager.panelListAnd.Remove(TakeCoverPanel_TakePhotoReturnRoot);
@@ -1255,6 +1262,11 @@ namespace Assets.Script.Modules.SLamModule
                 (_categoryObj) =>
                 {
                     WWW _info = _categoryObj as WWW;
+                    // 上传失败时 UploadPNG 已提示网络错误
+                    if (_info.error != null)
+                    {
+                        return;
+                    }
                     WTDebug.Log("保存到服務器回調：" + _info.text);
                     NameRepeatText.GetComponent<Text>().text = "保存成功！";
                     if (!NameRepeatText.activeInHierarchy)
