@@ -122,7 +122,7 @@ public class Issue6ProductPageTests : Harness
     {
         Reply("admin_panel/client_new/comments_likes.php@likes_sign=1", "{\"likes\":1}");
         Reply("admin_panel/client_new/comments_likes.php@likes_sign=0", "{\"likes\":0}");
-        Reply("admin_panel/client_new/comments_likes.php@comments_id=11&likes_sign=1", "0");
+        Reply("admin_panel/client_new/comments_likes.php@comments_id=11", "0");
         OpenProduct();
         string like = Comments + "12/Comment/UserNameTime/Like/";
         Do("click " + like + "Toggle");
@@ -130,8 +130,10 @@ public class Issue6ProductPageTests : Harness
         Do("click " + like + "Toggle");
         Assert.True(WaitFor(() => TextAt(like + "Text") == "0"));
         Do("click " + Comments + "11/Comment/UserNameTime/Like/Toggle");
-        Assert.True(WaitFor(() => Asked("comments_id=11 likes_sign=0")));
+        Assert.True(WaitFor(() => Asked("comments_id=11 likes_sign=1")));
+        Do("wait 0.5");
         Assert.False(GameObject.Find(Comments + "11/Comment/UserNameTime/Like/Toggle").GetComponent<Toggle>().isOn);
+        Assert.False(Asked("comments_id=11 likes_sign=0"));   // the undo sends no opposite like
     }
 
     [Fact]
@@ -221,7 +223,8 @@ public class Issue6ProductPageTests : Harness
     public void TheModelViewerTurnsPinchesPansAndResetsTheModel()
     {
         OpenProduct();
-        Do("click " + Page + "ScrollAll/Viewport/Content/ScrollBanner/BtnObject/Btn_3D");
+        string open3D = "click " + Page + "ScrollAll/Viewport/Content/ScrollBanner/BtnObject/Btn_3D";
+        Do(open3D, open3D);   // a double tap opens one viewer
         Assert.True(WaitFor(() => Object.FindObjectOfType<Controller>() != null && !Object.FindObjectOfType<Controller>().isStop));
         Assert.False(GameObject.Find("2D_UI/Layer_1") != null);
         Transform model = Object.FindObjectOfType<Controller>().activeobject.transform;
@@ -321,9 +324,10 @@ public class Issue6ProductPageTests : Harness
     }
 
     [Fact]
-    public void BusinessCommentsShowTheirStarsAndALikeShowsTheNewCount()
+    public void BusinessCommentsShowTheirStarsAndALikeShowsTheNewCountOrIsUndone()
     {
         Reply("admin_panel/client/comments_likes.php@com_id=31&status=1", "{\"likes\":3}");
+        Reply("admin_panel/client/comments_likes.php@com_id=32", "0");
         OpenBusinessProduct();
         string content = Biz + "Comment/Viewport/Content/";
         Do("click " + Biz + "DetailsEvaluation/TableBar/Toggle_Evaluation");
@@ -333,6 +337,11 @@ public class Issue6ProductPageTests : Harness
         Assert.Equal("店员", TextAt(content + "32/GameObject/Image/User/UserName"));
         Do("click " + content + "31/Text (1)/GameObject/UserNameTime/Toggle (4)");
         Assert.True(WaitFor(() => TextAt(content + "31/Text (1)/GameObject/UserNameTime/Toggle (4)/Text") == "3"));
+        Do("click " + content + "32/Text (1)/GameObject/UserNameTime/Toggle (4)");
+        Assert.True(WaitFor(() => Asked("com_id=32 status=1")));
+        Do("wait 0.5");
+        Assert.False(GameObject.Find(content + "32/Text (1)/GameObject/UserNameTime/Toggle (4)").GetComponent<Toggle>().isOn);
+        Assert.False(Asked("com_id=32 status=0"));   // the undo sends no opposite like
     }
 
     [Fact]

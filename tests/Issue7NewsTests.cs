@@ -194,6 +194,27 @@ public class Issue7NewsTests : Harness
         Assert.True(WaitFor(() => Host.Find(like + "Text").GetComponent<Text>().text == "4"));
         Tap(like + "Toggle");
         Assert.True(WaitFor(() => Host.Find(like + "Text").GetComponent<Text>().text == "3"));
+        // a refused like is undone, and the undo sends no opposite like
+        Reply("admin_panel/client_new/comments_likes.php@comments_id=82", "0");
+        Tap(ArtC + "Recommend1/82/Comment/UserNameTime/Like/Toggle");
+        Assert.True(WaitFor(() => Sent("comments_likes.php", "comments_id=82", "likes_sign=1")));
+        Host.Execute("wait 0.5");
+        Assert.False(Host.Find(ArtC + "Recommend1/82/Comment/UserNameTime/Like/Toggle").GetComponent<Toggle>().isOn);
+        Assert.False(Sent("comments_likes.php", "comments_id=82", "likes_sign=0"));
+    }
+
+    [Fact]
+    public void LeavingAnArticleWhileItLoadsStopsItsRequests()
+    {
+        OpenNews("CommentReply");
+        string detail = Path.Combine(Root, "www", "admin_panel/client_new/show_news_detail.php@news_id=72");
+        File.WriteAllText(detail, File.ReadAllText(detail).Replace("\"n_vid_cover\":\"desklamp_video.png", "\"n_vid_cover\":\"desklamp_photo.png"));   // a cover not seen yet
+        Tap(Replies + "52|61/22/|72");
+        Assert.True(WaitFor(() => Logged("资讯详情")));   // the cover, comments and recommendations are asked for
+        Tap(ArtC + "TOP/TopBar/TopBar1/Btn_Back");
+        Host.Execute("wait 0.5");
+        Assert.Null(Host.Find(Art));
+        Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("InformationDetailModuleController"));
     }
 
     [Fact]

@@ -600,7 +600,8 @@ namespace Assets.Script.Modules.InformationDetailModule
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("frequency", commentFrequency.ToString());
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("comments_sign", "news");
             WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("targetId", InformationDetailData.nid);
-            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_ShowComments), (Obj) =>
+            InformationIens[Protocol.RPC_C2G_ShowComments] = WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_ShowComments);
+            ACoroutineManager.StartCoroutineTask(InformationIens[Protocol.RPC_C2G_ShowComments], (Obj) =>
             {
                 var www = Obj as WWW;
                 Debug.Log(www.text + "评论");
@@ -637,7 +638,8 @@ namespace Assets.Script.Modules.InformationDetailModule
                         panelObject.transform.Find("Comment/UserNameTime/Btn_Comment").GetComponent<Button>().onClick.AddListener(() => { OnReplyBtnClick(panelObject); });
                         if (CommentData[i].comment_replies != "0")
                         {
-                            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<RescourcesDetailModuleController>.Instance.WriteSend(CommentData[i].nc_id, Protocol.RPC_C2G_CommentsReplies), (obj) =>
+                            InformationIens[Protocol.RPC_C2G_CommentsReplies + CommentData[i].nc_id] = WTMonoSingleton<RescourcesDetailModuleController>.Instance.WriteSend(CommentData[i].nc_id, Protocol.RPC_C2G_CommentsReplies);
+                            ACoroutineManager.StartCoroutineTask(InformationIens[Protocol.RPC_C2G_CommentsReplies + CommentData[i].nc_id], (obj) =>
                             {
                                 var resultWww = obj as WWW;
                                 Debug.Log("资源评价数据" + resultWww.text);
@@ -716,6 +718,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             Debug.Log("点赞事件");
             Text text = go.transform.Find("Text").GetComponent<Text>();
             Toggle toggle = go.transform.Find("Toggle").GetComponent<Toggle>();
+            if (!toggle.enabled) return;//上次请求未返回（含失败还原）时不再发送
             toggle.enabled = false;
             var src = string.Empty;
             if (isSelect)
@@ -735,14 +738,15 @@ namespace Assets.Script.Modules.InformationDetailModule
             {
                 var www = textureobj as WWW;
                 Debug.Log("提交收藏返回結果：" + www.text);
-                toggle.enabled = true;
                 if (www.text == "0")
                 {
                     Debug.Log("失败");
                     toggle.isOn = !isSelect;
+                    toggle.enabled = true;
                 }
                 else
                 {
+                    toggle.enabled = true;
                     var data = JsonMapper.ToObject<FabulousNumber>(www.text);
                     Debug.Log("成功");
                     text.text = data.likes.ToString();
@@ -853,6 +857,7 @@ namespace Assets.Script.Modules.InformationDetailModule
             foreach (var item in InformationIens)
             {
                 StopCoroutine(item.Value);
+                ACoroutineManager.StopCoroutineTask(item.Value);
             }
             InformationIens.Clear();
             ContentTextures.Clear();

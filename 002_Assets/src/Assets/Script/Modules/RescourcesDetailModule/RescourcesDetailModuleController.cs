@@ -256,8 +256,10 @@ namespace Assets.Script.Modules.RescourcesDetailModule
 
         private IEnumerator Load3DViewPanel()
         {
+            Btn_3D.GetComponent<Button>().enabled = false;//场景加载完成前不再响应点击，避免重复加载
             AsyncOperation operation = SceneManager.LoadSceneAsync("3DModule", LoadSceneMode.Additive);
             yield return operation;
+            Btn_3D.GetComponent<Button>().enabled = true;
             clientUI = GameObject.Find("2D_UI").gameObject;
             clientUI.SetActive(false);
 
@@ -1199,6 +1201,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         public void GiveUp(bool isSelect, GameObject go)
         {
             Debug.Log("点赞事件");
+            if (!go.GetComponent<Toggle>().enabled) return;//上次请求未返回（含失败还原）时不再发送
             ChangeToggleState(go, false);
             Text text = go.transform.parent.Find("Text").GetComponent<Text>();
             string type = string.Empty;

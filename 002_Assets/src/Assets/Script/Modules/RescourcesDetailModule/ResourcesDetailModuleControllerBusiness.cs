@@ -116,6 +116,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             Btn_Apply = ResourcesDetailsCommentsPanel.transform.Find("ResourceStoreTableBar/Btn_Apply").gameObject;
             Btn_Apply.SetActive(false);
 
+            WTMonoSingleton<ResourcesListModuleController>.Instance.uistateHandle -= ResourcesDetailsCommentsBusinesUI;//旧页面的订阅先移除，避免重复
             WTMonoSingleton<ResourcesListModuleController>.Instance.uistateHandle += ResourcesDetailsCommentsBusinesUI;
             Toggle_Evaluation.GetComponent<Toggle>().onValueChanged.AddListener(OnToggle_Evaluation);
             #region 按钮监测
@@ -584,6 +585,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         public void GiveUp(bool isSelect, GameObject go)
         {
             Debug.Log("点赞事件");
+            if (!go.GetComponent<Toggle>().enabled) return;//上次请求未返回（含失败还原）时不再发送
             ChangeToggleState(go, false);
 
             Text text = go.transform.Find("Text").GetComponent<Text>();
