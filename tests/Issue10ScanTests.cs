@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Assets.Script;
@@ -12,10 +13,12 @@ using Xunit;
 public class Issue10ScanTests : Harness, System.IDisposable
 {
     const string Panel = "2D_UI/Layer_1/ScanPhotoPanel/";
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     // A request still on its way when a test ends leaves its fields queued: the next program starts without them.
     void System.IDisposable.Dispose()
     {
+        CultureInfo.CurrentCulture = culture;
         Dispose();
         Assets.Script.NetWorkManagerModule.NetWorkManagerModuleController.formQueue.Clear();
     }
@@ -72,32 +75,55 @@ public class Issue10ScanTests : Harness, System.IDisposable
     [Fact]
     public void ARecognisedModelIsReportedDownloadedShownThenLoadedFromTheCache()
     {
+        // a device whose numbers are written with a decimal comma: the metadata's "0.5" stays a half
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
         Reply("arscan/chair.unity3d", "bundle");
         StartScanning();
         GameObject chair = See("poster1", "ScriptModelBase", Chair + ",\"ar_position\":\"0,10,0\"", "chair");
         Loaded();
+        Assert.True(chair.transform.Find("chair(Clone)").localScale == new Vector3(0.5f, 0.5f, 0.5f));
         Assert.True(Shown(Panel + "TakephotoReturn/Btn_Takephoto"));
         Assert.True(WaitFor(() => Requests.Any(r => r.Contains("count_scan.php") && r.Contains("ar_name=chair"))));
         Assert.True(WaitFor(() => Requests.Any(r => r.Contains("scan_consumption.php") && r.Contains("ar_name=chair") && r.Contains("device_num=stub-device"))));
         Assert.True(chair.transform.Find("chair(Clone)").localPosition == new Vector3(0, 0.1f, 0));
         Assert.True(File.Exists(Path.Combine(Host.DataPath, "chair.unity3d")));
 
+        // from the cache, also when the metadata gives no width
         Host.Reset();
         StartScanning();
-        chair = See("poster1", "ScriptModelBase", Chair, "chair");
+        chair = See("poster1", "ScriptModelBase", "\"andAddr\":\"chair.unity3d\"", "chair");
         Assert.True(WaitFor(() => chair.transform.Find("chair.unity3d") != null));
         Assert.Single(Requests, r => r.Contains("GET /arscan/chair.unity3d"));
     }
 
+    // A model, a product template, a sound or a video that the server lacks.
     [Fact]
-    public void AModelThatTheServerLacksIsNeitherShownNorCached()
+    public void ContentThatTheServerLacksIsNeitherShownNorCached()
     {
+        Reply("arscan/radio.unity3d", "bundle");
         StartScanning();
         GameObject chair = See("poster1", "ScriptModelBase", Chair, "chair");
         Assert.True(WaitFor(() => Requests.Any(r => r.Contains("GET /arscan/chair.unity3d"))));
         Host.Wait(0.3);
         Assert.Equal(0, chair.transform.childCount);
-        Assert.False(File.Exists(Path.Combine(Host.DataPath, "chair.unity3d")));
+        Host.Execute("track poster1 lost");
+        See("poster4", "ScriptShowProductInfo", "\"andAddr\":\"board.unity3d\",\"ar_target_width\":\"1\",\"ar_display\":\"side.png\",\"description\":\"Oak\"", "board");
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("GET /arscan/board.unity3d"))));
+        Host.Wait(0.3);
+        Host.Execute("track poster4 lost");
+        See("poster3", "ScriptButtonSound", "\"andAddr\":\"radio.unity3d\",\"ar_target_width\":\"1\",\"audio_location\":\"click0.mp3\"", "radio");
+        Loaded();
+        Host.Execute("track poster3 lost");
+        See("poster2", "ScriptMovieBase", "\"vid_location\":\"promo.mp4\",\"vid_width\":\"1920\",\"vid_height\":\"1080\",\"ar_pwidth\":\"60\",\"ar_pheight\":\"90\"", "promo.mp4");
+        Host.Execute("click " + Panel + "TakephotoReturn/Btn_Cache");
+        Assert.True(WaitFor(() => Requests.Any(r => r.Contains("GET /arscan/promo.mp4"))));
+        Loaded();
+        Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains(" at Script"));
+        foreach (string file in new[] { "chair.unity3d", "board.unity3d", "click0.mp3", "promo.mp4" })
+            Assert.False(File.Exists(Path.Combine(Host.DataPath, file)), file);
     }
 
     [Fact]
@@ -116,13 +142,15 @@ public class Issue10ScanTests : Harness, System.IDisposable
     public void ButtonsOnAModelPlayTheirSounds()
     {
         Reply("arscan/radio.unity3d", "bundle");
-        Reply("arscan/click0.mp3", "a");
         Reply("arscan/click1.mp3", "b");
+        Directory.CreateDirectory(Host.DataPath);
+        File.WriteAllText(Path.Combine(Host.DataPath, "click0.mp3"), "a");
         StartScanning();
         GameObject radio = See("poster3", "ScriptButtonSound", "\"andAddr\":\"radio.unity3d\",\"ar_target_width\":\"1\",\"audio_location\":\"click0.mp3|click1.mp3\"", "radio");
+        // the cached clip and the downloaded one each take their own place; the prompt waits for both
         Loaded();
-        // the prompt closes at the first clip; the second takes its own place when it arrives
-        Assert.True(WaitFor(() => radio.GetComponent<ScriptButtonSound>().AudioObject[1].name.EndsWith("click1.mp3")));
+        Assert.EndsWith("click0.mp3", radio.GetComponent<ScriptButtonSound>().AudioObject[0].name);
+        Assert.EndsWith("click1.mp3", radio.GetComponent<ScriptButtonSound>().AudioObject[1].name);
         Host.Execute("click CloudRecoTarget/radio/Button1");
         AudioSource audio = radio.GetComponent<AudioSource>();
         Assert.True(audio.isPlaying);

@@ -2,7 +2,8 @@
  * Grows an attached model each frame, hidden, until it first touches something, then shows it at
  * the last size that did not touch. Start parents it under the CloudRecoTarget object and adds a
  * Rigidbody with no gravity and all motion frozen, so physics reports contacts without moving it.
- * The collision handler ends the growth and moves the model under that object's third child.
+ * The first collision ends the growth and moves the model under that object's third child;
+ * later contacts change nothing.
  */
 using UnityEngine;
 using System.Collections;
@@ -15,6 +16,8 @@ using System.Collections;
 /// </summary>
 public class ScriptAdaptModel : MonoBehaviour {
     
+    private bool adapted = false;
+
     void Start () 
     {
         gameObject.transform.SetParent(GameObject.Find("CloudRecoTarget").transform);
@@ -44,6 +47,11 @@ public class ScriptAdaptModel : MonoBehaviour {
 	
     void OnCollisionEnter(Collision collision)
     {
+        if (adapted)
+        {
+            return;
+        }
+        adapted = true;
         StopCoroutine("EnlargeModel");
         MeshRenderer[] mr = GetComponentsInChildren<MeshRenderer>(true);
         foreach (var m in mr)

@@ -73,8 +73,10 @@ public class ScriptButtonSound : ScriptModelBase
         targetData[] myObject = JsonMapper.ToObject<targetData[]>(metaData);
         Debug.Log("myObject[0].audio_location.Split('|').Length:" + myObject[0].audio_location.Split('|').Length);
         // audio_location holds file names separated by '|': "a.mp3|b.mp3" gives two clips.
-        // audioPath is sized to that count, and only its length is used later.
+        // audioPath is sized to that count, and the clip list starts with that many empty places,
+        // so each load puts its clip at its file's index, in whatever order the loads finish.
         audioPath = new AudioClip[myObject[0].audio_location.Split('|').Length];
+        AudioObject.AddRange(audioPath);
         for (int i = 0; i < myObject[0].audio_location.Split('|').Length; i++)
         {
             // CheakExitFile returns true when the file is not cached yet, so this branch downloads
@@ -87,9 +89,9 @@ public class ScriptButtonSound : ScriptModelBase
                     {
                         WWW www = obj as WWW;
                         Debug.Log("audioPath[i]:" + i);
-                        // The prompt closes only when the clip list has reached the file count and
-                        // the model flag is already set.
-                        if (AudioObject.Count == myObject[0].audio_location.Split('|').Length)
+                        // The prompt closes only when every clip is in its place and the model flag
+                        // is already set.
+                        if (!AudioObject.Contains(null))
                         {
                             downloadDone[1] = true;
                             if (downloadDone[0] && downloadDone[1])
@@ -105,12 +107,12 @@ public class ScriptButtonSound : ScriptModelBase
             }
             else
             {
-                StartCoroutine(LoadAudio(myObject[0].audio_location.Split('|')[i], myObject[0].audio_location.Split('|').Length));
+                StartCoroutine(LoadAudio(myObject[0].audio_location.Split('|')[i], i));
             }
         }
     }
 
-    private IEnumerator LoadAudio(string FileName, int audioNum)
+    private IEnumerator LoadAudio(string FileName, int index)
     {
         yield return new WaitForEndOfFrame();
         Debug.Log("加载音频:" + FileName);
@@ -118,9 +120,9 @@ public class ScriptButtonSound : ScriptModelBase
         Debug.Log("LoadPath:" + URL);
         WWW www = new WWW(URL);
         yield return www;
-        // Clips are appended in the order their loads finish.
-        AudioObject.Add(www.GetAudioClip());
-        if (AudioObject.Count == audioNum)
+        // The clip goes to its file's place in the list.
+        AudioObject[index] = www.GetAudioClip();
+        if (!AudioObject.Contains(null))
         {
             downloadDone[1] = true;
             if (downloadDone[0] && downloadDone[1])
@@ -151,9 +153,10 @@ public class ScriptButtonSound : ScriptModelBase
             Stream sw;
             FileInfo t = new FileInfo(Application.persistentDataPath + "//" + FileName);
             Debug.Log(Application.persistentDataPath + "/" + FileName);
-            // The cache path is resolved and must stay inside persistentDataPath; otherwise
-            // nothing is written, but the clip is still used below.
-            if (IsInsideDataPath(t.FullName))
+            // Only a successful download is cached, and the cache path is resolved and must stay
+            // inside persistentDataPath; otherwise nothing is written, but the clip is still used
+            // below.
+            if (w.error == null && IsInsideDataPath(t.FullName))
             {
                 if (!t.Exists)
                 {
@@ -170,18 +173,9 @@ public class ScriptButtonSound : ScriptModelBase
             }
             else
             {
-                Debug.Log("Invalid cache path:" + FileName);
+                Debug.Log("Not cached:" + FileName);
             }
-            // The first download to finish fills the list with audioPath.Length copies of its clip
-            // so that every index exists. Each download then puts its clip at its own index, so
-            // with three files the list holds three entries as soon as the first one finishes.
-            if (AudioObject.Count <= 0)
-            {
-                for (int i = 0; i < audioPath.Length; i++)
-                {
-                    AudioObject.Add(w.GetAudioClip());
-                }
-            }
+            // Every index exists from LoadAudioClip on; the clip goes to its own one.
             AudioObject[index] = w.GetAudioClip();
         }
         else
@@ -189,6 +183,7 @@ public class ScriptButtonSound : ScriptModelBase
             Debug.Log("DownLoad Progress:" + w.progress);
         }
         yield return w;
+        w.Dispose();
     }
 
     private static bool IsInsideDataPath(string fullPath)

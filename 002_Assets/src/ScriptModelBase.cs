@@ -9,6 +9,7 @@
 using UGUIEventModule;
 using LitJson;
 using QuadeRex;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Assets.Script;
@@ -107,6 +108,11 @@ public class ScriptModelBase : MonoBehaviour {
             ACoroutineManager.StartCoroutineTask(DownloadFromNet, obj =>
             {
                 WWW www = obj as WWW;
+                // A failed download gives no bundle and places nothing.
+                if (www.assetBundle == null)
+                {
+                    return;
+                }
                 // The prefab is the asset named like the bundle up to its first dot: a bundle
                 // named "chair.unity3d" gives "chair".
                 GameObject go = Instantiate(www.assetBundle.LoadAsset(www.assetBundle.name.Split('.')[0])) as GameObject;
@@ -117,7 +123,7 @@ public class ScriptModelBase : MonoBehaviour {
                 if (myObject[0].ar_target_width != null)
                 {
                     // ar_target_width is a uniform scale: "0.5" halves the model on every axis.
-                    float scale = float.Parse(myObject[0].ar_target_width);
+                    float scale = float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture);
                     go.transform.localScale = new Vector3(scale, scale, scale);
                 }
                 Transform[] childs = go.transform.GetComponentsInChildren<Transform>();
@@ -130,7 +136,7 @@ public class ScriptModelBase : MonoBehaviour {
                 {
                     string[] po = myObject[0].ar_position.Split(',');
                     // ar_position is "x,y,z" scaled by 0.01: "10,0,-5" becomes (0.1, 0, -0.05).
-                    go.transform.localPosition = new Vector3(float.Parse(po[0]) * 0.01f, float.Parse(po[1]) * 0.01f, float.Parse(po[2]) * 0.01f);
+                    go.transform.localPosition = new Vector3(float.Parse(po[0], CultureInfo.InvariantCulture) * 0.01f, float.Parse(po[1], CultureInfo.InvariantCulture) * 0.01f, float.Parse(po[2], CultureInfo.InvariantCulture) * 0.01f);
                 }               
                 downloadDone[0] = true;
                 CheckDownloadDone();
@@ -143,8 +149,8 @@ public class ScriptModelBase : MonoBehaviour {
         else//ab包不需要更新
         {
             // The cached branch parses ar_target_width for all three axes and loads the bundle
-            // from disk.
-            DownloadFromLocal = InitAB(abPath, new Vector3(float.Parse(myObject[0].ar_target_width), float.Parse(myObject[0].ar_target_width), float.Parse(myObject[0].ar_target_width)), myObject[0].script_name);
+            // from disk; without a width it keeps the prefab's scale, as the network branch does.
+            DownloadFromLocal = InitAB(abPath, myObject[0].ar_target_width == null ? Vector3.zero : new Vector3(float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture), float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture), float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture)), myObject[0].script_name);
             StartCoroutine(DownloadFromLocal);
         }
     }
@@ -186,7 +192,7 @@ public class ScriptModelBase : MonoBehaviour {
         if (myObject[0].ar_position != string.Empty && myObject[0].ar_position != null)
         {
             string[] po = myObject[0].ar_position.Split(',');
-            augmentation.transform.localPosition = new Vector3(float.Parse(po[0]) * 0.01f, float.Parse(po[1]) * 0.01f, float.Parse(po[2]) * 0.01f);
+            augmentation.transform.localPosition = new Vector3(float.Parse(po[0], CultureInfo.InvariantCulture) * 0.01f, float.Parse(po[1], CultureInfo.InvariantCulture) * 0.01f, float.Parse(po[2], CultureInfo.InvariantCulture) * 0.01f);
         }
         Debug.Log("实例化成功");
         downloadDone[0] = true;
@@ -248,7 +254,7 @@ public class ScriptModelBase : MonoBehaviour {
             Debug.Log("DownLoad Progress:" + w.progress);
         }
         // The WWW is yielded as the final value; the callback in LoadARObj reads the bundle from
-        // it.
+        // it (none when the download failed, and then nothing was cached).
         yield return w;
     }
 

@@ -141,7 +141,8 @@ public class ScriptMovieBase : MonoBehaviour
 
         yield return w;
 
-        if (w.isDone)
+        //下载成功才缓存
+        if (w.isDone && w.error == null)
         {
             byte[] model = w.bytes;
             int length = model.Length;
@@ -181,6 +182,9 @@ public class ScriptMovieBase : MonoBehaviour
         else
         {
             Debug.Log("DownLoad Progress:" + w.progress);
+            //下载失败：结束缓存状态，不写文件
+            isDownloading = false;
+            WTMonoSingleton<PromptModuleController>.Instance.TurnOffPrompt();
         }
 
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Assets.Script;
 using UnityEngine;
@@ -88,6 +89,11 @@ public class ScriptShowProductInfo : MonoBehaviour
             ACoroutineManager.StartCoroutineTask(DownloadAndCache(abPath), (obj) =>
             {
                 WWW i = obj as WWW;
+                // 下载失败时没有资源包，不实例化
+                if (i.assetBundle == null)
+                {
+                    return;
+                }
 
                 GameObject go = Instantiate(i.assetBundle.LoadAsset(i.assetBundle.name.Split('.')[0])) as GameObject;
                 go.transform.SetParent(tr);
@@ -108,7 +114,7 @@ public class ScriptShowProductInfo : MonoBehaviour
                 if (myObject[0].ar_position != string.Empty && myObject[0].ar_position != null)
                 {
                     string[] loc = myObject[0].ar_position.Split(',');
-                    go.transform.localPosition = new Vector3(float.Parse(loc[0]) * 0.01f, float.Parse(loc[1]) * 0.01f, float.Parse(loc[2]) * 0.01f);
+                    go.transform.localPosition = new Vector3(float.Parse(loc[0], CultureInfo.InvariantCulture) * 0.01f, float.Parse(loc[1], CultureInfo.InvariantCulture) * 0.01f, float.Parse(loc[2], CultureInfo.InvariantCulture) * 0.01f);
                 }
 
 
@@ -119,11 +125,13 @@ public class ScriptShowProductInfo : MonoBehaviour
                     print("给3d文字加文字");
                     descTextList[j].text = pic_descriptions[j];
                 }
+                i.assetBundle.Unload(false);
+                i.Dispose();
             });
         }
         else
         {
-            StartCoroutine(InitAB(abPath, new Vector3(float.Parse(myObject[0].ar_target_width), float.Parse(myObject[0].ar_target_width), float.Parse(myObject[0].ar_target_width)), myObject[0].script_name));
+            StartCoroutine(InitAB(abPath, myObject[0].ar_target_width == null ? Vector3.zero : new Vector3(float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture), float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture), float.Parse(myObject[0].ar_target_width, CultureInfo.InvariantCulture)), myObject[0].script_name));
         }
 
 
@@ -224,7 +232,7 @@ public class ScriptShowProductInfo : MonoBehaviour
         if (myObject[0].ar_position != string.Empty && myObject[0].ar_position != null)
         {
             string[] loc = myObject[0].ar_position.Split(',');
-            augmentation.transform.localPosition = new Vector3(float.Parse(loc[0]) * 0.01f, float.Parse(loc[1]) * 0.01f, float.Parse(loc[2]) * 0.01f);
+            augmentation.transform.localPosition = new Vector3(float.Parse(loc[0], CultureInfo.InvariantCulture) * 0.01f, float.Parse(loc[1], CultureInfo.InvariantCulture) * 0.01f, float.Parse(loc[2], CultureInfo.InvariantCulture) * 0.01f);
         }
 
 
@@ -264,7 +272,8 @@ public class ScriptShowProductInfo : MonoBehaviour
 
         yield return w;
 
-        if (w.isDone)
+        //下载成功才缓存
+        if (w.isDone && w.error == null)
         {
             byte[] model = w.bytes;
             int length = model.Length;

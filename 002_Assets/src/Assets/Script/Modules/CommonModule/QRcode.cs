@@ -37,7 +37,7 @@ namespace Assets.Script.Modules.CommonModule {
                         break;
                     }
                 }
-                 isScan = true;
+                 isScan = webCameraTexture != null;
             }
         }
 
@@ -58,7 +58,7 @@ namespace Assets.Script.Modules.CommonModule {
         public void ReInit () {
             isScan = false;
             StopCoroutine("ScanQRcode");
-            webCameraTexture.Stop();
+            if ( webCameraTexture != null ) webCameraTexture.Stop();
         }
 
         public void ReStart () {
@@ -80,7 +80,10 @@ namespace Assets.Script.Modules.CommonModule {
                 if ( ! result.Text.Contains( "?" ) || ! result.Text.Contains( "=" ) )
                 {
                     gameObject.transform.parent.Find("Notfound").gameObject.SetActive(true);
+                    gameObject.transform.parent.Find("Notfound/BottomSavePanel/Btn_Sure").GetComponent<Button>().onClick.RemoveAllListeners();
                     gameObject.transform.parent.Find("Notfound/BottomSavePanel/Btn_Sure").GetComponent<Button>().onClick.AddListener(AgainShow);
+                    ReInit();
+                    return;
                 }
                 UserModuleController.QREntry = true;
                 Debug.Log("二維碼掃描結果：" + result.Text);
