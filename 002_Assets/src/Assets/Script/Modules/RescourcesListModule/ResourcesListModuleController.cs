@@ -265,6 +265,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 					Debug.Log("下载任务结束+++++++++" + pid);
 					WWW Load3DModel = obj as WWW;
 					Debug.Log(Load3DModel.bytesDownloaded);
+					// 下载出错时不缓存也不重新下载
+					if (Load3DModel.error != null) {
+						return;
+					}
 					// 这里下载下来的3D模型的大小和本地大小不一样，肯能是本地文件夹不够的导致文件没有下载完
 					if (Load3DModel.bytes.Length != int.Parse(dataSize)) {
 						// 删除掉这个文件，并且重新下载
@@ -424,6 +428,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				WTMonoSingleton<RescourcesDetailModuleController>.Instance.Laod3D = DownloadAndCache(downurl, slider);
 				ACoroutineManager.StartCoroutineTask(WTMonoSingleton<RescourcesDetailModuleController>.Instance.Laod3D, (Action<object>)delegate (object obj) {
 					WWW Load3DModel = obj as WWW;
+					// 下载出错时不缓存也不重新下载
+					if (Load3DModel.error != null) {
+						return;
+					}
 					if (Load3DModel.bytes.Length != int.Parse(dataSize)) {
 						// 没下载完，重新下载
 						DeletAB(downurl);
@@ -707,6 +715,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 					}
 					Debug.Log(pid);
 					Debug.Log("模型大小" + Load3DModel.bytes.Length);
+					// 下载出错时不缓存也不重新下载
+					if (Load3DModel.error != null) {
+						return;
+					}
 					if (Load3DModel.bytes.Length != int.Parse(dataSize)) {
 						DeletAB(downloadUrl);
 						DownListAdd(downloadUrl, dataSize, iconImage, pid, scenesID,pic_name);
@@ -805,7 +817,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 			}
 			yield return w;
 			// 把AB包下载下来缓存
-			if (w.isDone && IsInsidePersistentPath(Application.persistentDataPath + "//" + FileName)) {
+			if (w.isDone && w.error == null && IsInsidePersistentPath(Application.persistentDataPath + "//" + FileName)) {
 				byte[] bytes = w.bytes;
 				int bytesLength = bytes.Length;
 
