@@ -8,7 +8,7 @@
  */
 using UGUIEventModule;
 using LitJson;
-using QuadeRex;
+using WTFramework;
 using System.Globalization;
 using System.IO;
 using UnityEngine;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using QuadeRex;
+using WTFramework;
 
 namespace Assets.Script.Modules.AssetStoreModule
 {
@@ -13,7 +13,7 @@ namespace Assets.Script.Modules.AssetStoreModule
     /// <summary>
     /// 资源商店逻辑接口层
     /// </summary>
-    public class AssetStoreModuleControllerBusiness : QuadeRex.SolriRen<AssetStoreModuleControllerBusiness>
+    public class AssetStoreModuleControllerBusiness : WTMonoSingleton<AssetStoreModuleControllerBusiness>
     {
         //商店面板
         public GameObject _storePanel;
@@ -115,14 +115,14 @@ namespace Assets.Script.Modules.AssetStoreModule
             Debug.Log("Init AssetStoreModuleControllerBusiness: " + themeNum);
             if (this.themeNum == "3")
             {
-                SolriRen<AssetStoreModuleControllerBusiness4>.Instance.backHome = backHome;
-                SolriRen<AssetStoreModuleControllerBusiness4>.Instance.InstantiateBusinessPanel4();
+                WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.backHome = backHome;
+                WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.InstantiateBusinessPanel4();
                 _storePanel = GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4");
                 return;
             }
             if (this.themeNum == "6")
             {
-                SolriRen<AssetStoreModuleControllerBusinessNew>.Instance.InstantiateBusinessPanelNew();
+                WTMonoSingleton<AssetStoreModuleControllerBusinessNew>.Instance.InstantiateBusinessPanelNew();
                 _storePanel = GameObject.Find("2D_UI/Layer_1/BusinessStorePanel_New");
                 return;
             }
@@ -135,15 +135,15 @@ namespace Assets.Script.Modules.AssetStoreModule
 
             if (!string.IsNullOrEmpty(GlobalData.Message) && GlobalData.Message.Split(new char[] { '=' })[0] == "ResourcesID")
             {
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("pid", GlobalData.Message.Split(new char[] { '=' })[1]);
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ProductDetailsNew), delegate (object Obj)
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("pid", GlobalData.Message.Split(new char[] { '=' })[1]);
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ProductDetailsNew), delegate (object Obj)
                 {
                     var www = Obj as WWW;
                     Debug.Log("RPC_C2G_ProductDetails:" + www.text);
-                    SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.Show(true, www.text, null);
-                    SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.pid = GlobalData.Message.Split(new char[] { '=' })[1];
+                    WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.Show(true, www.text, null);
+                    WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.pid = GlobalData.Message.Split(new char[] { '=' })[1];
                     Debug.Log("RescourcesDetailModuleController.Instance.ResourcesID:" + GlobalData.Message.Split(new char[] { '=' })[1]);
                     GlobalData.Message = string.Empty;
                 });
@@ -266,13 +266,13 @@ namespace Assets.Script.Modules.AssetStoreModule
             //打开资源列表
             Btn_Resources = _storePanel.transform.Find("ScrollAll/Viewport/Content/ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon").gameObject;
             Btn_Resources.GetComponent<Button>().onClick.RemoveAllListeners();
-            Btn_Resources.GetComponent<Button>().onClick.AddListener(() => { SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.Show(true); });
+            Btn_Resources.GetComponent<Button>().onClick.AddListener(() => { WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.Show(true); });
             //各类所需参数
             RedBottom = _storePanel.transform.Find("ScrollAll/Viewport/Content/ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon/Image").gameObject;
             ResourcesLoadCount = _storePanel.transform.Find("ScrollAll/Viewport/Content/ScrollBanner/TopBar/TopBar/Btn_ResourcesIcon/Image/Text").GetComponent<Text>();
             themeResourceBtnState += ShowRightResource;
-            SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesIconShow += ChangeThemeResources;
-            SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.uistateHandle += BusinessFourThemeItem;
+            WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesIconShow += ChangeThemeResources;
+            WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.uistateHandle += BusinessFourThemeItem;
 
             if (backHome)
             {
@@ -304,11 +304,11 @@ namespace Assets.Script.Modules.AssetStoreModule
                         return;
                     }
                 }
-                if (SolriRen<RescourcesDetailModule.ResourcesDetailModuleControllerBusiness>.Instance.ResourcesDetailsCommentsPanel)
+                if (WTMonoSingleton<RescourcesDetailModule.ResourcesDetailModuleControllerBusiness>.Instance.ResourcesDetailsCommentsPanel)
                 {
                     return;
                 }
-                SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.Btn_ResourcesIcon.SetActive(false);
+                WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.Btn_ResourcesIcon.SetActive(false);
             }
         }
         public void ChangeThemeResources(string count)
@@ -333,14 +333,14 @@ namespace Assets.Script.Modules.AssetStoreModule
         {
             if (GlobalData.IsFirstOpenApp == "1")
             {
-                StartCoroutine(SolriRen<UserModule.UserModuleController>.Instance.OpenAppCount());
+                StartCoroutine(WTMonoSingleton<UserModule.UserModuleController>.Instance.OpenAppCount());
             }
             else if (GlobalData.IsFirstOpenApp == "0")
             {
-                SolriRen<UserModule.UserModuleController>.Instance.ChangeBusinessCount();
+                WTMonoSingleton<UserModule.UserModuleController>.Instance.ChangeBusinessCount();
             }
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowBanner), delegate (object obj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowBanner), delegate (object obj)
             {
                 var www = obj as WWW;
                 var iType = JsonMapper.ToObject<bannerData[]>(www.text);
@@ -348,7 +348,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 if (iType.Length > 0)
                 {
 
-                    ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + iType[0].ban_thumbnail), delegate (object textureobj)
+                    ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + iType[0].ban_thumbnail), delegate (object textureobj)
                     {
                         var bannerWWW = textureobj as WWW;
 
@@ -360,8 +360,8 @@ namespace Assets.Script.Modules.AssetStoreModule
         ///少资源版的分类
         private void InitFourThemeProduct()
         {
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_FourThemeProduct), delegate (object _categoryObj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_FourThemeProduct), delegate (object _categoryObj)
             {
                 var categoryListWww = _categoryObj as WWW;
                 var decCategoryList = JsonMapper.ToObject<categoryData[]>(categoryListWww.text);
@@ -392,7 +392,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                     ObtainButtonShowType(ModelContentItem, item.pid.ToString());
                     ModelContentItem.transform.Find("Text").GetComponent<Text>().text = DealName(item.p_name, 9);
 
-                    ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Products + item.p_pic), delegate (object textureobj)
+                    ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Products + item.p_pic), delegate (object textureobj)
                     {
                         var ImageWWW = textureobj as WWW;
                         ModelContentItem.transform.Find("RawImage").GetComponent<RawImage>().texture = ImageWWW.texture;
@@ -428,24 +428,24 @@ namespace Assets.Script.Modules.AssetStoreModule
             {
                 OnCompilationDetailsBack(null);
             }
-            if (SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.ResourcesDetailsCommentsPanel != null && SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.ResourcesDetailsCommentsPanel.activeInHierarchy)
+            if (WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.ResourcesDetailsCommentsPanel != null && WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.ResourcesDetailsCommentsPanel.activeInHierarchy)
             {
-                SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.OnExit(null);
+                WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.OnExit(null);
             }
-            SolriRen<ScenesModule.ScenesModuleController>.Instance.ToggleARisOn = true;
-            SolriRen<ScenesModule.ScenesModuleController>.Instance.OnSlamClick(null);
+            WTMonoSingleton<ScenesModule.ScenesModuleController>.Instance.ToggleARisOn = true;
+            WTMonoSingleton<ScenesModule.ScenesModuleController>.Instance.OnSlamClick(null);
         }
         ///少产品领取资源
         private void OnGetItem(GameObject go)
         {
-            if (SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.AssetPanel.transform.Find(go.transform.parent.name) == null)
+            if (WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.AssetPanel.transform.Find(go.transform.parent.name) == null)
             {
                 go.GetComponent<UGUIEventModule.UGUIEventListener>().enabled = false;
                 go.GetComponent<Toggle>().enabled = false;
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("pid", go.transform.parent.name);
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ProductDetailsNew), delegate (object Obj)
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("pid", go.transform.parent.name);
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ProductDetailsNew), delegate (object Obj)
                 {
                     var www = Obj as WWW;
                     Debug.Log("RPC_C2G_ProductDetails:" + www.text);
@@ -459,18 +459,18 @@ namespace Assets.Script.Modules.AssetStoreModule
                     if (GlobalData.Platform == "ios")
                     {
                         url = infoData[0].iosAddr;
-                        SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.DownListAdd(infoData[0].iosAddr, infoData[0].iosSize, go.transform.parent.Find("RawImage").GetComponent<RawImage>().texture, infoData[0].pid, null, infoData[0].p_pic);
+                        WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.DownListAdd(infoData[0].iosAddr, infoData[0].iosSize, go.transform.parent.Find("RawImage").GetComponent<RawImage>().texture, infoData[0].pid, null, infoData[0].p_pic);
 
                     }
                     if (GlobalData.Platform == "and")
                     {
                         url = infoData[0].andAddr;
-                        SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.DownListAdd(infoData[0].andAddr, infoData[0].andSize, go.transform.parent.Find("RawImage").GetComponent<RawImage>().texture, infoData[0].pid, null, infoData[0].p_pic);
+                        WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.DownListAdd(infoData[0].andAddr, infoData[0].andSize, go.transform.parent.Find("RawImage").GetComponent<RawImage>().texture, infoData[0].pid, null, infoData[0].p_pic);
                     }
                     if (GlobalData.Platform == "pc")
                     {
                         url = infoData[0].winAddr;
-                        SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.DownListAdd(infoData[0].winAddr, infoData[0].winSize, go.transform.parent.Find("RawImage").GetComponent<RawImage>().texture, infoData[0].pid, null, infoData[0].p_pic);
+                        WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.DownListAdd(infoData[0].winAddr, infoData[0].winSize, go.transform.parent.Find("RawImage").GetComponent<RawImage>().texture, infoData[0].pid, null, infoData[0].p_pic);
                     }
                 });
             }
@@ -479,12 +479,12 @@ namespace Assets.Script.Modules.AssetStoreModule
         public void ObtainButtonShowType(GameObject go, string id)
         {
             var togObj = go.transform.Find("TogAsset_Obtain").gameObject;
-            if (SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.IsObtain(id))
+            if (WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.IsObtain(id))
             {
                 togObj.GetComponent<Toggle>().isOn = true;
                 togObj.GetComponent<Toggle>().enabled = false;
                 togObj.GetComponent<UGUIEventModule.UGUIEventListener>().enabled = false;
-                if (SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesDownLoadedObjPool.ContainsKey(id))
+                if (WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesDownLoadedObjPool.ContainsKey(id))
                 {
                     togObj.transform.Find("btn_apply").gameObject.SetActive(true);
                 }
@@ -500,7 +500,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         {
             if (_storeRecommendRoot != null && _storeRecommendRoot.transform.Find(id) != null)
             {
-                if (SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesDownLoadedObjPool.ContainsKey(id))
+                if (WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesDownLoadedObjPool.ContainsKey(id))
                 {
                     _storeRecommendRoot.transform.Find(id + "/TogAsset_Obtain/btn_apply").gameObject.SetActive(true);
                 }
@@ -508,7 +508,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 {
                     _storeRecommendRoot.transform.Find(id + "/TogAsset_Obtain/btn_apply").gameObject.SetActive(false);
                     GameObject togObj = _storeRecommendRoot.transform.Find(id + "/TogAsset_Obtain").gameObject;
-                    if (SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesDownLoadedDataList.ContainsKey(id))
+                    if (WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.ResourcesDownLoadedDataList.ContainsKey(id))
                     {
                         togObj.GetComponent<Toggle>().isOn = true;
                         togObj.GetComponent<Toggle>().enabled = false;
@@ -526,8 +526,8 @@ namespace Assets.Script.Modules.AssetStoreModule
         }
         public void OnHomeClick()
         {
-            SolriRen<UserModule.UserModuleController>.Instance.tempbussID = "qwerty";
-            SolriRen<UserModule.UserModuleController>.Instance.OnSwitchBusinessComfirm(_storePanel);
+            WTMonoSingleton<UserModule.UserModuleController>.Instance.tempbussID = "qwerty";
+            WTMonoSingleton<UserModule.UserModuleController>.Instance.OnSwitchBusinessComfirm(_storePanel);
         }
 
         #region 商家信息
@@ -536,9 +536,9 @@ namespace Assets.Script.Modules.AssetStoreModule
         /// </summary>
         public void InitBusiness()
         {
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
             Debug.Log("初始化商家信息：" + GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowCompany), delegate (object Obj)
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowCompany), delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("初始化商家信息：" + www.text);
@@ -559,20 +559,20 @@ namespace Assets.Script.Modules.AssetStoreModule
                 string compresPictureUrl;
                 if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel5"))
                 {
-                    compresPictureUrl = SolriRen<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo, 134);
+                    compresPictureUrl = WTMonoSingleton<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo, 134);
                 }
                 else if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel"))
                 {
-                    compresPictureUrl = SolriRen<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo, 116);
+                    compresPictureUrl = WTMonoSingleton<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo, 116);
                 }
                 else
                 {
-                    compresPictureUrl = SolriRen<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo, 150);
+                    compresPictureUrl = WTMonoSingleton<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo, 150);
                 }
 
 
 
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + compresPictureUrl), delegate (object textureobj)
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + compresPictureUrl), delegate (object textureobj)
                 {
                     var Imagewww = textureobj as WWW;
                     BusinessLogo.GetComponent<RawImage>().texture = Imagewww.texture;
@@ -600,8 +600,8 @@ namespace Assets.Script.Modules.AssetStoreModule
             CompanyinformationPanelShare = CompanyinformationPanel.transform.Find("TopBar/TopBar/Btn_share").gameObject;
             UGUIEventModule.UGUIEventListener.Get(CompanyinformationPanelShare).onClick = OnCompanyinformationShare;
 
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobCompanyInformation), delegate (object Obj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobCompanyInformation), delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("商家介紹信息：" + www.text);
@@ -615,7 +615,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                     {
                         CompanyinformationPanel.name = CompanyinformationPanel.name + "|" + myObject[0].p_material;
                     }
-                    UGUIEventModule.UGUIEventListener.Get(CompanyinformationVR.gameObject).onClick = SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.OnVRPicture;
+                    UGUIEventModule.UGUIEventListener.Get(CompanyinformationVR.gameObject).onClick = WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.OnVRPicture;
                 }
                 else
                 {
@@ -641,8 +641,8 @@ namespace Assets.Script.Modules.AssetStoreModule
                 CompanyinformationPanel.transform.Find("RawImage/GameObject/CompanyText2").GetComponent<Text>().text = myObject[0].comp_city;
                 CompanyinformationPanel.transform.Find("RawImage/GameObject/CompanyText3").GetComponent<Text>().text = myObject[0].comp_industry;
 
-                string compresPictureUrl = SolriRen<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject[0].comp_logo, 150);
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + compresPictureUrl), delegate (object textureobj)
+                string compresPictureUrl = WTMonoSingleton<UserModule.UserModuleController>.Instance.GetCompressedPicture(myObject[0].comp_logo, 150);
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + compresPictureUrl), delegate (object textureobj)
                 {
                     var Imagewww = textureobj as WWW;
                     CompanyinformationPanel.transform.Find("RawImage/LogoImage/RawImage").GetComponent<RawImage>().texture = Imagewww.texture;
@@ -786,13 +786,13 @@ namespace Assets.Script.Modules.AssetStoreModule
             Debug.Log("分享面板-分享至微信");
             if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
             {
-                if (SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2 == null) return;
-                SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_name, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_logo, 0);
+                if (WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.myObject2 == null) return;
+                WTMonoSingleton<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_name, WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_logo, 0);
             }
             else
             {
                 if (myObject2 == null) return;
-                SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, myObject2[0].comp_name, myObject2[0].comp_logo, 0);
+                WTMonoSingleton<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, myObject2[0].comp_name, myObject2[0].comp_logo, 0);
             }
         }
         /// <summary>
@@ -804,13 +804,13 @@ namespace Assets.Script.Modules.AssetStoreModule
             Debug.Log("分享面板-分享至微信朋友圈");
             if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
             {
-                if (SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2 == null) return;
-                SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_name, SolriRen<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_logo, 1);
+                if (WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.myObject2 == null) return;
+                WTMonoSingleton<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_name, WTMonoSingleton<AssetStoreModuleControllerBusiness4>.Instance.myObject2[0].comp_logo, 1);
             }
             else
             {
                 if (myObject2 == null) return;
-                SolriRen<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, myObject2[0].comp_name, myObject2[0].comp_logo, 1);
+                WTMonoSingleton<CommonModule.ShareController>.Instance.ShareCompanyInformation(GlobalData.BusinessID, myObject2[0].comp_name, myObject2[0].comp_logo, 1);
             }
         }
         ///退出分享界面
@@ -861,7 +861,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 UGUIEventModule.UGUIEventListener.Get(Btn_Search).onClick = OnSearchBtnClick;
                 UGUIEventModule.UGUIEventListener.Get(Btn_ClearInput).onClick = OnClearInput;
                 UGUIEventModule.UGUIEventListener.Get(Btn_Back).onClick = OnSearchBack;
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
                 LoadSearchHistory();
 
             }
@@ -882,7 +882,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             SearchExecutionPanel.SetActive(true);
             SearchContentFailurePanel.SetActive(false);
             SearchContentSuccessPanel.SetActive(false);
-            SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ShowEntry(false);
+            WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.ShowEntry(false);
             if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
             {
             }
@@ -963,10 +963,10 @@ namespace Assets.Script.Modules.AssetStoreModule
             {
                 if (GlobalData.isLogin == "Success")
                 {
-                    SolriRen<UserModule.UserModuleController>.Instance.RefreshPreson();
+                    WTMonoSingleton<UserModule.UserModuleController>.Instance.RefreshPreson();
                 }
             }
-            SolriRen<RescourcesListModule.ResourcesListModuleController>.Instance.ShowEntry(true);
+            WTMonoSingleton<RescourcesListModule.ResourcesListModuleController>.Instance.ShowEntry(true);
             if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4"))
             {
             }
@@ -984,8 +984,8 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
             else
             {
-                SolriRen<PromptModuleController>.Instance.PromptMessage.Enqueue("请输入搜索内容");
-                SolriRen<PromptModuleController>.Instance.ShowPromptMethod(Vector3.zero, 2);
+                WTMonoSingleton<PromptModuleController>.Instance.PromptMessage.Enqueue("请输入搜索内容");
+                WTMonoSingleton<PromptModuleController>.Instance.ShowPromptMethod(Vector3.zero, 2);
             }
         }
         /// <summary>
@@ -1000,10 +1000,10 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
             _searchModule.SetActive(true);
             ClientStartManager.panelListAnd.Add(_searchModule);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("search_value", req);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("business_user_id", GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_SearchUser), delegate (object Obj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("search_value", req);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("business_user_id", GlobalData.BusinessID);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_SearchUser), delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("搜索結果:" + www.text);
@@ -1089,13 +1089,13 @@ namespace Assets.Script.Modules.AssetStoreModule
         {
             if (GlobalData.IsFirstOpenApp == "1")
             {
-                StartCoroutine(SolriRen<UserModule.UserModuleController>.Instance.OpenAppCount());
+                StartCoroutine(WTMonoSingleton<UserModule.UserModuleController>.Instance.OpenAppCount());
             }
             else if (GlobalData.IsFirstOpenApp == "0")
             {
-                SolriRen<UserModule.UserModuleController>.Instance.ChangeBusinessCount();
+                WTMonoSingleton<UserModule.UserModuleController>.Instance.ChangeBusinessCount();
             }
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowBanner), delegate (object obj)
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowBanner), delegate (object obj)
             {
                 var www = obj as WWW;
                 var iType = JsonMapper.ToObject<bannerData[]>(www.text);
@@ -1154,7 +1154,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                             InstructionsDotsItem.StretchBottom();
                         }
 
-                        ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + Banner.ban_thumbnail), delegate (object textureobj)
+                        ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + Banner.ban_thumbnail), delegate (object textureobj)
                         {
                             var bannerWWW = textureobj as WWW;
 
@@ -1248,7 +1248,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         private void InitClassification()
         {
 
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowCategory), delegate (object Obj)
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobShowCategory), delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("初始化產品分類：" + www.text);
@@ -1520,10 +1520,10 @@ namespace Assets.Script.Modules.AssetStoreModule
             //将这个分类选项变成选中的样式
             go.transform.Find("Text").GetComponent<Text>().color = new Color32(44, 86, 254, 255);
             go.transform.Find("Text/InstructionsDotsCheckedItemBussines").gameObject.SetActive(true);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("category", go.name);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobCategoryProducts), delegate (object _categoryObj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("category", go.name);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_TobCategoryProducts), delegate (object _categoryObj)
             {
                 var categoryResultWww = _categoryObj as WWW;
                 Debug.Log("分類的數據：" + categoryResultWww.text);
@@ -1569,8 +1569,8 @@ namespace Assets.Script.Modules.AssetStoreModule
                 }
                 ModelContentItem.transform.Find("SceneBG/ScenesNameText").GetComponent<Text>().text = DealName(item.p_name, 9);
 
-                string compresPictureUrl = SolriRen<UserModule.UserModuleController>.Instance.GetCompressedPicture(item.p_pic, 482);
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Products + compresPictureUrl), delegate (object textureobj)
+                string compresPictureUrl = WTMonoSingleton<UserModule.UserModuleController>.Instance.GetCompressedPicture(item.p_pic, 482);
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Products + compresPictureUrl), delegate (object textureobj)
                 {
                     var ImageWWW = textureobj as WWW;
                     ModelContentItem.transform.Find("SceneBG/ModeBG/RawImage").GetComponent<RawImage>().texture = ImageWWW.texture;
@@ -1623,10 +1623,10 @@ namespace Assets.Script.Modules.AssetStoreModule
         /// <param name="pid"></param>
         public void OnContentItemClick(string pid, Texture tex)
         {
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("pid", pid);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ProductDetailsNew), delegate (object Obj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("pid", pid);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ProductDetailsNew), delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("RPC_C2G_ProductDetails:" + www.text);
@@ -1635,8 +1635,8 @@ namespace Assets.Script.Modules.AssetStoreModule
                     //20代表资源没有上线,从前段列表中点击到同一个已经下线的资源时会报出这个错误
                     return;
                 }
-                SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.Show(true, www.text, tex);
-                SolriRen<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.pid = pid;
+                WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.Show(true, www.text, tex);
+                WTMonoSingleton<RescourcesDetailModule.RescourcesDetailModuleController>.Instance.pid = pid;
                 Debug.Log("RescourcesDetailModuleController.Instance.ResourcesID:" + pid);
 
             });
@@ -1646,7 +1646,7 @@ namespace Assets.Script.Modules.AssetStoreModule
         #region 合集展示
         private void InitCompilations()
         {
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilations), delegate (object obj)
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilations), delegate (object obj)
             {
                 var www = obj as WWW;
                 var dec = JsonMapper.ToObject<CompilationsData[]>(www.text);
@@ -1669,7 +1669,7 @@ namespace Assets.Script.Modules.AssetStoreModule
 
                     }
 
-                    ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + item.Value), delegate (object textureobj)
+                    ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + item.Value), delegate (object textureobj)
                     {
                         var ImageWWW = textureobj as WWW;
                         go1.transform.Find("RawImage").GetComponent<RawImage>().texture = ImageWWW.texture;
@@ -1726,16 +1726,16 @@ namespace Assets.Script.Modules.AssetStoreModule
             string col_id = GetId(go.name);
             if (!CompilationDetailInfo.ContainsKey(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails))
             {
-                CompilationDetailInfo.Add(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails, SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails));
+                CompilationDetailInfo.Add(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails, WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails));
             }
             else
             {
                 return;
             }
 
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("col_id", col_id);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("col_id", col_id);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
             ACoroutineManager.StartCoroutineTask(CompilationDetailInfo[NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsDetails], delegate (object Obj)
             {
                 var www = Obj as WWW;
@@ -1752,7 +1752,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 CompilationPresentationText = CompilationDetailsPanel.transform.Find("Scroll View/Viewport/Content/Infomation/SpecialPresentationText").gameObject;
                 CompilationRoot = CompilationDetailsPanel.transform.Find("Scroll View/Viewport/Content").gameObject;
                 CompilationRecommend = CompilationRoot.transform.Find("Recommend").gameObject;
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + decCategoryList[0].col_show_img), delegate (object Obj2)
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + decCategoryList[0].col_show_img), delegate (object Obj2)
                 {
                     var wwwObj2 = Obj2 as WWW;
                     CompilationDetailsBanner = Resources.Load("UI/1_AssetStoreModule/CompilationDetailsItem") as GameObject;
@@ -1768,7 +1768,7 @@ namespace Assets.Script.Modules.AssetStoreModule
 
                 if (decCategoryList[0].author_portrait.Contains("."))
                 {
-                    ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + decCategoryList[0].author_portrait), delegate (object Obj2)
+                    ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.get_image(NetWorkManagerModule.Protocol.RPC_C2G_Image + decCategoryList[0].author_portrait), delegate (object Obj2)
                     {
                         var wwwObj2 = Obj2 as WWW;
 
@@ -1778,12 +1778,12 @@ namespace Assets.Script.Modules.AssetStoreModule
                     });
                 }
                 CompilationUserText.GetComponent<Text>().text = decCategoryList[0].author_name;
-                CompilationUserTime.GetComponent<Text>().text = SolriRen<RescourcesDetailModule.ResourcesDetailModuleControllerBusiness>.Instance.GetRightTime(decCategoryList[0].col_online_time);
+                CompilationUserTime.GetComponent<Text>().text = WTMonoSingleton<RescourcesDetailModule.ResourcesDetailModuleControllerBusiness>.Instance.GetRightTime(decCategoryList[0].col_online_time);
                 CompilationPresentationText.GetComponent<Text>().text = decCategoryList[0].col_detail;
                 UGUIEventModule.UGUIEventListener.Get(CompilationDetailsBack).onClick = OnCompilationDetailsBack;
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("col_id", col_id);
-                SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
-                ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsProducts), delegate (object Obj3)
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("col_id", col_id);
+                WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("platform", GlobalData.Platform);
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RPC_C2G_ShowCompilationsProducts), delegate (object Obj3)
                 {
                     var wwwObj3 = Obj3 as WWW;
 
@@ -1815,9 +1815,9 @@ namespace Assets.Script.Modules.AssetStoreModule
         /// <param name="parent"></param>
         private void InitRecommend(GameObject parent)
         {
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
-            SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
-            ACoroutineManager.StartCoroutineTask(SolriRen<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RpC_C2G_RecommendBusiness), delegate (object Obj)
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("user_id", GlobalData.UserId);
+            WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteData("company_id", GlobalData.BusinessID);
+            ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModule.NetWorkManagerModuleController>.Instance.WriteSend(NetWorkManagerModule.Protocol.RpC_C2G_RecommendBusiness), delegate (object Obj)
             {
                 var www = Obj as WWW;
                 Debug.Log("推荐数据：" + www.text);

@@ -26,7 +26,7 @@ using Image = UnityEngine.UI.Image;
 
 namespace Assets.Script.Modules.ImageTrackinModule
 {
-    public class ImageTrackingModuleController : QuadeRex.WTMonoSingleton<ImageTrackingModuleController>
+    public class ImageTrackingModuleController : WTFramework.WTMonoSingleton<ImageTrackingModuleController>
     {
         #region 二维码扫描模块相关变量和方法
         public GameObject ScanPhotoPanel;
