@@ -43,7 +43,7 @@ public class AndroidImp : WeChatSdkImp {
 
     public override string GetUserInfo(string PlatformType)
     {
-        return PlayerPrefs.GetString(PlatformType, string.Empty); ;
+        return PlayerPrefs.GetString(PlatformType, string.Empty);
     }
 
 

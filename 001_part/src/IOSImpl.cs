@@ -67,7 +67,7 @@ public class IOSImpl : WeChatSdkImp
 
     public override string GetUserInfo(string PlatformType)
     {
-        return PlayerPrefs.GetString(PlatformType, string.Empty); ;
+        return PlayerPrefs.GetString(PlatformType, string.Empty);
     }
 
     public override void Cancel(string PlatformType)
