@@ -366,7 +366,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 // indices aligned with tab positions.
                 ClassficationNames = myObject;
                 int i = 0;
-                foreach (ShowCategoryData aaa in myObject)
+                foreach (ShowCategoryData item in myObject)
                 {
                     i++;
                     var btn = Resources.Load("UI/0_CommonModuleBusiness/Btn_TypeLabelBusiness") as GameObject;
@@ -374,8 +374,8 @@ namespace Assets.Script.Modules.AssetStoreModule
                     // The tab's name is the category name. On_btnClassClick sends it as the
                     // category and matches it against sibling names, so when two categories share
                     // a name, Index ends on the later one.
-                    btn.name = aaa.cpc_name;
-                    btn.transform.Find("Text").GetComponent<Text>().text = aaa.cpc_name;
+                    btn.name = item.cpc_name;
+                    btn.transform.Find("Text").GetComponent<Text>().text = item.cpc_name;
                     ClassificationTableBar = _storePanel.transform.Find("ScrollAll/Viewport/Content/TitleCompilation/Scroll View/Viewport/Content").gameObject;
                     ClassificationTitle = _storePanel.transform.Find("ScrollAll/Viewport/Content/TitleCompilation").gameObject;
                     _storePanel.transform.Find("ScrollAll").GetComponent<ScrollRect>().onValueChanged.AddListener(Slide);
@@ -411,9 +411,9 @@ namespace Assets.Script.Modules.AssetStoreModule
                 // -120, so no tab sits under the button.
                 if (TableBarwidth > iphonewidth)
                 {
-                    float ddd = ClassificationTitle.transform.Find("Btn_More").GetComponent<RectTransform>().sizeDelta.x;
+                    float moreBtnWidth = ClassificationTitle.transform.Find("Btn_More").GetComponent<RectTransform>().sizeDelta.x;
                     Vector2 offset = ClassificationTitle.transform.Find("Scroll View").GetComponent<RectTransform>().offsetMax;
-                    ClassificationTitle.transform.Find("Scroll View").GetComponent<RectTransform>().offsetMax = new Vector2(-ddd, offset.y);
+                    ClassificationTitle.transform.Find("Scroll View").GetComponent<RectTransform>().offsetMax = new Vector2(-moreBtnWidth, offset.y);
                 }
                 // Selecting child 0 assumes the reply held at least one category. The selection
                 // loads that category's products.
