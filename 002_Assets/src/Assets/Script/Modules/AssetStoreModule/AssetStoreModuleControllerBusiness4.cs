@@ -288,10 +288,10 @@ namespace Assets.Script.Modules.AssetStoreModule
                 Debug.Log(myObject2[0].comp_name);
                 // The label shows comp_nickname, not the comp_name logged above.
                 BusinessName.GetComponent<Text>().text = myObject2[0].comp_nickname;
-                // The logo path is turned into an id with size argument 150. That id is appended
+                // The logo path is turned into a picture path with size argument 150. That path is appended
                 // to the RPC_C2G_Image address for a second, nested request.
-                string id = WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo,150);
-                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_Image + id), (textureobj) =>
+                string compresPictureUrl = WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(myObject2[0].comp_logo,150);
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_Image + compresPictureUrl), (textureobj) =>
 
                 {
                     WWW loader = textureobj as WWW;
@@ -585,10 +585,10 @@ namespace Assets.Script.Modules.AssetStoreModule
                 ModelContentItem.transform.Find("Text").GetComponent<Text>().text = WTMonoSingleton<AssetStoreModuleControllerBusiness>.Instance.DealName(item.p_name,6);
                 // Product pictures use size argument 482 and the RPC_C2G_Products address, unlike
                 // the logo's 150 and RPC_C2G_Image.
-                string sendData_id = WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(item.p_pic, 482);
+                string compresPictureUrl = WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(item.p_pic, 482);
                 // ModelContentItem is declared inside the loop, so each texture reply goes to its
                 // own item.
-                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_Products + sendData_id), (textureobj) => {
+                ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_Products + compresPictureUrl), (textureobj) => {
 
                     WWW loader = textureobj as WWW;
                     ModelContentItem.transform.Find("SceneBG/ModeBG/RawImage").GetComponent<RawImage>().texture = loader.texture;
