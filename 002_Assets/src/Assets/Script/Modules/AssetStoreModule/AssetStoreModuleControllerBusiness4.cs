@@ -907,7 +907,7 @@ namespace Assets.Script.Modules.AssetStoreModule
 
             // Scrolls the tab bar in proportion to Index. With 5 tags, Index 2 gives 1/4 × 2 =
             // 0.5, Index 0 gives the left end and Index 4 gives the right end.
-            ClassificationTitle.transform.Find("Scroll View").GetComponent<ScrollRect>().horizontalNormalizedPosition = 1f / Mathf.Max(1f, (float)ClassificationTags.Length - 1) * (float)Index;
+            ClassificationTitle.transform.Find("Scroll View").GetComponent<ScrollRect>().horizontalNormalizedPosition = 1f / Mathf.Max(1f, ClassificationTags.Length - 1) * Index;
 
             // Selection goes through the tab-bar path, so the tab highlight and product list
             // update as if the tab itself had been tapped.
