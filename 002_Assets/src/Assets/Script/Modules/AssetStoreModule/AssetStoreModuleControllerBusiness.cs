@@ -1252,11 +1252,11 @@ namespace Assets.Script.Modules.AssetStoreModule
             {
                 var www = Obj as WWW;
                 Debug.Log("初始化產品分類：" + www.text);
-                ShowCategoryData[] decArg4 = JsonMapper.ToObject<ShowCategoryData[]>(www.text);
-                ClassficationNames = decArg4;
+                ShowCategoryData[] decCategoryList = JsonMapper.ToObject<ShowCategoryData[]>(www.text);
+                ClassficationNames = decCategoryList;
 
                 int i = 0;
-                foreach (ShowCategoryData item in decArg4)
+                foreach (ShowCategoryData item in decCategoryList)
                 {
                     i++;
                     GameObject go1 = Resources.Load("UI/0_CommonModuleBusiness/Btn_TypeLabelBusiness") as GameObject;
@@ -1300,8 +1300,8 @@ namespace Assets.Script.Modules.AssetStoreModule
                     length = ClassificationTableBar.transform.GetComponent<HorizontalLayoutGroup>().preferredWidth + ClassificationTableBar.transform.parent.GetComponent<HorizontalLayoutGroup>().padding.left;
                 }
 
-                var lengthFger = GameObject.Find("2D_UI").GetComponent<RectTransform>().rect.width;
-                if (length > lengthFger)
+                var panelWidth = GameObject.Find("2D_UI").GetComponent<RectTransform>().rect.width;
+                if (length > panelWidth)
                 {
                     var moreBtnWidth = ClassificationTitle.transform.Find("Btn_More").GetComponent<RectTransform>().sizeDelta.x;
                     var oldSize = ClassificationTitle.transform.Find("Scroll View").GetComponent<RectTransform>().offsetMax;
