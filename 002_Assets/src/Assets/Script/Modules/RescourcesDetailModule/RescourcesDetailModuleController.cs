@@ -207,8 +207,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         {
             if (SceneManager.GetSceneByName("3DModule").isLoaded)
             {
-                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[(myObject2)[0].pid]);
-                test.name = (myObject2)[0].pid;
+                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[myObject2[0].pid]);
+                test.name = myObject2[0].pid;
                 test.AddComponent<Controller>().Init();
             }
         }
@@ -271,24 +271,24 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 Debug.Log("加载3D模型");
                 if (GlobalData.Platform == "ios")
                 {
-                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].iosAddr, (myObject2)[0].iosSize, null, (myObject2)[0].pid, Load3DBack);
+                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].iosAddr, myObject2[0].iosSize, null, myObject2[0].pid, Load3DBack);
                 }
                 if (GlobalData.Platform == "and")
                 {
-                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].andAddr, (myObject2)[0].andSize, null, (myObject2)[0].pid, Load3DBack);
+                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].andAddr, myObject2[0].andSize, null, myObject2[0].pid, Load3DBack);
 
                 }
                 if (GlobalData.Platform == "pc")
                 {
-                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].winAddr, (myObject2)[0].winSize, null, (myObject2)[0].pid, Load3DBack);
+                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].winAddr, myObject2[0].winSize, null, myObject2[0].pid, Load3DBack);
 
                 }
             }
             else
             {
 
-                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[(myObject2)[0].pid]);
-                test.name = (myObject2)[0].pid;
+                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[myObject2[0].pid]);
+                test.name = myObject2[0].pid;
                 test.AddComponent<Controller>().Init();
             }
 
@@ -392,8 +392,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             //加载rpc接口资料
             // 解析
             myObject2 = JsonMapper.ToObject<DetailData[]>(detailData);
-            Debug.Log(("///****----+++" + (myObject2)[0].p_name));
-            Debug.Log((myObject2)[0].pid);
+            Debug.Log("///****----+++" + myObject2[0].p_name);
+            Debug.Log(myObject2[0].pid);
             productId = myObject2[0].pid;
             //赋值
             DetailTitle.text = myObject2[0].p_name;
@@ -709,7 +709,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
 
                     if (ScrollRecommend != null)
                     {
-                        ((ScrollRecommend.transform.parent).parent.gameObject).AddComponent<NestedScrollRect>();
+                        ScrollRecommend.transform.parent.parent.gameObject.AddComponent<NestedScrollRect>();
                         for (var i = 0; i < productsRandoms.Length; i++)
                         {
                             GameObject modelItem = Resources.Load("UI/0_CommonModule/ModelContentItem3") as GameObject;
@@ -1043,7 +1043,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                     break;
                 }
             }
-            if ((waitpoint) != Vector2.zero)
+            if (waitpoint != Vector2.zero)
             {
                 yield return new WaitForSeconds(0.01f);
                 Canvas.ForceUpdateCanvases();
@@ -1063,9 +1063,9 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             WWW w = new WWW(cachedLobbyUrl, form);
             Debug.Log(Time.time + "-WriteSend:" + GlobalData.SeverAddress + url);
             yield return w;
-            if ((w.error != null))
+            if (w.error != null)
             {
-                Debug.LogError((w.error));
+                Debug.LogError(w.error);
             }
             ProductIens.Remove(id);
         }
@@ -1223,7 +1223,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             {
                 WWW www = textureobj as WWW;
                 Debug.Log("提交收藏返回結果：" + www.text);
-                if (((www.text) == "0"))
+                if (www.text == "0")
                 {
                     Debug.Log("失败");
                     go.GetComponent<Toggle>().isOn = !isSelect;
@@ -1231,7 +1231,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 else
                 {
                     FabulousNumber fabulousNumber = JsonMapper.ToObject<FabulousNumber>(www.text);
-                    Debug.Log(("成功"));
+                    Debug.Log("成功");
                     text.text = fabulousNumber.likes.ToString();
                 }
                 ChangeToggleState(go, true);
@@ -1339,7 +1339,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             {
                 WWW www = textureobj as WWW;
                 Debug.Log("提交收藏返回結果：" + www.text);
-                if (((www.text) == "13"))
+                if (www.text == "13")
                 {
                     if (GlobalData.CurrentState == "UserModule")
                     {
@@ -1596,17 +1596,17 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             {
                 if (GlobalData.Platform == "ios")
                 {
-                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].iosAddr, (myObject2)[0].iosSize, IconTexurte, pid, null, (myObject2)[0].p_pic);
+                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].iosAddr, myObject2[0].iosSize, IconTexurte, pid, null, myObject2[0].p_pic);
 
                 }
                 if (GlobalData.Platform == "and")
                 {
-                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].andAddr, (myObject2)[0].andSize, IconTexurte, pid, null, (myObject2)[0].p_pic);
+                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].andAddr, myObject2[0].andSize, IconTexurte, pid, null, myObject2[0].p_pic);
 
                 }
                 if (GlobalData.Platform == "pc")
                 {
-                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].winAddr, (myObject2)[0].winSize, IconTexurte, pid, null, (myObject2)[0].p_pic);
+                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].winAddr, myObject2[0].winSize, IconTexurte, pid, null, myObject2[0].p_pic);
 
                 }
             }
