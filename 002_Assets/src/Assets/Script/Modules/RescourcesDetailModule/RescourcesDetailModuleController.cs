@@ -511,11 +511,11 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                     }
                     ACoroutineManager.StartCoroutineTask(ProductIens[myObject2[0].user_img], (obj) =>
                     {
-                        var tt = obj as WWW;
-                        UserImage.texture = tt.texture;
-                        UserImageBusiness.texture = tt.texture;
-                        TopBar.transform.Find("TopBar2/Title/LOGO/RawImage").GetComponent<RawImage>().texture = tt.texture;
-                        LoadedPicturesData.Instance.SaveToLocal(url, tt.texture);
+                        WWW www = obj as WWW;
+                        UserImage.texture = www.texture;
+                        UserImageBusiness.texture = www.texture;
+                        TopBar.transform.Find("TopBar2/Title/LOGO/RawImage").GetComponent<RawImage>().texture = www.texture;
+                        LoadedPicturesData.Instance.SaveToLocal(url, www.texture);
                     });
                 }
                 else
@@ -1059,8 +1059,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         {
             WWWForm form = new WWWForm();
             form.AddField("comments_id", id);
-            var cachedLobbyUrl = GlobalData.SeverAddress + url;
-            WWW w = new WWW(cachedLobbyUrl, form);
+            WWW w = new WWW(GlobalData.SeverAddress + url, form);
             Debug.Log(Time.time + "-WriteSend:" + GlobalData.SeverAddress + url);
             yield return w;
             if (w.error != null)
@@ -1373,8 +1372,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         /// <param name="go"></param>
         public void CancelFavorite(GameObject go)
         {
-            int[] username = new int[1] { int.Parse(myObject2[0].pid) };
-            string jsonData = JsonMapper.ToJson(username);
+            int[] pids = new int[1] { int.Parse(myObject2[0].pid) };
+            string jsonData = JsonMapper.ToJson(pids);
             UserModuleController.Instance.DeleteCollectionToServer(jsonData);
         }
         #endregion
@@ -1516,8 +1515,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         private void OnContact(string contact)
         {
             Debug.Log("联系：" + contact);
-            GameObject ResourcesForSalePanel = Resources.Load("UI/6_ResourceDetailModule/ContactInformationItem") as GameObject;
-            ContactInformationItem = Instantiate(ResourcesForSalePanel);
+            GameObject prefab = Resources.Load("UI/6_ResourceDetailModule/ContactInformationItem") as GameObject;
+            ContactInformationItem = Instantiate(prefab);
             ContactInformationItem.transform.SetParent(GameObject.Find("2D_UI/Layer_4").transform);
             ContactInformationItem.FullParent();
             ClientStartManager.ClientStartManager.panelListAnd.Add(ContactInformationItem);
