@@ -222,8 +222,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             DetailTitle.text = myObject2[0].p_name;
             if (!String.IsNullOrEmpty(myObject2[0].p_description))
             {
-                string str = myObject2[0].p_description.Replace("&quot;", "\"");
-                ParameterText.text = str;
+                ParameterText.text = myObject2[0].p_description.Replace("&quot;", "\"");
             }
             else
             {
@@ -232,8 +231,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
 
             if (!String.IsNullOrEmpty(myObject2[0].p_parameter))
             {
-                string str2 = myObject2[0].p_parameter.Replace("|", "        ");
-                DetailText.text = str2;
+                DetailText.text = myObject2[0].p_parameter.Replace("|", "        ");
                 DetailText.lineSpacing = 2;
             }
             else
@@ -750,8 +748,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         public void CancelFavorite(GameObject go)
         {
             int[] pids = { int.Parse(myObject2[0].pid) };
-            string pids2 = JsonMapper.ToJson(pids);
-            WTMonoSingleton<UserModuleController>.Instance.DeleteCollectionToServer(pids2);
+            WTMonoSingleton<UserModuleController>.Instance.DeleteCollectionToServer(JsonMapper.ToJson(pids));
         }
         private void OnBuy(GameObject go)
         {
@@ -940,7 +937,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             }
             if (GlobalData.CurrentState == "UserModule" && GlobalData.isLogin == "Success")
             {
-                WTMonoSingleton<ResourcesListModuleController>.Instance.ShowEntry(false); ;
+                WTMonoSingleton<ResourcesListModuleController>.Instance.ShowEntry(false);
             }
             WTMonoSingleton<ResourcesListModuleController>.Instance.uistateHandle -= ResourcesDetailsCommentsBusinesUI;
             ClientStartManager.ClientStartManager.panelListAnd.Remove(ResourcesDetailsCommentsPanel);
