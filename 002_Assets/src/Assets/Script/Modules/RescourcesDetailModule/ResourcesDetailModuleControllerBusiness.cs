@@ -753,13 +753,13 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         private void OnBuy(GameObject go)
         {
             Debug.Log("跳轉購買" + myObject2[0].p_url);
-            string tt = myObject2[0].p_url.Replace(" ", String.Empty);
-            if (!tt.Contains("Http") && !tt.Contains("Https") && !tt.Contains("https") && !tt.Contains("http") && !tt.Contains("HTTP") && !tt.Contains("HTTPS"))
+            string url = myObject2[0].p_url.Replace(" ", String.Empty);
+            if (!url.Contains("Http") && !url.Contains("Https") && !url.Contains("https") && !url.Contains("http") && !url.Contains("HTTP") && !url.Contains("HTTPS"))
             {
-                tt = "http://" + tt;
+                url = "http://" + url;
             }
-            Debug.Log(tt);
-            Application.OpenURL(tt);
+            Debug.Log(url);
+            Application.OpenURL(url);
         }
 
         //评论
