@@ -109,9 +109,9 @@ namespace Assets.Script.Modules.AssetStoreModule
             ClientStartManager.panelListAnd.Add(_newsPanel);
             NoticeView = _newsPanel.transform.Find("ScrollAll/Viewport/Content/NoticeView");
             CommentReply = _newsPanel.transform.Find("ScrollAll/Viewport/Content/CommentReply").gameObject;
-            UGUIEventListener.Get(CommentReply).onClick = new DelegateConst.OnButtonEventHander(ShowCommentReply);
+            UGUIEventListener.Get(CommentReply).onClick = ShowCommentReply;
             Like = _newsPanel.transform.Find("ScrollAll/Viewport/Content/Like").gameObject;
-            UGUIEventListener.Get(Like).onClick = new DelegateConst.OnButtonEventHander(ShowLikes);
+            UGUIEventListener.Get(Like).onClick = ShowLikes;
             oriUserId = GlobalData.UserId;
             GetNewsData();
             if (GlobalData.CurrentState != "News")
@@ -147,7 +147,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
             commentsLikes = null;
             NetWorkManagerModuleController.Instance.WriteData("business_user_id", GlobalData.UserId);
-            NetWorkManagerModuleController.Instance.WriteData("read_sign", readSign.ToString());
+            NetWorkManagerModuleController.Instance.WriteData("read_sign", readSign);
             ACoroutineManager.StartCoroutineTask(NetWorkManagerModuleController.Instance.WriteSend(Protocol.RPC_C2G_LikeData), (Obj) =>
             {
                 WWW NewsData = Obj as WWW;
@@ -212,7 +212,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 });
 
                 //3.新建的点赞面板中的返回按钮
-                UGUIEventListener.Get(LikesPanel.transform.Find("TopBar/Btn_Back").gameObject).onClick = new DelegateConst.OnButtonEventHander(ReturnNewsPanel);
+                UGUIEventListener.Get(LikesPanel.transform.Find("TopBar/Btn_Back").gameObject).onClick = ReturnNewsPanel;
 
                 if (LikesParent.GetComponent<UIBeyondCanvas>() == null)
                     LikesParent.gameObject.AddComponent<UIBeyondCanvas>();
@@ -356,7 +356,7 @@ namespace Assets.Script.Modules.AssetStoreModule
             }
             commentsList.Clear();
             NetWorkManagerModuleController.Instance.WriteData("business_user_id", GlobalData.UserId);
-            NetWorkManagerModuleController.Instance.WriteData("read_sign", readSign.ToString());
+            NetWorkManagerModuleController.Instance.WriteData("read_sign", readSign);
             ACoroutineManager.StartCoroutineTask(NetWorkManagerModuleController.Instance.WriteSend(Protocol.RPC_C2G_CommentReplyData), (Obj) =>
             {
                 WWW NewsData = Obj as WWW;
@@ -454,7 +454,7 @@ namespace Assets.Script.Modules.AssetStoreModule
                 });
 
                 //3.新建的评论面板中的返回按钮
-                UGUIEventListener.Get(CommentReplyPanel.transform.Find("TopBar/Btn_Back").gameObject).onClick = new DelegateConst.OnButtonEventHander(ReturnNewsPanel);
+                UGUIEventListener.Get(CommentReplyPanel.transform.Find("TopBar/Btn_Back").gameObject).onClick = ReturnNewsPanel;
 
                 if (CommentReplyParent.GetComponent<UIBeyondCanvas>() == null)
                     CommentReplyParent.gameObject.AddComponent<UIBeyondCanvas>();
