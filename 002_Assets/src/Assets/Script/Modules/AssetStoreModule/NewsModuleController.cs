@@ -435,16 +435,16 @@ namespace Assets.Script.Modules.AssetStoreModule
                 CommentReplyPanel.SetActive(true);
             else
             {
-                GameObject CommentReply = Resources.Load("UI/1_AssetStoreModule/News/CommentReplyPanel") as GameObject;
-                CommentReply = Instantiate(CommentReply);
-                CommentReply.name = "CommentReplyPanel";
+                GameObject CommentReplyPanel = Resources.Load("UI/1_AssetStoreModule/News/CommentReplyPanel") as GameObject;
+                CommentReplyPanel = Instantiate(CommentReplyPanel);
+                CommentReplyPanel.name = "CommentReplyPanel";
                 GameObject Layer_3 = GameObject.Find("2D_UI/Layer_3");
                 if (Layer_3 != null)
                 {
-                    CommentReply.transform.SetParent(Layer_3.transform);
-                    CommentReply.FullParent();
+                    CommentReplyPanel.transform.SetParent(Layer_3.transform);
+                    CommentReplyPanel.FullParent();
                 }
-                this.CommentReplyPanel = CommentReply;
+                this.CommentReplyPanel = CommentReplyPanel;
                 CommentReplyParent = CommentReplyPanel.transform.Find("ScrollAll/Viewport/Content");
                 CommentReplyAllText = CommentReplyParent.transform.Find("Under").gameObject;
                 //2.加载多条评论数据
