@@ -207,8 +207,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         {
             if (SceneManager.GetSceneByName("3DModule").isLoaded)
             {
-                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[(myObject2)[0].pid]);
-                test.name = (myObject2)[0].pid;
+                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[myObject2[0].pid]);
+                test.name = myObject2[0].pid;
                 test.AddComponent<Controller>().Init();
             }
         }
@@ -271,24 +271,24 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 Debug.Log("加载3D模型");
                 if (GlobalData.Platform == "ios")
                 {
-                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].iosAddr, (myObject2)[0].iosSize, null, (myObject2)[0].pid, Load3DBack);
+                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].iosAddr, myObject2[0].iosSize, null, myObject2[0].pid, Load3DBack);
                 }
                 if (GlobalData.Platform == "and")
                 {
-                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].andAddr, (myObject2)[0].andSize, null, (myObject2)[0].pid, Load3DBack);
+                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].andAddr, myObject2[0].andSize, null, myObject2[0].pid, Load3DBack);
 
                 }
                 if (GlobalData.Platform == "pc")
                 {
-                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].winAddr, (myObject2)[0].winSize, null, (myObject2)[0].pid, Load3DBack);
+                    ResourcesListModuleController.Instance.DownLoad3DModel(myObject2[0].winAddr, myObject2[0].winSize, null, myObject2[0].pid, Load3DBack);
 
                 }
             }
             else
             {
 
-                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[(myObject2)[0].pid]);
-                test.name = (myObject2)[0].pid;
+                GameObject test = Instantiate(ResourcesListModuleController.Instance.ResourcesDownLoadedObjPool[myObject2[0].pid]);
+                test.name = myObject2[0].pid;
                 test.AddComponent<Controller>().Init();
             }
 
@@ -392,8 +392,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             //加载rpc接口资料
             // 解析
             myObject2 = JsonMapper.ToObject<DetailData[]>(detailData);
-            Debug.Log(("///****----+++" + (myObject2)[0].p_name));
-            Debug.Log((myObject2)[0].pid);
+            Debug.Log("///****----+++" + myObject2[0].p_name);
+            Debug.Log(myObject2[0].pid);
             productId = myObject2[0].pid;
             //赋值
             DetailTitle.text = myObject2[0].p_name;
@@ -511,11 +511,11 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                     }
                     ACoroutineManager.StartCoroutineTask(ProductIens[myObject2[0].user_img], (obj) =>
                     {
-                        var tt = obj as WWW;
-                        UserImage.texture = tt.texture;
-                        UserImageBusiness.texture = tt.texture;
-                        TopBar.transform.Find("TopBar2/Title/LOGO/RawImage").GetComponent<RawImage>().texture = tt.texture;
-                        LoadedPicturesData.Instance.SaveToLocal(url, tt.texture);
+                        WWW www = obj as WWW;
+                        UserImage.texture = www.texture;
+                        UserImageBusiness.texture = www.texture;
+                        TopBar.transform.Find("TopBar2/Title/LOGO/RawImage").GetComponent<RawImage>().texture = www.texture;
+                        LoadedPicturesData.Instance.SaveToLocal(url, www.texture);
                     });
                 }
                 else
@@ -709,7 +709,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
 
                     if (ScrollRecommend != null)
                     {
-                        ((ScrollRecommend.transform.parent).parent.gameObject).AddComponent<NestedScrollRect>();
+                        ScrollRecommend.transform.parent.parent.gameObject.AddComponent<NestedScrollRect>();
                         for (var i = 0; i < productsRandoms.Length; i++)
                         {
                             GameObject modelItem = Resources.Load("UI/0_CommonModule/ModelContentItem3") as GameObject;
@@ -1043,7 +1043,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                     break;
                 }
             }
-            if ((waitpoint) != Vector2.zero)
+            if (waitpoint != Vector2.zero)
             {
                 yield return new WaitForSeconds(0.01f);
                 Canvas.ForceUpdateCanvases();
@@ -1059,13 +1059,12 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         {
             WWWForm form = new WWWForm();
             form.AddField("comments_id", id);
-            var cachedLobbyUrl = GlobalData.SeverAddress + url;
-            WWW w = new WWW(cachedLobbyUrl, form);
+            WWW w = new WWW(GlobalData.SeverAddress + url, form);
             Debug.Log(Time.time + "-WriteSend:" + GlobalData.SeverAddress + url);
             yield return w;
-            if ((w.error != null))
+            if (w.error != null)
             {
-                Debug.LogError((w.error));
+                Debug.LogError(w.error);
             }
             ProductIens.Remove(id);
         }
@@ -1223,7 +1222,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             {
                 WWW www = textureobj as WWW;
                 Debug.Log("提交收藏返回結果：" + www.text);
-                if (((www.text) == "0"))
+                if (www.text == "0")
                 {
                     Debug.Log("失败");
                     go.GetComponent<Toggle>().isOn = !isSelect;
@@ -1231,7 +1230,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
                 else
                 {
                     FabulousNumber fabulousNumber = JsonMapper.ToObject<FabulousNumber>(www.text);
-                    Debug.Log(("成功"));
+                    Debug.Log("成功");
                     text.text = fabulousNumber.likes.ToString();
                 }
                 ChangeToggleState(go, true);
@@ -1339,7 +1338,7 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             {
                 WWW www = textureobj as WWW;
                 Debug.Log("提交收藏返回結果：" + www.text);
-                if (((www.text) == "13"))
+                if (www.text == "13")
                 {
                     if (GlobalData.CurrentState == "UserModule")
                     {
@@ -1373,8 +1372,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         /// <param name="go"></param>
         public void CancelFavorite(GameObject go)
         {
-            int[] username = new int[1] { int.Parse(myObject2[0].pid) };
-            string jsonData = JsonMapper.ToJson(username);
+            int[] pids = new int[1] { int.Parse(myObject2[0].pid) };
+            string jsonData = JsonMapper.ToJson(pids);
             UserModuleController.Instance.DeleteCollectionToServer(jsonData);
         }
         #endregion
@@ -1516,8 +1515,8 @@ namespace Assets.Script.Modules.RescourcesDetailModule
         private void OnContact(string contact)
         {
             Debug.Log("联系：" + contact);
-            GameObject ResourcesForSalePanel = Resources.Load("UI/6_ResourceDetailModule/ContactInformationItem") as GameObject;
-            ContactInformationItem = Instantiate(ResourcesForSalePanel);
+            GameObject prefab = Resources.Load("UI/6_ResourceDetailModule/ContactInformationItem") as GameObject;
+            ContactInformationItem = Instantiate(prefab);
             ContactInformationItem.transform.SetParent(GameObject.Find("2D_UI/Layer_4").transform);
             ContactInformationItem.FullParent();
             ClientStartManager.ClientStartManager.panelListAnd.Add(ContactInformationItem);
@@ -1596,17 +1595,17 @@ namespace Assets.Script.Modules.RescourcesDetailModule
             {
                 if (GlobalData.Platform == "ios")
                 {
-                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].iosAddr, (myObject2)[0].iosSize, IconTexurte, pid, null, (myObject2)[0].p_pic);
+                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].iosAddr, myObject2[0].iosSize, IconTexurte, pid, null, myObject2[0].p_pic);
 
                 }
                 if (GlobalData.Platform == "and")
                 {
-                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].andAddr, (myObject2)[0].andSize, IconTexurte, pid, null, (myObject2)[0].p_pic);
+                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].andAddr, myObject2[0].andSize, IconTexurte, pid, null, myObject2[0].p_pic);
 
                 }
                 if (GlobalData.Platform == "pc")
                 {
-                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].winAddr, (myObject2)[0].winSize, IconTexurte, pid, null, (myObject2)[0].p_pic);
+                    ResourcesListModuleController.Instance.DownListAdd(myObject2[0].winAddr, myObject2[0].winSize, IconTexurte, pid, null, myObject2[0].p_pic);
 
                 }
             }
