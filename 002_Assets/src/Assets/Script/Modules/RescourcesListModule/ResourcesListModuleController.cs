@@ -234,12 +234,12 @@ namespace Assets.Script.Modules.RescourcesListModule {
 					slider.GetComponent<Slider>().value = 0;
 					// 通过这个scenesID获取到这个场景里面的其中的一个图片
 					WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("scene_id", scenesID);
-					ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_Get_Scene_Img), (Action<object>)delegate (object Obj2) {
+					ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_Get_Scene_Img), delegate (object Obj2) {
 						WWW www2 = Obj2 as WWW;
 						Debug.Log("獲取場景圖標" + www2.text);
 						SceneImgData[] DetailDataArray = JsonMapper.ToObject<SceneImgData[]>(www2.text);
 						string msg = WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(DetailDataArray[0].scene_img, 150);
-						ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_imageSever("/admin_panel/" + msg), (Action<object>)delegate (object textureobj) {
+						ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_imageSever("/admin_panel/" + msg), delegate (object textureobj) {
 							WWW iconObj = textureobj as WWW;
 							toggleAsset.transform.Find("TogAsset/Image/RawImage").GetComponent<RawImage>().texture = iconObj.texture;
 							if (!ResourcesDownLoadedDataList.Keys.Contains(scenesID)) {
@@ -261,7 +261,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				if (toggleAsset != null) {
 					tempslider = toggleAsset.transform.Find("TogAsset/Slider").gameObject;
 				}
-				ACoroutineManager.StartCoroutineTask(this.DownloadAndCache(downloadUrl, tempslider, scenesID), (Action<object>)delegate (object obj) {
+				ACoroutineManager.StartCoroutineTask(this.DownloadAndCache(downloadUrl, tempslider, scenesID), delegate (object obj) {
 					Debug.Log("下载任务结束+++++++++" + pid);
 					WWW Load3DModel = obj as WWW;
 					Debug.Log(Load3DModel.bytesDownloaded);
@@ -426,7 +426,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 			if (CheakExitFile(downurl))
 			{
 				WTMonoSingleton<RescourcesDetailModuleController>.Instance.Laod3D = DownloadAndCache(downurl, slider);
-				ACoroutineManager.StartCoroutineTask(WTMonoSingleton<RescourcesDetailModuleController>.Instance.Laod3D, (Action<object>)delegate (object obj) {
+				ACoroutineManager.StartCoroutineTask(WTMonoSingleton<RescourcesDetailModuleController>.Instance.Laod3D, delegate (object obj) {
 					WWW Load3DModel = obj as WWW;
 					// 下载出错时不缓存也不重新下载
 					if (Load3DModel.error != null) {
@@ -480,7 +480,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 		
 		private void ResetMaterial(GameObject activeObject,string pid,string sceneid, Action<string> load3Dback = null){
 			WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteData("pid", pid);
-			ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_GteMaterial), (Action<object>)delegate(object Obj) 
+			ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.WriteSend(Protocol.RPC_C2G_GteMaterial), delegate(object Obj) 
 			{
 				WWW www = Obj as WWW;
 				Debug.Log(www.text);
@@ -529,7 +529,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 			if (item.Value.ml_package == "0") {
 				downcount =downcount+ 1;
 				if (GlobalData.Platform == "ios") {
-					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.iosAddr), (Action<object>)delegate(object obj) {
+					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.iosAddr), delegate(object obj) {
 						askcount = askcount+1;
 						WWW bundleObj = obj as WWW;
 						AssetBundleRequest request = bundleObj.assetBundle.LoadAssetAsync(bundleObj.assetBundle.name.Split('.')[0]);
@@ -540,7 +540,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				}
 				// 材质包只有 iOS 和安卓两种地址，其它平台（PC、编辑器）用安卓的
 				else {
-					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.andAddr), (Action<object>)delegate(object obj) {
+					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.andAddr), delegate(object obj) {
 						askcount = askcount+1;
 						WWW bundleObj = obj as WWW;
 						AssetBundleRequest request = bundleObj.assetBundle.LoadAssetAsync(bundleObj.assetBundle.name.Split('.')[0]);
@@ -570,7 +570,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				material.SetFloat("_BumpScale", float.Parse(item.Value.normalScale));
 				if (!string.IsNullOrEmpty(item.Value.albedoMap)) {
 					downcount =downcount+ 1;
-					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.albedoMap), (Action<object>)delegate(object obj) {
+					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.albedoMap), delegate(object obj) {
 						askcount = askcount+1;
 						WWW Load3DImage = obj as WWW;
 						material.SetTexture ("_MainTex", Load3DImage.texture);
@@ -578,7 +578,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				}
 				if (!string.IsNullOrEmpty(item.Value.metalnessMap)) {
 					downcount =downcount+ 1;
-					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.metalnessMap), (Action<object>)delegate(object obj) {
+					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.metalnessMap), delegate(object obj) {
 						askcount = askcount+1;
 						WWW Load3DImage = obj as WWW;
 						material.SetTexture ("_MetallicGlossMap", Load3DImage.texture);
@@ -586,7 +586,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				}
 				if (!string.IsNullOrEmpty(item.Value.normalMap)) {
 					downcount = downcount+1;
-					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.normalMap), (Action<object>)delegate(object obj) {
+					ACoroutineManager.StartCoroutineTask (WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image (Protocol.RPC_C2G_Products + item.Value.normalMap), delegate(object obj) {
 						askcount = askcount+1;
 						WWW Load3DImage = obj as WWW;
 						material.SetTexture ("_BumpMap", Load3DImage.texture);
@@ -650,7 +650,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 			UGUIEventListener.Get(toggleAsset.transform.Find("TogAsset/Image").gameObject).onClick = this.JumpTOSlam;
 			Debug.Log("新增图标：" + CheakExitFile(downloadUrl));
 			string msg = WTMonoSingleton<UserModuleController>.Instance.GetCompressedPicture(pic_name, 150);
-			ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_Products + msg), (Action<object>)delegate (object textureobj) {
+			ACoroutineManager.StartCoroutineTask(WTMonoSingleton<NetWorkManagerModuleController>.Instance.get_image(Protocol.RPC_C2G_Products + msg), delegate (object textureobj) {
 				WWW iconObj = textureobj as WWW;
 				iconImage = iconObj.texture;
 			});
@@ -692,7 +692,7 @@ namespace Assets.Script.Modules.RescourcesListModule {
 				if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4")) {
 					this.RedDotItemText4.text = (this.ResourcesDownloadingCount).ToString();
 				}
-				ACoroutineManager.StartCoroutineTask(DownloadAndCache(downloadUrl, slider), (Action<object>)delegate (object obj) {
+				ACoroutineManager.StartCoroutineTask(DownloadAndCache(downloadUrl, slider), delegate (object obj) {
 					WWW Load3DModel = obj as WWW;
 					Debug.Log(Load3DModel.bytesDownloaded);
 					this.ResourcesDownloadingCount = this.ResourcesDownloadingCount - 1;
