@@ -308,17 +308,17 @@ namespace Assets.Script.Modules.RescourcesListModule {
 			JsonData ji = JsonMapper.ToObject(SceneJsonInfo[scenesID]);
 			JsonData gameObjectArray = ji["GameObjects"];
 			JsonData senseArray = gameObjectArray[0]["scenes"];
-			JsonData gameObjects11 = senseArray[0]["gameObject"];
-			for (int i = 0; i < gameObjects11.Count; i++) {
-				JsonData name = gameObjects11[i]["name"];
+			JsonData gameObjects = senseArray[0]["gameObject"];
+			for (int i = 0; i < gameObjects.Count; i++) {
+				JsonData name = gameObjects[i]["name"];
 				if (name.ToString() == pid) {
 					GameObject myAssetBundle = GameObject.Instantiate(go.asset) as GameObject;
 					Vector3 pos = Vector3.zero;
 					Vector3 rot = Vector3.zero;
 					Vector3 sca = Vector3.zero;
-					JsonData position = gameObjects11[i]["position"];
-					JsonData rotation = gameObjects11[i]["rotation"];
-					JsonData scale = gameObjects11[i]["scale"];
+					JsonData position = gameObjects[i]["position"];
+					JsonData rotation = gameObjects[i]["rotation"];
+					JsonData scale = gameObjects[i]["scale"];
 					pos.x = float.Parse((string)position["x"]);
 					pos.y = float.Parse((string)position["y"]);
 					pos.z = float.Parse((string)position["z"]);
