@@ -213,10 +213,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 						ResourcesIconShow(this.ResourcesDownloadingCount.ToString());
 					}
 					if (this.RedDotItemText) {
-						this.RedDotItemText.text = (this.ResourcesDownloadingCount).ToString();
+						this.RedDotItemText.text = this.ResourcesDownloadingCount.ToString();
 					}
 					if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4")) {
-						this.RedDotItemText4.text = (this.ResourcesDownloadingCount).ToString();
+						this.RedDotItemText4.text = this.ResourcesDownloadingCount.ToString();
 					}
 					GameObject toggleAssetobj = Resources.Load("UI/5_ResourcesListModule/ResourcesModelItem") as GameObject;
 					toggleAssetobj.transform.Find("TogAsset/Image/RawImage").GetComponent<RawImage>().texture = iconImage;
@@ -371,10 +371,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 						ResourcesIconShow(this.ResourcesDownloadingCount.ToString());
 					}
 					if (this.RedDotItemText) {
-						this.RedDotItemText.text = (this.ResourcesDownloadingCount).ToString();
+						this.RedDotItemText.text = this.ResourcesDownloadingCount.ToString();
 					}
 					if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4")) {
-						this.RedDotItemText4.text = (this.ResourcesDownloadingCount).ToString();
+						this.RedDotItemText4.text = this.ResourcesDownloadingCount.ToString();
 					}
 					if (this.ResourcesDownloadingCount < 1) {
 						if (this.RedDotItem) {
@@ -687,10 +687,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 					ResourcesIconShow(this.ResourcesDownloadingCount.ToString());
 				}
 				if (this.RedDotItemText) {
-					this.RedDotItemText.text = (this.ResourcesDownloadingCount).ToString();
+					this.RedDotItemText.text = this.ResourcesDownloadingCount.ToString();
 				}
 				if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4")) {
-					this.RedDotItemText4.text = (this.ResourcesDownloadingCount).ToString();
+					this.RedDotItemText4.text = this.ResourcesDownloadingCount.ToString();
 				}
 				ACoroutineManager.StartCoroutineTask(DownloadAndCache(downloadUrl, slider), delegate (object obj) {
 					WWW Load3DModel = obj as WWW;
@@ -700,10 +700,10 @@ namespace Assets.Script.Modules.RescourcesListModule {
 						ResourcesIconShow(this.ResourcesDownloadingCount.ToString());
 					}
 					if (this.RedDotItemText) {
-						this.RedDotItemText.text = (this.ResourcesDownloadingCount).ToString();
+						this.RedDotItemText.text = this.ResourcesDownloadingCount.ToString();
 					}
 					if (GameObject.Find("2D_UI/Layer_1/BusinessStorePanel4")) {
-						this.RedDotItemText4.text = (this.ResourcesDownloadingCount).ToString();
+						this.RedDotItemText4.text = this.ResourcesDownloadingCount.ToString();
 					}
 					if (this.ResourcesDownloadingCount < 1) {
 						if (this.RedDotItem) {
