@@ -53,7 +53,7 @@ namespace UnityEngine.XR.iOS
         //从屏幕中心进行射线检测
         public static void UpdatePlaneWithAnchorTransform(ARPlaneAnchor arPlaneAnchor)
         {
-            Vector3 vector3 = new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), findingSquareDist);
+            Vector3 vector3 = new Vector3(Screen.width / 2, Screen.height / 2, findingSquareDist);
             Vector3 viewportVector3 = Camera.main.ScreenToViewportPoint(vector3);
             ARPoint point = new ARPoint
             {
