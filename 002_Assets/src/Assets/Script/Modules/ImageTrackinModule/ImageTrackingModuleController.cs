@@ -90,10 +90,10 @@ namespace Assets.Script.Modules.ImageTrackinModule
             scanphotopanel = Instantiate(scanphotopanel);
             scanphotopanel.name = "ScanPhotoPanel";
 
-            GameObject layer3DUI = GameObject.Find("2D_UI/Layer_1");
-            if (layer3DUI != null)
+            GameObject layer1UI = GameObject.Find("2D_UI/Layer_1");
+            if (layer1UI != null)
             {
-                scanphotopanel.transform.SetParent(layer3DUI.transform);
+                scanphotopanel.transform.SetParent(layer1UI.transform);
                 UITools.FullParent(scanphotopanel);
             }
 
@@ -128,8 +128,8 @@ namespace Assets.Script.Modules.ImageTrackinModule
             scanpanel = Instantiate(scanpanel);
             scanpanel.name = "ScanPanel";
 
-            layer3DUI = GameObject.Find("2D_UI/Layer_1");
-            if (layer3DUI != null)
+            layer1UI = GameObject.Find("2D_UI/Layer_1");
+            if (layer1UI != null)
             {
                 scanpanel.transform.SetParent(scanphotopanel.transform);
                 UITools.FullParent(scanpanel);
