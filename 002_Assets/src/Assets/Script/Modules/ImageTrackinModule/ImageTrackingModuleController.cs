@@ -281,7 +281,7 @@ namespace Assets.Script.Modules.ImageTrackinModule
             ShowPhotoResult.GetComponent<RawImage>().texture = imgPhoto;
             ShowPhotoResult.GetComponent<RectTransform>().sizeDelta = GameObject.Find("2D_UI").GetComponent<RectTransform>().sizeDelta;
             ScreenState = Input.deviceOrientation;
-            PromptModuleController.Instance.PromptMessage.Enqueue("拍摄成功"); ;
+            PromptModuleController.Instance.PromptMessage.Enqueue("拍摄成功");
 
             PromptModuleController.Instance.ShowPromptMethod(Vector3.zero, 2);
 

@@ -449,7 +449,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                         }
                         if (WTMonoSingleton<LoadedPicturesData>.Instance.HasLoadedPicture(InformationContent[i]))
                         {
-                            yield return StartCoroutine(WTMonoSingleton<LoadedPicturesData>.Instance.LoadLocalFromWWW(InformationContent[i], null, (i), null));
+                            yield return StartCoroutine(WTMonoSingleton<LoadedPicturesData>.Instance.LoadLocalFromWWW(InformationContent[i], null, i, null));
                             Count += 1;
                         }
                         else
@@ -906,7 +906,7 @@ namespace Assets.Script.Modules.InformationDetailModule
                     if (item.name.Contains("DetailsTextItem"))
                     {
                         msg += item.transform.GetChild(0).GetComponent<Text>().text;
-                    };
+                    }
                 }
             }
             else
