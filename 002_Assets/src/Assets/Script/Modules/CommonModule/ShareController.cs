@@ -44,12 +44,12 @@ namespace Assets.Script.Modules.CommonModule
             {
                 Debug.Log("parmaters.Split('?')[1].Split('=')[0]： " + parmaters.Split('?')[1].Split('=')[0]);
                 string str_id = parmaters.Split('?')[1];
-                string i = PlayerPrefs.GetString("BusinessID");
+                string businessID = PlayerPrefs.GetString("BusinessID");
                 Debug.Log(str_id.Split('=').Length);
                 if (!str_id.Contains("&"))
                 {
                     //这里部分的入口逻辑是： 入口为0或1，记录历史的商家入口id，如果进入的是同一个商家，就不用刷新页面，如果是不同的商家，就重新加载页面
-                    if (str_id.Split('=')[1] == i)
+                    if (str_id.Split('=')[1] == businessID)
                     {
                         Debug.Log("正在该商家下");
                     }
@@ -72,7 +72,7 @@ namespace Assets.Script.Modules.CommonModule
                 }
                 else
                 {
-                    if(str_id.Split('=')[2] == i)
+                    if(str_id.Split('=')[2] == businessID)
                     {
                         if(str_id.Split('&')[0].Split('=')[0] == "ResourcesID")
                         {
