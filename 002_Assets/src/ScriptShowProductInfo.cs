@@ -88,14 +88,14 @@ public class ScriptShowProductInfo : MonoBehaviour
 
             ACoroutineManager.StartCoroutineTask(DownloadAndCache(abPath), (obj) =>
             {
-                WWW i = obj as WWW;
+                WWW www = obj as WWW;
                 // 下载失败时没有资源包，不实例化
-                if (i.assetBundle == null)
+                if (www.assetBundle == null)
                 {
                     return;
                 }
 
-                GameObject go = Instantiate(i.assetBundle.LoadAsset(i.assetBundle.name.Split('.')[0])) as GameObject;
+                GameObject go = Instantiate(www.assetBundle.LoadAsset(www.assetBundle.name.Split('.')[0])) as GameObject;
                 go.transform.SetParent(tr);
                 if (myObject[0].iosAddr == "shitou_e998d9cab2b377a1682ac3bed9253a34.unity3d")
                 {
@@ -125,8 +125,8 @@ public class ScriptShowProductInfo : MonoBehaviour
                     print("给3d文字加文字");
                     descTextList[j].text = pic_descriptions[j];
                 }
-                i.assetBundle.Unload(false);
-                i.Dispose();
+                www.assetBundle.Unload(false);
+                www.Dispose();
             });
         }
         else
