@@ -25,7 +25,7 @@ public class ShareScript : MonoBehaviour
         // handler assignment that follows throws.
         ssdk = this.gameObject.GetComponent<ShareSDK>();
         //## 分享或授权操作的回调函数
-        ssdk.shareHandler = (ShareSDK.EventResultListener)ShareResultHandler;
+        ssdk.shareHandler = ShareResultHandler;
     }
 
     #endregion
