@@ -300,8 +300,7 @@ public class UITools
 
     public static T AddNewChild<T>(GameObject parent, T t) where T : Component
     {
-        T instanceT = AddNewChild(parent, t.gameObject).GetComponent<T>();
-        return instanceT;
+        return AddNewChild(parent, t.gameObject).GetComponent<T>();
     }
 
     /// <summary>
